@@ -1,0 +1,13 @@
+namespace NortaTec.Adventures.Enums
+{
+    /// <summary>
+    /// The top-level screens the interface can show.
+    /// </summary>
+    public enum TopLevelViews
+    {
+        ChooseAdventure,
+        CharacterCreation,
+        CharacterMenu,
+        Adventure
+    }
+}
