@@ -133,6 +133,6 @@ public class CombatWheelSpinner : MonoBehaviour
     /// </summary>
     public void OnDestroy()
     {
-        AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Spinner_End");
+        NortaTec.Adventures.Data.AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Spinner_End");
     }
 }

@@ -71,9 +71,9 @@ namespace Assets.ViewModels
 
             // These listeners keep AvailableCharacters in step with the character manager after
             // the first build, so NavigatedTo only has to refresh stats.
-            AdventureSignals.CharacterSignals.AllCharactersLoaded.AddListener(AllCharactersLoadedHandler);
-            AdventureSignals.CharacterSignals.CharacterCreated.AddListener(CharacterCreatedHandler);
-            AdventureSignals.CharacterSignals.CharacterDeleted.AddListener(CharacterDeletedHandler);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.AllCharactersLoaded.AddListener(AllCharactersLoadedHandler);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.CharacterCreated.AddListener(CharacterCreatedHandler);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.CharacterDeleted.AddListener(CharacterDeletedHandler);
 
         }
 
@@ -96,9 +96,9 @@ namespace Assets.ViewModels
                 BackCommand = new Command("Back to Adventure Details", parent.GoBack)
             };
 
-            AdventureSignals.CharacterSignals.AllCharactersLoaded.AddListener(AllCharactersLoadedHandler);
-            AdventureSignals.CharacterSignals.CharacterCreated.AddListener(CharacterCreatedHandler);
-            AdventureSignals.CharacterSignals.CharacterDeleted.AddListener(CharacterDeletedHandler);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.AllCharactersLoaded.AddListener(AllCharactersLoadedHandler);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.CharacterCreated.AddListener(CharacterCreatedHandler);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.CharacterDeleted.AddListener(CharacterDeletedHandler);
         }
 
         public void NavigatedTo()
@@ -166,7 +166,7 @@ namespace Assets.ViewModels
             }
             
             //reset the characterId to none
-            AdventureSignals.UserSignals.SelectedCharacterChanged.Dispatch(Guid.Empty);
+            NortaTec.Adventures.Data.AdventureSignals.UserSignals.SelectedCharacterChanged.Dispatch(Guid.Empty);
         }
         #endregion
 
@@ -246,7 +246,7 @@ namespace Assets.ViewModels
             // Cleanup undoes this subscription and the ReInitialized listener. Whoever drops an
             // entry must call it.
             Data.AttributeModified += AttributeModifiedHandler;
-            AdventureSignals.CharacterSignals.ReInitialized.AddListener(CharacterReInitializedHandler);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.ReInitialized.AddListener(CharacterReInitializedHandler);
 
             UpdateStats();
 
@@ -264,7 +264,7 @@ namespace Assets.ViewModels
 
 
             Data.AttributeModified += AttributeModifiedHandler;
-            AdventureSignals.CharacterSignals.ReInitialized.AddListener(CharacterReInitializedHandler);
+            NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.ReInitialized.AddListener(CharacterReInitializedHandler);
 
             UpdateStats();
 
@@ -278,7 +278,7 @@ namespace Assets.ViewModels
             if (Data != null)
             {
                 Data.AttributeModified -= AttributeModifiedHandler;
-                AdventureSignals.CharacterSignals.ReInitialized.RemoveListener(CharacterReInitializedHandler);
+                NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.ReInitialized.RemoveListener(CharacterReInitializedHandler);
             }
 
             if (m_detailsViewModel != null)

@@ -19,7 +19,7 @@ namespace Assets.ViewModels.AdventureRunner
     {
         public AdventureScoreViewModel(Dictionary<string, float> characterScoreElements, IAdventureContext adventureContext)
         {
-            AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Adventure_Complete");
+            NortaTec.Adventures.Data.AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Adventure_Complete");
 
             CharacterName = adventureContext.Character.Name;
             CharacterImagePath = adventureContext.Character.ImagePath;
@@ -99,7 +99,7 @@ namespace Assets.ViewModels.AdventureRunner
 
         void CloseScoreScreenCommand()
         {
-            AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Main_Menu");
+            NortaTec.Adventures.Data.AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Main_Menu");
             NortaTec.Adventures.Signals.NavigationSignals.SetTopLevelView.Dispatch(TopLevelView.Lobby);
         }
     }

@@ -292,7 +292,7 @@ namespace Assets.ViewModels.AdventureRunner
             achievementSystem
                 .GetAllAchievementByAdventure(adventure.Id.Split('_')[0])
                 .Select(a => a.Image)
-                .Select(i => imageConverter.ConvertToTarget(i, typeof(RawImage)))
+                .Select(i => imageConverter.ConvertToTarget(i, typeof(RawImage), null))
                 .ToList();
         }
 
@@ -328,7 +328,7 @@ namespace Assets.ViewModels.AdventureRunner
                 message += "Take a moment to review the clues already discovered in this investigation - ";
                 message += $"they hold the keys to unlocking all the mysteries in {adventure.Name}.";
 
-                var vm = new ClueRecapDialogViewModel(title, message, character, myAdventureAchievments);
+                var vm = new ClueRecapDialogViewModel(title, message, character, myAdventureAchievments, null);
                 Assets.Signals.ViewSignals.ShowDialog.Dispatch(vm);
             }
         }

@@ -58,13 +58,13 @@ namespace Assets.ViewModels.CharacterCreation
                 {
                     switch (modifier.Mode)
                     {
-                        case AdventureEnums.ModifierMode.Additive:
+                        case NortaTec.Adventures.Data.AdventureEnums.ModifierMode.Additive:
                             additive += modifier.Amount;
                             break;
-                        case AdventureEnums.ModifierMode.Multiplicative:
+                        case NortaTec.Adventures.Data.AdventureEnums.ModifierMode.Multiplicative:
                             multiplicative += modifier.Amount;
                             break;
-                        case AdventureEnums.ModifierMode.Direct:
+                        case NortaTec.Adventures.Data.AdventureEnums.ModifierMode.Direct:
                             // Direct amounts are summed together with additive ones, so they count
                             // toward the additive check below.
                             additive += modifier.Amount;

@@ -61,7 +61,7 @@ namespace Assets.ViewModels.ChooseAdventure
 
             // Refreshes User when a login completes, because the profile read a few lines below
             // can be missing at construction.
-            AdventureSignals.UserSignals.UserLoggedIn.AddListener(UserLoggedInHandler);
+            NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserLoggedIn.AddListener(UserLoggedInHandler);
             // Getting the user's ecurrency number
             updateCurrencySecondary();
             

@@ -36,7 +36,7 @@ namespace Assets.ViewModels.Dialogs
 
         public void Complete()
         {
-            CloseDialog();
+            CloseDialog(null);
         }
 
         public void UpdateTitle(string title)

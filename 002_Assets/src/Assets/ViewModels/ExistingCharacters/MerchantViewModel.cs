@@ -126,7 +126,7 @@ namespace Assets.ViewModels.ExistingCharacters
                 // happens before paying, so a full inventory costs no gold.
                 if (resultSet.NotAcquiredItems.Any() || !resultSet.AcquiredItems.Any())
                 {
-                    var dialogModel = new OkDialogViewModel("Hoarder!", "You Aint Got the Space!");
+                    var dialogModel = new OkDialogViewModel("Hoarder!", "You Aint Got the Space!", null);
                     ViewSignals.ShowDialog.Dispatch(dialogModel);
                 }
                 else
@@ -146,7 +146,7 @@ namespace Assets.ViewModels.ExistingCharacters
             }
             else
             {
-                var dialogModel = new OkDialogViewModel("Too Poor!", "You Aint Got the Gold!");
+                var dialogModel = new OkDialogViewModel("Too Poor!", "You Aint Got the Gold!", null);
                 ViewSignals.ShowDialog.Dispatch(dialogModel);
             }
 
@@ -168,7 +168,7 @@ namespace Assets.ViewModels.ExistingCharacters
             }
             else
             {
-                var dialogModel = new OkDialogViewModel("Error", "There was a problem letting go of your item!");
+                var dialogModel = new OkDialogViewModel("Error", "There was a problem letting go of your item!", null);
                 ViewSignals.ShowDialog.Dispatch(dialogModel);
             }
 

@@ -1,0 +1,9 @@
+/// <summary>
+/// Top-level screen numbers (the ScreenKeys values) for NavigationSignals.SetTopLevelView.
+/// </summary>
+public enum TopLevelViews
+{
+	MainMenu = 0,
+	CharacterCreation = 1,
+	ExistingCharacters = 2
+}
