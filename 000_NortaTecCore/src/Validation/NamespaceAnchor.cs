@@ -1,0 +1,9 @@
+namespace NortaTec.Core.Validation
+{
+    /// <summary>
+    /// Nothing from this namespace is used yet; this type lets files import it.
+    /// </summary>
+    internal static class NamespaceAnchor
+    {
+    }
+}
