@@ -1,0 +1,7 @@
+// Stand-in for UnityEngine.UI.HorizontalOrVerticalLayoutGroup.
+namespace UnityEngine.UI
+{
+    public class HorizontalOrVerticalLayoutGroup : LayoutGroup
+    {
+    }
+}
