@@ -1,32 +1,22 @@
 // Stand-in for GameAnalyticsSDK.GameAnalytics (the analytics service's SDK). Sends nothing: each
 // call is recorded as a line (e.g. "NewDesignEvent(Room:Entered)") that a test can read in Calls.
-using System.Collections.Generic;
 using System.Globalization;
 
 namespace GameAnalyticsSDK
 {
     public static class GameAnalytics
     {
-        private static readonly List<string> s_calls = new List<string>();
+        private static readonly CallLog s_calls = new CallLog();
 
         /// <summary>The calls recorded so far, oldest first.</summary>
         public static string[] Calls
         {
-            get
-            {
-                lock (s_calls)
-                {
-                    return s_calls.ToArray();
-                }
-            }
+            get { return s_calls.ToArray(); }
         }
 
         public static void ClearCalls()
         {
-            lock (s_calls)
-            {
-                s_calls.Clear();
-            }
+            s_calls.Clear();
         }
 
         public static void Initialize()
@@ -71,10 +61,7 @@ namespace GameAnalyticsSDK
             {
                 parts[i] = string.Format(CultureInfo.InvariantCulture, "{0}", args[i]);
             }
-            lock (s_calls)
-            {
-                s_calls.Add(call + "(" + string.Join(", ", parts) + ")");
-            }
+            s_calls.Add(call + "(" + string.Join(", ", parts) + ")");
         }
     }
 }

@@ -1,31 +1,21 @@
 // Stand-in for Wwise's AkSoundEngine (the audio engine). Plays nothing: each call is recorded as a
 // line (e.g. "PostEvent(Main_Menu)") that a test can read in Calls.
-using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
 public static class AkSoundEngine
 {
-    private static readonly List<string> s_calls = new List<string>();
+    private static readonly CallLog s_calls = new CallLog();
 
     /// <summary>The calls recorded so far, oldest first (AkBankManager's too).</summary>
     public static string[] Calls
     {
-        get
-        {
-            lock (s_calls)
-            {
-                return s_calls.ToArray();
-            }
-        }
+        get { return s_calls.ToArray(); }
     }
 
     public static void ClearCalls()
     {
-        lock (s_calls)
-        {
-            s_calls.Clear();
-        }
+        s_calls.Clear();
     }
 
     public static void SetRTPCValue(string rtpcName, float value)
@@ -55,9 +45,6 @@ public static class AkSoundEngine
 
     internal static void Record(string call)
     {
-        lock (s_calls)
-        {
-            s_calls.Add(call);
-        }
+        s_calls.Add(call);
     }
 }
