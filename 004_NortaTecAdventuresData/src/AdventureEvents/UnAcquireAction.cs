@@ -1,0 +1,8 @@
+namespace NortaTec.Adventures.Data.AdventureEvents
+{
+    public enum UnAcquireAction
+    {
+        Discard = 0,
+        DropInRoom
+    }
+}

@@ -1,0 +1,10 @@
+namespace NortaTec.Adventures.Data.AdventureModels.Interfaces.Logs
+{
+    /// <summary>
+    /// Files import this namespace without using anything from it; this type makes it exist for
+    /// the projects that reference this one.
+    /// </summary>
+    internal static class NamespaceAnchor
+    {
+    }
+}
