@@ -102,7 +102,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             m_isInitialized = true;
         }
 
-        public override AdventureEvents.DeathData DeadCheck()
+        public override DeathData DeadCheck()
         {
             DeathData data = new DeathData();
             // Every listed attribute at or below zero is added to the reason, joined by " - ", so

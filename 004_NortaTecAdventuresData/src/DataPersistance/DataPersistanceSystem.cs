@@ -93,7 +93,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
             AvailableGenders = LoadGenders(basePath);
             AvailableHeroPortraitDefinitions = LoadHeroPortraitDefinitions(basePath);
             // Lookup tables are keyed by each table's Name.
-            LookupTables = LoadExplicitDictionary("rollLookup", t => t.Name,
+            LookupTables = LoadExplicitDictionary<string, RollLookupTable>("rollLookup", t => t.Name,
                 Path.Combine(basePath, LookupTableFileName));
         }
 
@@ -106,7 +106,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
                 path);
 
             // These indexers read fixed group names, so the loaded configuration must contain
-            // PrimaryAttributes, AddsAttributes, DifficultyAttributes and DeathCheckAttributes.
+            // PrimaryAttributes, AddsAttributes, DifficultyAttributes, DeathCheckAttributes and
+            // MonsterDeathCheckAttributes.
             // Nothing here catches a failure, so any error reaches the caller.
             AdventureObject.PrimeAttributeKeys = CurrentIpConfiguration.AdventureAttributeGroups["PrimaryAttributes"].ToArray();
             AdventureObject.AddsAttributeKeys = CurrentIpConfiguration.AdventureAttributeGroups["AddsAttributes"].ToArray();
@@ -115,6 +116,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
             AdventureObject.AddsOverValue = CurrentIpConfiguration.AddsOverValue;
             AdventureObject.DifficultyValues = CurrentIpConfiguration.DifficultyValues;
             AdventureObject.DeathCheckAttributes = CurrentIpConfiguration.AdventureAttributeGroups["DeathCheckAttributes"].ToArray();
+            AdventureObject.MonsterDeathCheckAttributes = CurrentIpConfiguration.AdventureAttributeGroups["MonsterDeathCheckAttributes"].ToArray();
 
             Character.LevelToAPTable = CurrentIpConfiguration.LevelToAPTable;
             return CurrentIpConfiguration;

@@ -74,7 +74,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         public virtual string[] GetFileList(string path, string searchPattern)
         {
-            return Directory.GetFiles(path, searchPattern);
+            return Directory.GetFiles(path, searchPattern.StartsWith(".") ? "*" + searchPattern : searchPattern);
         }
 
         public virtual DateTime GetLastWriteTimeUtc(string path)
