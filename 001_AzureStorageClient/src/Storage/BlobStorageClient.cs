@@ -18,7 +18,7 @@ namespace AzureStorageClient.Storage
         {
             m_storageService = storageService;
             m_url = string.Format(
-                  "https://{0}.blob.core.windows.net/",
+                  Globals.BlobEndpointFormat,
                   m_storageService.AccountName
                   );
             return this;

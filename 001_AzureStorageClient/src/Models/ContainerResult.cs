@@ -1,0 +1,8 @@
+namespace AzureStorageClient.Models
+{
+    public class ContainerResult
+    {
+        public string Name { get; set; }
+        public ContainerProperties Properties { get; set; }
+    }
+}

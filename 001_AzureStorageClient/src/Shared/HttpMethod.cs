@@ -1,0 +1,10 @@
+namespace AzureStorageClient.Shared
+{
+    public enum HttpMethod
+    {
+        Get,
+        Put,
+        Post,
+        Delete
+    }
+}
