@@ -130,6 +130,7 @@ namespace NortaTec.Adventures.AdventureEvents
             var player = to as Character;
             if (player != null)
             {
+                adventureEvent.ProcessingingState = AdventureEventState.ResolvingConflicts;
                 CharacterSignals.ItemsDoNotFit.Dispatch(player, itemsResult,
                     (result) =>
                     {

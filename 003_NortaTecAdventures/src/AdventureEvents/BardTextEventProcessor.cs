@@ -29,6 +29,7 @@ namespace NortaTec.Adventures.AdventureEvents
             adventureEvent.Reset();
             return new BardTextEventResult()
             {
+                NextEventId = adventureEvent.NextEventId,
                 BardText = text
             };
         }

@@ -6,8 +6,11 @@ using NortaTec.Adventures.Data.AdventureSignals;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
+using NortaTec.Adventures.Systems.BardsRetelling;
+using NortaTec.Adventures.Systems.BardsRetelling.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
 using NortaTec.Adventures.Systems.Combat.Interfaces;
+using NortaTec.Adventures.Systems.Dice;
 using NortaTec.Adventures.Systems.ItemGeneration;
 using NortaTec.Adventures.Systems.Templatization.Interfaces;
 using NortaTec.Adventures.Systems.User.Interfaces;
@@ -68,12 +71,16 @@ namespace NortaTec.Adventures.Systems
             Provider.Register<ICombatSystem>(new CombatSystem());
             Provider.Register<IItemGenerator>(new ItemGenerator());
             Provider.Register<IAdventureLogSystem>(new AdventureLogSystem());
+            Provider.Register<IBardRetellingSystem>(new BardsSystem());
+            Provider.Register(new DiceRoller());
         }
 
         private void InitializeSubSystems()
         {
             Provider.Get<IAdventureRunnerSystem>().Initialize();
             Provider.Get<IAdventureLogSystem>().Initialize();
+            Provider.Get<IBardRetellingSystem>().Initialize(Provider.Get<IDataPersistanceSystem>());
+            Provider.Get<DiceRoller>().Initialize();
         }
 
         private void RegisterSignals()

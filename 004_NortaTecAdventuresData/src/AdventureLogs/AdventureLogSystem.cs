@@ -68,6 +68,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
             m_objectToStringMapping.RegisterType<AdventureEvents.UnAcquireItemsResult>("unaquireItem");
             m_objectToStringMapping.RegisterType<CharacterAquiredItemsLogEntry>("aquireItems");
             m_objectToStringMapping.RegisterType<AdventureEvents.CombatEventResult>("combat");
+            m_objectToStringMapping.RegisterType<AdventureEvents.WanderingMonsterEventResult>("wanderingMonster");
             m_objectToStringMapping.RegisterType<AdventureEvents.ChoiceEventResult>("choice");
             m_objectToStringMapping.RegisterType<AdventureEvents.DiceRollResult>("diceRoll");
             m_objectToStringMapping.RegisterType<AdventureEvents.DisplayGroupEventResult>("displayGroup");

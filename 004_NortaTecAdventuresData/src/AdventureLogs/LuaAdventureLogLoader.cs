@@ -76,6 +76,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
 	        this.RegisterLogEntry<UnAcquireItemsResult> (script, "unaquireItem");
 	        this.RegisterLogEntry<CharacterAquiredItemsLogEntry>(script, "aquireItems");
 	        this.RegisterLogEntry<CombatEventResult> (script, "combat");
+	        this.RegisterLogEntry<WanderingMonsterEventResult> (script, "wanderingMonster");
 	        this.RegisterLogEntry<ChoiceEventResult> (script, "choice");
 	        this.RegisterLogEntry<DiceRollResult> (script, "diceRoll");
 	        this.RegisterLogEntry<DisplayGroupEventResult> (script, "displayGroup");

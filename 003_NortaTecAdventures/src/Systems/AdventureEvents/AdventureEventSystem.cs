@@ -50,6 +50,7 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
 			RegisterHandler(new DivideGoldEventProcessor());
             RegisterHandler(new QueryCoinValueEventProcessor());
             RegisterHandler(new QueryAchievementEventProcessor());
+            RegisterHandler(new WanderingMonsterEventProcessor());
 		}
 
 	    public void RegisterHandler<T>(IAdventureEventProcessor<T> processor) where T : class

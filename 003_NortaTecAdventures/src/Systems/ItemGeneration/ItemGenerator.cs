@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.AdventureModels.Interfaces;
-using NortaTec.Adventures.Data.AdventureSignals.SoundSignals;
+using static NortaTec.Adventures.Data.AdventureSignals.SoundSignals;
 using NortaTec.Adventures.Systems.AdventureEvents;
 using NortaTec.Adventures.Systems.AdventureRunner;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;

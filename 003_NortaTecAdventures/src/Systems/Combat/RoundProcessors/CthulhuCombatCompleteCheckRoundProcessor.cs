@@ -22,7 +22,7 @@ namespace NortaTec.Adventures.Systems.Combat.RoundProcessors
                 context.PlayersSurvived = !playersDead;
                 complete = true;
             }
-            context.CurrentState = complete ? CombatState.Complete : CombatState.InProgress;
+            context.CurrentState = complete ? CombatState.Completed : CombatState.InProgress;
         }
 
         /// <summary>

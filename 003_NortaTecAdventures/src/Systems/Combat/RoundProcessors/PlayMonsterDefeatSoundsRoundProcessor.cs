@@ -1,5 +1,5 @@
 using NortaTec.Adventures.Data.AdventureModels;
-using NortaTec.Adventures.Data.AdventureSignals.SoundSignals;
+using static NortaTec.Adventures.Data.AdventureSignals.SoundSignals;
 
 namespace NortaTec.Adventures.Systems.Combat.RoundProcessors
 {
