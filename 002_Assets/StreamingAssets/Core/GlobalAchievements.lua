@@ -1,0 +1,3 @@
+-- Achievements shared by every adventure (flat list: LuaGlobalAchievementsLoader.Load, no globalAchievement).
+attributeAchievement{ GroupId="global", GroupName="Investigator", Key="FIRST_KILL", Name="First Blood", Description="Defeat a creature.", Image="ip:Icon.png", UnlockedDescription="You have slain your first horror.", Target="User", Attribute="KillCount", Amount=1 }
+itemAchievement{ GroupId="global", GroupName="Investigator", Key="ARMED", Name="Armed", Description="Carry a weapon.", Image="ip:Icon.png", UnlockedDescription="You never go out unarmed.", Criteria={ attributeCriteria{ Attribute="WEPN", Value=1, Compare="GreaterOrEqualTo" } } }
