@@ -310,20 +310,6 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
                     Character.Items = lastCharacter.Items.Select(t => t.BuildAdventureObject()).ToList();
                 }
 
-                AdventureAttribute gold;
-                if (lastCharacter.Attributes.TryGetValue("GOLD", out gold))
-                {
-                    // Gold is adjusted by the net loot value of items acquired during replay. For
-                    // example, 50 acquired and 20 not acquired adds 30.
-                    gold.Value += acquiredItems.AcquiredLootValue;
-                    gold.Value -= acquiredItems.NotAcquiredLootValue;
-                }
-                else
-                {
-                    lastCharacter.Attributes.Add("GOLD", new AdventureAttribute { Key = "GOLD", Value = (acquiredItems.AcquiredLootValue - acquiredItems.NotAcquiredLootValue) });
-                }
-                gold = null;
-
                 Character.Initialize();
                 CharacterSignals.ReInitialized.Dispatch(Character);
             }

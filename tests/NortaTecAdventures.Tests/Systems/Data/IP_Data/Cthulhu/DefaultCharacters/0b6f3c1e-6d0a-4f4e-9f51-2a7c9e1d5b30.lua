@@ -1,0 +1,20 @@
+character{
+	Guid="0b6f3c1e-6d0a-4f4e-9f51-2a7c9e1d5b30",
+	Name="Ada Marsh",
+	Description="A librarian from Arkham",
+	Gender={ Name="Female", ImagePath="" },
+	Race={ Name="Human", PluralName="Humans" },
+	Type={ Name="Scholar", PluralName="Scholars", Tags={ HITSTRINGS="You strike {{enemyName}}" } },
+	CreationDate="2020-01-01T00:00:00.0000000Z",
+	LastModifiedDate="2020-01-01T00:00:00.0000000Z",
+	InProgressAdventureStoreId="",
+	Attributes={
+		ATHL={Value=40}, INT={Value=60}, CON={Value=50},
+		HEALTH={Value=10}, SANITY={Value=50},
+		DAMAGEVALUEMIN={Value=3}, DAMAGEVALUEMAX={Value=5},
+		AP={Value=0}, LVL={Value=1}, GOLD={Value=0}, INVBASESIZE={Value=30},
+	},
+	Items={},
+	Tags={},
+	Vault={ Items={} },
+}
