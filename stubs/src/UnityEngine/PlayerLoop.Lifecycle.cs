@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static partial class PlayerLoop
     {
-        private static readonly ConcurrentDictionary<Tuple<Type, string>, MethodInfo> s_messages = new ConcurrentDictionary<Tuple<Type, string>, MethodInfo>();
+        private static readonly ConcurrentDictionary<(Type, string, int), MethodInfo> s_messages = new ConcurrentDictionary<(Type, string, int), MethodInfo>();
 
         /// <summary>
         /// Brings a script in line with its object's state: Awake the first time the object is
@@ -91,7 +91,7 @@ namespace UnityEngine
         /// <summary>The most derived instance method of that name and parameter count, of any visibility.</summary>
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
-            return s_messages.GetOrAdd(Tuple.Create(type, name + "/" + parameterCount), key =>
+            return s_messages.GetOrAdd((type, name, parameterCount), key =>
             {
                 for (Type current = type; current != null && current != typeof(Object); current = current.BaseType)
                 {

@@ -116,7 +116,7 @@ public static class iTween
             }
             catch (Exception ex)
             {
-                Debug.Log(ex.ToString());
+                Debug.LogException(ex);
             }
         }
     }
