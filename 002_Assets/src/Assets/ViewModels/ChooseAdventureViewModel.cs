@@ -99,9 +99,44 @@ namespace Assets.ViewModels
             });
         }
 
+        /// <summary>
+        /// Appends the shared adventures of the storage account that are not listed yet. Without a
+        /// shared adventures manager, or when the listing fails, the list stays as it is.
+        /// </summary>
         private void LoadSharedAdventures()
         {
+            m_sharedAdventuresManager = Provider.Get<SharedAdventuresManager>();
+            if (m_sharedAdventuresManager == null)
+            {
+                return;
+            }
 
+            // The answer arrives on a worker thread; the list is bound to the view, so it is
+            // changed on the main thread.
+            m_sharedAdventuresManager.ListPlayerAdventures(response =>
+            {
+                if (response.Status != AzureStorageClient.Shared.CallBackResult.Success || response.Result == null)
+                {
+                    Debug.Log("Shared adventures not listed: " + response.Status + " " + response.Exception);
+                    return;
+                }
+
+                Provider.Get<NortaTec.Core.Threading.Interfaces.ITaskManager>().StartOnMain(() =>
+                {
+                    foreach (var index in response.Result)
+                    {
+                        if (!AdventureCatalogs.Any(t => t.Data.IsShared && t.Data.StoreItemId == index.Id))
+                        {
+                            AdventureCatalogs.Add(new SmartAdventureTemplate(
+                                BuildSharedCatalogItemModel(index),
+                                OnAdventureCatalogClicked,
+                                OnAdventureCatalogPlayClicked,
+                                ZoomIn,
+                                ZoomOut));
+                        }
+                    }
+                });
+            });
         }
 
         private void HeartbeatOnlineUpdatedHandler(bool isOnline)
