@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using NortaTec.Core.Services;
 using NortaTec.Core.Threading;
 using NortaTec.Core.Threading.Interfaces;
@@ -8,6 +7,7 @@ using UnityEngine;
 /// <summary>
 /// The scene's task manager: Core's TaskManager, pumped once per frame in Update, so main-thread
 /// work queued from any thread runs in the next frame. Registers itself as ITaskManager in Awake.
+/// StartCoroutine (MonoBehaviour's) may be called from any thread.
 /// </summary>
 public class UnityTaskManager : MonoBehaviour, ITaskManager
 {
@@ -22,17 +22,6 @@ public class UnityTaskManager : MonoBehaviour, ITaskManager
 	private void Update()
 	{
 		m_taskManager.Pump();
-	}
-
-	/// <summary>
-	/// May be called from any thread: off the main thread the coroutine starts in the next frame
-	/// and null is returned.
-	/// </summary>
-	public new Coroutine StartCoroutine(IEnumerator routine)
-	{
-		Coroutine coroutine = null;
-		m_taskManager.StartOnMain(() => coroutine = base.StartCoroutine(routine));
-		return coroutine;
 	}
 
 	public int NextTaskId
