@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Threading.Tasks;
@@ -17,6 +18,7 @@ namespace UnityEngine
             public long StatusCode;
             public byte[] Body;
             public string Error;
+            public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         }
 
         private static readonly HttpClient s_client = new HttpClient(new SocketsHttpHandler { UseProxy = false });
@@ -73,11 +75,16 @@ namespace UnityEngine
                     }
                     using (HttpResponseMessage response = await s_client.SendAsync(request).ConfigureAwait(false))
                     {
-                        return new Result
+                        var result = new Result
                         {
                             StatusCode = (long)response.StatusCode,
                             Body = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false)
                         };
+                        foreach (KeyValuePair<string, IEnumerable<string>> header in response.Headers.Concat(response.Content.Headers))
+                        {
+                            result.Headers[header.Key] = string.Join(", ", header.Value);
+                        }
+                        return result;
                     }
                 }
             }

@@ -12,6 +12,7 @@ namespace UnityEngine.Networking
     public class UnityWebRequest : IDisposable
     {
         private readonly List<KeyValuePair<string, string>> m_headers = new List<KeyValuePair<string, string>>();
+        private Dictionary<string, string> m_responseHeaders;
 
         public UnityWebRequest(string url)
         {
@@ -53,6 +54,13 @@ namespace UnityEngine.Networking
             return null;
         }
 
+        /// <summary>Null when the response has no such header (or has not arrived).</summary>
+        public string GetResponseHeader(string name)
+        {
+            string value;
+            return m_responseHeaders != null && m_responseHeaders.TryGetValue(name, out value) ? value : null;
+        }
+
         public AsyncOperation Send()
         {
             var operation = new AsyncOperation();
@@ -67,6 +75,7 @@ namespace UnityEngine.Networking
                 responseCode = result.StatusCode;
                 isNetworkError = result.Error != null;
                 error = result.Error;
+                m_responseHeaders = result.Headers;
                 if (downloadHandler != null)
                 {
                     downloadHandler.m_data = result.Body;
