@@ -168,7 +168,7 @@ namespace Assets.ViewModels.AdventureRunner
         {
             // The top-level view is switched before the inventory is pushed, so the stack holds
             // the screen that was showing before.
-            NavigationSignals.SetTopLevelView.Dispatch(2);
+            NavigationSignals.SetTopLevelView.Dispatch(3);
 
             if (CurrentRoomViewModel != null)
                 m_viewModelStack.Push(CurrentRoomViewModel);
