@@ -168,7 +168,7 @@ namespace NortaTecAdventures.Tests.Systems
         }
 
         [Fact]
-        public void J19_PausedAdventureContinuesFromItsLog()
+        public void J19_J24_PausedAdventureContinuesFromItsSavedLogAndIsDeleted()
         {
             var context = Start();
             m_player.Choose("Search the hall");
@@ -239,21 +239,5 @@ namespace NortaTecAdventures.Tests.Systems
             Assert.Contains("They searched the hall and heard a drowned bell.", text);
             Assert.Contains("At dawn they walked away.", text);
         }
-
-        [Fact]
-        public void J24_TheRunsLogIsSavedAndReadBack()
-        {
-            var context = Start();
-            m_player.Choose("Go down to the cellar");
-            m_player.Choose("Fight the ghoul");
-            m_player.Fight(enemyRoll: 0, playerRoll: 100);
-
-            var saved = Logs.GetAdventureLog(m_adventure.Id, m_character.Guid.ToString(), true);
-
-            Assert.Equal(m_adventure.Id, saved.Header.AdventureId);
-            Assert.IsType<CharacterLogEntry>(saved.Entries.First());
-            Assert.Equal(context.Log.Entries.Select(e => e.GetType()), saved.Entries.Skip(1).Select(e => e.GetType()));
-            Assert.Equal("cellar", saved.Entries.OfType<EnterRoomLogEntry>().Last().Room.RoomId);
-        }
-}
+    }
 }
