@@ -43,9 +43,11 @@ public class PlayfabLoginManager : ILoginManager
 
 	public void Logout(Action<ActionAttemptResult> callback)
 	{
-		// Leaving the registered account returns to this device's own player.
+		// The device then signs in as a new player of its own; the account stays reachable by
+		// e-mail login.
 		PlayFabClientAPI.ForgetAllCredentials();
 		PlayFabSessionData.Clear();
+		PlayerPrefs.SetString(CustomIdKey, string.Empty);
 		LoginWithDeviceId(r =>
 		{
 			CompleteLogin(false);

@@ -92,12 +92,12 @@ namespace NortaTecAdventures.Tests.Assets
         }
 
         [Fact]
-        public void EmailLogin_NeedsTheAddedCredentials_AndLogoutReturnsToTheDevicePlayer()
+        public void EmailLogin_NeedsTheAddedCredentials_AndLogoutLeavesTheAccount()
         {
             var email = Guid.NewGuid().ToString("N") + "@example.com";
             var results = new List<ActionAttemptResult>();
             m_login.BeginAutoLoginProcess();
-            var devicePlayer = PlayFabSessionData.PlayFabId;
+            var accountPlayer = PlayFabSessionData.PlayFabId;
 
             m_login.LoginWithEmail(results.Add, email, "secret1");
             Assert.False(results.Last().Success);
@@ -111,13 +111,14 @@ namespace NortaTecAdventures.Tests.Assets
             m_login.Logout(results.Add);
             Assert.True(results.Last().Success);
             Assert.False(m_login.IsRegisteredUser);
+            Assert.NotEqual(accountPlayer, PlayFabSessionData.PlayFabId);
 
             m_login.LoginWithEmail(results.Add, email, "wrong");
             Assert.False(results.Last().Success);
             m_login.LoginWithEmail(results.Add, email, "secret1");
             Assert.True(results.Last().Success);
             Assert.True(m_login.IsRegisteredUser);
-            Assert.Equal(devicePlayer, PlayFabSessionData.PlayFabId);
+            Assert.Equal(accountPlayer, PlayFabSessionData.PlayFabId);
             // Only the first login was the automatic one.
             Assert.Equal(new[] { true, false, false }, m_logins);
         }
