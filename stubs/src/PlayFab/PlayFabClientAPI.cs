@@ -6,7 +6,6 @@
 // (unpaid). Nothing here can be set to answer otherwise.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -27,7 +26,7 @@ namespace PlayFab
         {
             if (string.IsNullOrEmpty(request.CustomId))
             {
-                Fail(errorCallback, 400, "InvalidParams", "CustomId is required.");
+                Fail(errorCallback, "InvalidParams", "CustomId is required.");
                 return;
             }
             // The same custom id always signs in the same local player.
@@ -44,7 +43,7 @@ namespace PlayFab
             }
             if (id == null)
             {
-                Fail(errorCallback, 400, "InvalidEmailOrPassword", "Invalid email address or password.");
+                Fail(errorCallback, "InvalidEmailOrPassword", "Invalid email address or password.");
                 return;
             }
             resultCallback?.Invoke(SignIn(id));
@@ -58,7 +57,7 @@ namespace PlayFab
             }
             if (string.IsNullOrEmpty(request.Username) || string.IsNullOrEmpty(request.Email) || string.IsNullOrEmpty(request.Password))
             {
-                Fail(errorCallback, 400, "InvalidParams", "Username, Email and Password are required.");
+                Fail(errorCallback, "InvalidParams", "Username, Email and Password are required.");
                 return;
             }
             lock (s_lock)
@@ -68,23 +67,7 @@ namespace PlayFab
                 s_email = request.Email;
                 s_password = request.Password;
             }
-            resultCallback?.Invoke(new AddUsernamePasswordResult { Username = request.Username });
-        }
-
-        public static void SendAccountRecoveryEmail(SendAccountRecoveryEmailRequest request, Action<SendAccountRecoveryEmailResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
-        {
-            bool known;
-            lock (s_lock)
-            {
-                known = s_email != null && string.Equals(request.Email, s_email, StringComparison.OrdinalIgnoreCase);
-            }
-            if (!known)
-            {
-                Fail(errorCallback, 400, "AccountNotFound", "No account has this email address.");
-                return;
-            }
-            // No mail leaves this machine.
-            resultCallback?.Invoke(new SendAccountRecoveryEmailResult());
+            resultCallback?.Invoke(new AddUsernamePasswordResult());
         }
 
         public static void ForgetAllCredentials()
@@ -122,12 +105,7 @@ namespace PlayFab
             {
                 return;
             }
-            var data = ReadResource<Dictionary<string, string>>("TitleData.json");
-            if (request.Keys != null)
-            {
-                data = data.Where(t => request.Keys.Contains(t.Key)).ToDictionary(t => t.Key, t => t.Value);
-            }
-            resultCallback?.Invoke(new GetTitleDataResult { Data = data });
+            resultCallback?.Invoke(new GetTitleDataResult { Data = ReadResource<Dictionary<string, string>>("TitleData.json") });
         }
 
         public static void GetCatalogItems(GetCatalogItemsRequest request, Action<GetCatalogItemsResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
@@ -159,7 +137,7 @@ namespace PlayFab
         {
             if (IsLoggedIn(errorCallback))
             {
-                Fail(errorCallback, 400, "InsufficientFunds", "Unpaid: no purchase can be made here.");
+                Fail(errorCallback, "InsufficientFunds", "Unpaid: no purchase can be made here.");
             }
         }
 
@@ -167,7 +145,7 @@ namespace PlayFab
         {
             if (IsLoggedIn(errorCallback))
             {
-                Fail(errorCallback, 400, "InsufficientFunds", "Unpaid: the balance of " + request.VirtualCurrency + " is 0.");
+                Fail(errorCallback, "InsufficientFunds", "Unpaid: the balance of " + request.VirtualCurrency + " is 0.");
             }
         }
 
@@ -189,13 +167,13 @@ namespace PlayFab
                     return true;
                 }
             }
-            Fail(errorCallback, 401, "NotAuthenticated", "Must be logged in to call this method.");
+            Fail(errorCallback, "NotAuthenticated", "Must be logged in to call this method.");
             return false;
         }
 
-        private static void Fail(Action<PlayFabError> errorCallback, int httpCode, string error, string message)
+        private static void Fail(Action<PlayFabError> errorCallback, string error, string message)
         {
-            errorCallback?.Invoke(new PlayFabError { HttpCode = httpCode, Error = error, ErrorMessage = message });
+            errorCallback?.Invoke(new PlayFabError { Error = error, ErrorMessage = message });
         }
 
         private static T ReadResource<T>(string fileName)

@@ -4,7 +4,6 @@ namespace PlayFab
 {
     public class PlayFabError
     {
-        public int HttpCode;
         public string Error;
         public string ErrorMessage;
 

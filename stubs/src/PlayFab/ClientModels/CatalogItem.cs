@@ -7,7 +7,6 @@ namespace PlayFab.ClientModels
     {
         public string ItemId;
         public string ItemClass;
-        public string CatalogVersion;
         public string DisplayName;
         public string Description;
         public string CustomData;

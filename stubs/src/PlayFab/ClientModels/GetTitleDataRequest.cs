@@ -1,10 +1,7 @@
-// Stand-in for PlayFab.ClientModels.GetTitleDataRequest of the PlayFab client SDK (sign-in and billing service): title-wide key/value settings; null Keys means all.
-using System.Collections.Generic;
-
+// Stand-in for PlayFab.ClientModels.GetTitleDataRequest of the PlayFab client SDK (sign-in and billing service): title-wide key/value settings.
 namespace PlayFab.ClientModels
 {
     public class GetTitleDataRequest
     {
-        public List<string> Keys;
     }
 }

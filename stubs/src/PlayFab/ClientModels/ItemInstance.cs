@@ -4,7 +4,5 @@ namespace PlayFab.ClientModels
     public class ItemInstance
     {
         public string ItemId;
-        public string ItemInstanceId;
-        public string CatalogVersion;
     }
 }

@@ -5,6 +5,5 @@ namespace PlayFab.ClientModels
     {
         public string PlayFabId;
         public string SessionTicket;
-        public bool NewlyCreated;
     }
 }

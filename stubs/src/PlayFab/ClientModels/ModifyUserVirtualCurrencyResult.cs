@@ -3,9 +3,7 @@ namespace PlayFab.ClientModels
 {
     public class ModifyUserVirtualCurrencyResult
     {
-        public string PlayFabId;
         public string VirtualCurrency;
-        public int BalanceChange;
         public int Balance;
     }
 }

@@ -6,6 +6,5 @@ namespace PlayFab.ClientModels
         public string ItemId;
         public string VirtualCurrency;
         public int Price;
-        public string CatalogVersion;
     }
 }

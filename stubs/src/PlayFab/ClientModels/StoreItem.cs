@@ -1,12 +1,7 @@
-// Stand-in for PlayFab.ClientModels.StoreItem of the PlayFab client SDK (sign-in and billing service): an item of a store, with its store prices.
-using System.Collections.Generic;
-
+// Stand-in for PlayFab.ClientModels.StoreItem of the PlayFab client SDK (sign-in and billing service): an item of a store (a type the game names only).
 namespace PlayFab.ClientModels
 {
     public class StoreItem
     {
-        public string ItemId;
-        public Dictionary<string, uint> VirtualCurrencyPrices;
-        public string CustomData;
     }
 }
