@@ -92,18 +92,26 @@ namespace NortaTecAdventures.Tests.Systems
             var combat = Combat;
             Assert.NotNull(combat);
             var system = Provider.Get<ICombatSystem>();
+            FightRounds(system, combat, Roll(enemyRoll), Roll(playerRoll));
+            Combat = null;
+            system.ProcessCombat(combat);
+        }
+
+        /// <summary>
+        /// Plays rounds with the given rolls until the combat system reports the combat over.
+        /// </summary>
+        public static void FightRounds(ICombatSystem system, CombatContext combat, RollResults enemyRoll, RollResults playerRoll)
+        {
             while (combat.CurrentState != CombatState.Completed)
             {
                 system.ProcessCombat(combat);
-                combat.CurrentRound.EnemyRollResults = Roll(enemyRoll);
+                combat.CurrentRound.EnemyRollResults = enemyRoll;
                 system.ProcessCombat(combat);
-                combat.CurrentRound.PlayerRollResults = Roll(playerRoll);
+                combat.CurrentRound.PlayerRollResults = playerRoll;
                 system.ProcessCombat(combat);
                 system.ProcessCombat(combat);
                 Assert.True(combat.Rounds.Count < 50);
             }
-            Combat = null;
-            system.ProcessCombat(combat);
         }
 
         /// <summary>
@@ -144,9 +152,9 @@ namespace NortaTecAdventures.Tests.Systems
             return Context.CurrentEvent;
         }
 
-        private static RollResults Roll(int total)
+        public static RollResults Roll(int total, params int[] dice)
         {
-            return new RollResults { TotalCount = total, DieResults = new List<int> { total } };
+            return new RollResults { TotalCount = total, DieResults = dice.Length > 0 ? dice.ToList() : new List<int> { total } };
         }
 
         private void Started(IAdventureContext context)

@@ -84,6 +84,17 @@ itemGenerator{
 	} } },
 }
 
+itemGenerator{
+	Name="Purse", NothingText="Nothing", SingleItemListHeader="You find", MultipleItemListHeader="You find",
+	ContinueText="Take it", DefaultEventGroup="Main",
+	EventGroups={ Main={ Events={
+		diceRoll{ Id=1, InputRequired=false, Target="generator", Attribute="CoinCount",
+			RollConfiguration={ NumberOfDie=2, DieType="D6", RollType="Standard" }, Criteria={}, NextEventId=2 },
+		setTag{ Id=2, Target="generator", Key="TreasureType", Value="Gold", NextEventId=3 },
+		completeEventGroup{ Id=3 },
+	} } },
+}
+
 room{
 	Id="vault", Name="Vault", Description="An iron-bound chest",
 	EventGroups={
