@@ -20,7 +20,7 @@ namespace UnityEngine
             {
                 return original.ShallowCopy();
             }
-            var map = new Dictionary<Object, Object>();
+            var map = new Dictionary<Object, Object>(ReferenceEqualityComparer.Instance);
             var pairs = new List<KeyValuePair<Component, Component>>();
             GameObject source = gameObject ?? component.gameObject;
             GameObject copy = CopyTree(source, map, pairs);

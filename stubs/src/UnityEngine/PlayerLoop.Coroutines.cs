@@ -43,7 +43,7 @@ namespace UnityEngine
         private static void BeginCoroutine(Coroutine coroutine)
         {
             MonoBehaviour owner = coroutine.m_owner;
-            if (Object.IsNull(owner) || !owner.gameObject.activeInHierarchy)
+            if (Object.IsNull(owner) || owner.gameObject == null || !owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the game object '" + (Object.IsNull(owner) ? "null" : owner.name) + "' is inactive!");
                 coroutine.m_done = true;
