@@ -19,7 +19,7 @@ namespace Assets.ViewModels.AdventureRunner
     {
         public AdventureScoreViewModel(Dictionary<string, float> characterScoreElements, IAdventureContext adventureContext)
         {
-            AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Adventure_Complete");
+            NortaTec.Adventures.Data.AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Adventure_Complete");
 
             CharacterName = adventureContext.Character.Name;
             CharacterImagePath = adventureContext.Character.ImagePath;
@@ -79,9 +79,11 @@ namespace Assets.ViewModels.AdventureRunner
             // shown. Records from other characters on the same profile are excluded.
             Achievements = adventureContext.UserProfile.Achievements.Where(ar => ar.AchievedByGuid == adventureContext.Character.Guid &&  adventureAchievementIds.Contains(ar.Key)).ToList();
             CloseScoreScreen = new SimpleBind.EventBinding.Command("LOBBY", CloseScoreScreenCommand);
+            RetellCommand = new SimpleBind.EventBinding.Command("RETELL", () => NortaTec.Adventures.Signals.NavigationSignals.SetTopLevelViewModel.Dispatch(new BardsRetelling.BardsRetellingViewModel(adventureContext.Adventure, adventureContext.Character)));
         }
 
         public SimpleBind.EventBinding.Command CloseScoreScreen;
+        public SimpleBind.EventBinding.Command RetellCommand;
         public string CharacterName { get; private set; }
         public string AdventureCompleteText { get; private set; }
         public string CharacterImagePath { get; private set; }
@@ -99,7 +101,7 @@ namespace Assets.ViewModels.AdventureRunner
 
         void CloseScoreScreenCommand()
         {
-            AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Main_Menu");
+            NortaTec.Adventures.Data.AdventureSignals.SoundSignals.PlaySoundEffect.Dispatch("Main_Menu");
             NortaTec.Adventures.Signals.NavigationSignals.SetTopLevelView.Dispatch(TopLevelView.Lobby);
         }
     }

@@ -168,7 +168,7 @@ namespace Assets.ViewModels.AdventureRunner
         {
             // The top-level view is switched before the inventory is pushed, so the stack holds
             // the screen that was showing before.
-            NavigationSignals.SetTopLevelView.Dispatch(2);
+            NavigationSignals.SetTopLevelView.Dispatch(3);
 
             if (CurrentRoomViewModel != null)
                 m_viewModelStack.Push(CurrentRoomViewModel);
@@ -292,7 +292,7 @@ namespace Assets.ViewModels.AdventureRunner
             achievementSystem
                 .GetAllAchievementByAdventure(adventure.Id.Split('_')[0])
                 .Select(a => a.Image)
-                .Select(i => imageConverter.ConvertToTarget(i, typeof(RawImage)))
+                .Select(i => imageConverter.ConvertToTarget(i, typeof(RawImage), null))
                 .ToList();
         }
 
@@ -328,7 +328,7 @@ namespace Assets.ViewModels.AdventureRunner
                 message += "Take a moment to review the clues already discovered in this investigation - ";
                 message += $"they hold the keys to unlocking all the mysteries in {adventure.Name}.";
 
-                var vm = new ClueRecapDialogViewModel(title, message, character, myAdventureAchievments);
+                var vm = new ClueRecapDialogViewModel(title, message, character, myAdventureAchievments, null);
                 Assets.Signals.ViewSignals.ShowDialog.Dispatch(vm);
             }
         }
