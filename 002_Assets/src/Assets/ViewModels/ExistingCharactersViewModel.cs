@@ -32,7 +32,7 @@ namespace Assets.ViewModels
     /// other form carries a catalog and a parent container through to each entry so it can start
     /// that adventure.
     /// </summary>
-    public class ExistingCharactersViewModel : INavigatable
+    public class ExistingCharactersViewModel : AbstactNavigationContainer
     {
         private readonly ICharacterManager m_characterManager;
         private Character m_selectedCharacter;
@@ -59,13 +59,14 @@ namespace Assets.ViewModels
         public ExistingCharactersViewModel()
         {
             m_characterManager = Provider.Get<ICharacterManager>();
+            m_parent = this;
 
             this.Header = new CommonHeaderViewModel
             {
                 Title = "Choose your Character",
                 BackCommand = new Command("Back to Main Menu", () =>
                 {
-                    NavigationSignals.SetTopLevelView.Dispatch((int) TopLevelViews.ExistingCharacters); }
+                    NavigationSignals.SetTopLevelView.Dispatch((int) TopLevelViews.MainMenu); }
                 )
             };
 
@@ -101,7 +102,7 @@ namespace Assets.ViewModels
             NortaTec.Adventures.Data.AdventureSignals.CharacterSignals.CharacterDeleted.AddListener(CharacterDeletedHandler);
         }
 
-        public void NavigatedTo()
+        public override void NavigatedTo()
         {
             // The first visit builds the list. Later visits reuse the entries and refresh only
             // their stats, because additions and deletions arrive through the signal handlers.
@@ -191,7 +192,7 @@ namespace Assets.ViewModels
             }
         }
 
-        public void NavigatedAway()
+        public override void NavigatedAway()
         {
         }
     }
@@ -322,8 +323,8 @@ namespace Assets.ViewModels
             App = Data.GetAttributeValueOrZero("APP").ToString();
             Sanity = Data.GetAttributeValueOrZero("SANITY").ToString();
             Health = Data.GetAttributeValueOrZero("HEALTH").ToString();
-            DamageValueMin = Data.GetAttributeValueOrZero("DAMGEVALUEMIN").ToString();
-            DamageValueMax = Data.GetAttributeValueOrZero("DAMGEVALUEMAX").ToString();
+            DamageValueMin = Data.GetAttributeValueOrZero("DAMAGEVALUEMIN").ToString();
+            DamageValueMax = Data.GetAttributeValueOrZero("DAMAGEVALUEMAX").ToString();
         }
 
         public void StartNewAdventure()
@@ -331,10 +332,16 @@ namespace Assets.ViewModels
             // The profile's current character is set before the start signal is dispatched, so
             // handlers of that signal already see this character.
             SetCurrentCharacterSelection();
-            // AdventureCatalog must be non-null here. Preview catalogs start from the catalog's
+            // Without a catalog (the top-level list) the lobby is shown with this character
+            // selected. Preview catalogs start from the catalog's
             // own adventure with the manager's instance of this character, matched by Guid. Other
             // catalogs start by IpId and StoreItemId.
-            if (AdventureCatalog.IsPreview)
+            if (AdventureCatalog == null)
+            {
+                NortaTec.Adventures.Data.AdventureSignals.UserSignals.SelectedCharacterChanged.Dispatch(Data.Guid);
+                NavigationSignals.SetTopLevelView.Dispatch((int) TopLevelViews.MainMenu);
+            }
+            else if (AdventureCatalog.IsPreview)
             {
                 var character = Provider.Get<ICharacterManager>().Characters.FirstOrDefault(t => t.Guid == Data.Guid);
                 NavigationSignals.StartNewAdventureAttempt.Dispatch(AdventureCatalog.Adventure, character);

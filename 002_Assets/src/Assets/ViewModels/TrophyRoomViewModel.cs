@@ -14,8 +14,8 @@ using System.Linq;
 namespace Assets.ViewModels
 {
     /// <summary>
-    /// Trophy room list. Each constructor fills different state: only the character constructor
-    /// builds the achievement list straight away.
+    /// Trophy room list. Each constructor fills different state: the character and adventure
+    /// constructors build the achievement list straight away.
     /// </summary>
     public class TrophyRoomViewModel : AbstactNavigationContainer
     {
@@ -23,8 +23,8 @@ namespace Assets.ViewModels
         INavigationContainer m_parent;
 
         /// <summary>
-        /// Filters by adventure. No achievement list is built here, and an empty title reads as
-        /// "All Trophies".
+        /// Filters by adventure (all adventures when the id is empty), for the current user's
+        /// selected character. An empty title reads as "All Trophies".
         /// </summary>
         public TrophyRoomViewModel(String adventureId, String adventureTitle, INavigationContainer parent)
         {
@@ -38,6 +38,8 @@ namespace Assets.ViewModels
                 )
             };
             m_adventureId = adventureId;
+            SelectedCharacter = Provider.Get<ICharacterManager>().Characters.Where(t => t.Guid == User.CurrentCharacterGuid).FirstOrDefault();
+            GetGlobalAchievements();
         }
 
         /// <summary>
@@ -92,7 +94,7 @@ namespace Assets.ViewModels
         public void GetGlobalAchievements()
         {
             AvailableGlobalAchievements = new ObservableCollection<AvailableGlobalAchievementViewModel>(
-                Provider.Get<IAchievementSystem>().GetAllAchievementByCharacter(SelectedCharacter).Select(t =>
+                Provider.Get<IAchievementSystem>().GetAllAchievementByCharacter(SelectedCharacter).Where(t => String.IsNullOrEmpty(m_adventureId) || t.adventureId == m_adventureId).Select(t =>
                 {
                     return new AvailableGlobalAchievementViewModel(t, this);
                 })
