@@ -1,14 +1,15 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using NortaTec.Adventures.Data.AdventureEnums;
 using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
 using NortaTec.Adventures.Data.AdventureLogs.LogEntries;
 using NortaTec.Adventures.Data.AdventureModels;
+using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.BardsRetelling.Interfaces;
+using NortaTec.Adventures.Systems.ItemGeneration;
 using NortaTec.Adventures.Systems.User.Interfaces;
 using NortaTec.Core.Services;
 using Xunit;
@@ -17,21 +18,21 @@ namespace NortaTecAdventures.Tests.Systems
 {
     /// <summary>
     /// The adventure jobs played through the systems as the program joins them: the runner starts
-    /// the sample adventure for the sample character and the choices go through
-    /// IAdventureContext.ProcessCurrentEvent.
+    /// a sample adventure for a sample character and the choices go through
+    /// IAdventureContext.ProcessCurrentEvent. Jack Marlow (ATHL 60) needs 40 on the wheel to sneak
+    /// past the warehouse guard (NORMAL 100 - 60).
     /// </summary>
     [Collection("Systems")]
     public class AdventureJobsTests : IDisposable
     {
         private readonly SystemsFixture m_fixture;
         private readonly TestPlayer m_player = new TestPlayer();
-        private readonly Adventure m_adventure;
         private readonly Character m_character;
+        private Adventure m_adventure;
 
         public AdventureJobsTests(SystemsFixture fixture)
         {
             m_fixture = fixture;
-            m_adventure = fixture.LoadAdventure("systems_tour");
             m_character = fixture.NewCharacter();
         }
 
@@ -49,15 +50,20 @@ namespace NortaTecAdventures.Tests.Systems
 
         private static IAdventureLogSystem Logs => Provider.Get<IAdventureLogSystem>();
 
-        private IAdventureContext Start()
+        private static UserProfile Profile => Provider.Get<IUserSystem>().CurrentUserProfile;
+
+        private IAdventureContext Start(string adventureId = "innsmouth", Character character = null)
         {
-            Runner.StartNewAdventure(m_adventure, m_character);
+            m_adventure = m_fixture.LoadAdventure(adventureId);
+            Runner.StartNewAdventure(m_adventure, character ?? m_character);
             return m_player.Context;
         }
 
-        private List<Type> LoggedResults(IAdventureContext context)
+        private void SneakIntoTheWarehouse(int roll)
         {
-            return context.Log.Entries.Select(e => e.GetType()).ToList();
+            m_player.Choose("Enter the warehouse");
+            m_player.Choose("Sneak past the guard");
+            m_player.SavingRoll(roll);
         }
 
         [Fact]
@@ -66,71 +72,166 @@ namespace NortaTecAdventures.Tests.Systems
             var context = Start();
 
             Assert.Same(Runner.CurrentAdventure, context);
-            Assert.Equal("hall", m_player.Room);
-            Assert.Equal(new[] { "Search the hall", "Go down to the cellar", "Open the vault", "Climb the broken stair", "Leave the house" }, m_player.Choices);
-            Assert.Equal("systems_tour", m_character.InProgressAdventureStoreId);
+            Assert.Equal("harbour", m_player.Room);
+            Assert.Equal(new[] { "Search the docks", "Enter the warehouse" }, m_player.Choices);
+            Assert.Equal("innsmouth", m_character.InProgressAdventureStoreId);
             Assert.IsType<EnterRoomLogEntry>(context.Log.Entries.Last());
         }
 
         [Fact]
-        public void J14_EachEventTypeGivesItsResult()
+        public void J14_EveryEventTypeGivesItsResult()
         {
-            var context = Start();
+            var innsmouth = Start();
+            m_player.Choose("Search the docks");
+            SneakIntoTheWarehouse(99);
+            m_player.TakeGeneratedItems();
+            m_player.Choose("Climb the hill to the chapel");
+            m_player.Choose("Read the inscription");
+            m_player.Choose("Hire a boat and leave town");
 
-            m_player.Choose("Search the hall");
+            var miskatonic = Start("miskatonic");
+            m_player.Choose("Take the old tome");
+            for (int i = 0; i < 100 && !miskatonic.Log.Entries.OfType<ExecuteEventGroupResult>().Any(); i++)
+            {
+                m_player.Choose("Listen to the whispers");
+            }
+            m_player.Choose("Descend to the vault");
+            m_player.Choose("Search the vault");
+            m_player.Fight(enemyRoll: 0, playerRoll: 100);
 
-            var logged = LoggedResults(context);
+            Assert.Equal(CompleteAdventureStatus.Completed, innsmouth.Status);
+            Assert.Equal(CompleteAdventureStatus.Completed, miskatonic.Status);
+            var results = innsmouth.Log.Entries.Concat(miskatonic.Log.Entries).OfType<IAdventureEventResult>().Select(r => r.GetType()).ToList();
             foreach (var resultType in new[]
             {
-                typeof(DisplayGroupEventResult), typeof(ChoiceEventResult), typeof(ModifyAttributeResult), typeof(SetTagEventResult),
-                typeof(SetTagFromLookupEventResult), typeof(QueryEventResult), typeof(AquireItemEventResult), typeof(QueryItemEventResult),
-                typeof(AchievementEventResult), typeof(QueryAchievementEventResult), typeof(QueryCoinValueEventResult), typeof(DivideGoldEventResult),
-                typeof(CashOutItemsEventResult), typeof(UnAcquireItemsResult), typeof(DiceRollResult), typeof(DeadCheckEventResult),
-                typeof(ExecuteEventGroupResult), typeof(WanderingMonsterEventResult),
+                typeof(DisplayGroupEventResult), typeof(ChoiceEventResult), typeof(GotoRoomEventResult), typeof(AquireItemEventResult),
+                typeof(SetTagEventResult), typeof(ModifyAttributeResult), typeof(SavingRollResult), typeof(DiceRollResult),
+                typeof(SetTagFromLookupEventResult), typeof(CompleteEventGroupEventResult), typeof(GenerateItemsEventResult),
+                typeof(DeadCheckEventResult), typeof(QueryEventResult), typeof(QueryCoinValueEventResult), typeof(DivideGoldEventResult),
+                typeof(CompleteAdventureResult), typeof(QueryItemEventResult), typeof(ExecuteEventGroupResult),
+                typeof(WanderingMonsterEventResult), typeof(QueryAchievementEventResult), typeof(UnAcquireItemsResult),
+                typeof(CashOutItemsEventResult), typeof(AchievementEventResult),
             })
             {
-                Assert.Contains(resultType, logged);
+                Assert.Contains(resultType, results);
             }
-            Assert.Equal("hall", m_player.Room);
-            Assert.IsType<DisplayGroupEvent>(context.CurrentEvent);
-            Assert.Equal(1, context.Character.GetAttributeValueOrZero("CLUES"));
-            Assert.Equal("Curious", context.Character.Tags["Mood"]);
-            Assert.Equal("a drowned bell", context.CurrentRoom.Tags["Omen"]);
-            Assert.Equal(49, context.Character.GetAttributeValueOrZero("SANITY"));
-            Assert.InRange(context.Character.GetAttributeValueOrZero("LASTROLL"), 2, 12);
-            Assert.NotNull(context.CurrentRoom.GetItemOrNull("Diary"));
-            Assert.Null(context.Character.GetItemOrNull("Idol"));
-            Assert.Contains(Provider.Get<IUserSystem>().CurrentUserProfile.Achievements,
-                a => a.Key == "FoundTheDiary" && a.AchievedByGuid == m_character.Guid);
-
-            m_player.Choose("Leave the house");
-            m_player.Choose("Walk away");
-
-            Assert.Equal(CompleteAdventureStatus.Completed, context.Status);
-            Assert.IsType<CompleteAdventureResult>(context.Log.Entries.Last(e => e is CompleteAdventureResult));
+            Assert.Equal("yes", miskatonic.Character.Tags["HasTome"]);
+            Assert.True(miskatonic.Adventure.Rooms["library"].Tags.ContainsKey("Whisper"));
+            // Three of his own and two from the docks, one struck in the vault.
+            Assert.Equal(4, miskatonic.Character.GetItemOrNull("Matches").GetAttributeValueOrZero("QTY"));
+            Assert.Null(miskatonic.Character.GetItemOrNull("Old Tome"));
         }
-    
+
         [Fact]
         public void J15_CombatsEndWonAndLost()
         {
             var context = Start();
-            m_player.Choose("Go down to the cellar");
-            m_player.Choose("Fight the ghoul");
+            SneakIntoTheWarehouse(0);
+            m_player.Choose("Fight the Deep One");
 
             m_player.Fight(enemyRoll: 0, playerRoll: 100);
 
-            var won = context.Log.Entries.OfType<CombatEventResult>().Single();
-            Assert.True(won.Success);
-            Assert.Equal(2, won.RoundCount);
-            Assert.Equal(25, context.Character.GetAttributeValueOrZero("AP"));
-            Assert.Null(context.CurrentRoom.GetItemOrNull("Ghoul"));
-            Assert.IsType<WanderingMonsterEvent>(context.CurrentEvent);
+            Assert.True(context.Log.Entries.OfType<CombatEventResult>().Single().Success);
+            Assert.Equal(100, context.Character.GetAttributeValueOrZero("AP"));
+            Assert.Empty(context.CurrentRoom.Items.OfType<Monster>());
+            Assert.Contains(Profile.Achievements, a => a.Key == "INNSMOUTH_DEEP_ONE" && a.AchievedByGuid == m_character.Guid);
+            Assert.IsType<GenerateItemsEvent>(context.CurrentEvent);
 
-            m_player.Choose("Something else stirs");
+            context = Start();
+            SneakIntoTheWarehouse(0);
+            m_player.Choose("Fight the Deep One");
             m_player.Fight(enemyRoll: 100, playerRoll: 0);
 
-            Assert.False(context.Log.Entries.OfType<WanderingMonsterEventResult>().Single().Success);
+            Assert.False(context.Log.Entries.OfType<CombatEventResult>().Single().Success);
             Assert.True(context.Character.DeadCheck().IsDead);
+            Assert.Equal(CompleteAdventureStatus.Party_Wiped, context.Status);
+            Assert.True(m_player.ScoreShown);
+            Assert.Null(m_player.Score);
+            Assert.Null(Runner.CurrentAdventure);
+        }
+
+        [Fact]
+        public void J16_SavingRollPassesFromTheNeededValue()
+        {
+            foreach (var (roll, passed) in new[] { (40, true), (39, false) })
+            {
+                var context = Start();
+                SneakIntoTheWarehouse(roll);
+
+                Assert.Equal(passed, context.Log.Entries.OfType<SavingRollResult>().Single().Success);
+                Assert.Equal(roll, context.Character.GetAttributeValueOrZero("AP"));
+                Assert.Equal(roll, context.CurrentRoom.GetAttributeValueOrZero("SNEAKROLL"));
+                Assert.IsType(passed ? typeof(GenerateItemsEvent) : typeof(CombatEvent), context.CurrentEvent);
+            }
+        }
+
+        [Fact]
+        public void J17_TheCrateGivesTheItemItsRollNames()
+        {
+            var context = Start();
+            SneakIntoTheWarehouse(99);
+
+            var generated = m_player.TakeGeneratedItems();
+
+            var crate = ((IAdventureEventContext)Provider.Get<IItemGenerator>()).Targets["generator"]();
+            var contents = (RollStringLookupTable)context.ItemGeneratorDefinitions["Crates"].RollLookupTables["CrateContents"];
+            var name = contents.Values[(int)crate.GetAttributeValueOrZero("CrateRoll")];
+            // A stack generated into the crate comes out one item per unit (two bandages).
+            Assert.NotEmpty(generated);
+            Assert.All(generated, item => Assert.Equal(name, item.Name));
+            Assert.NotNull(context.Character.GetItemOrNull(name));
+            Assert.Single(context.Log.Entries.OfType<GenerateItemsEventResult>());
+            Assert.Equal(new[] { "Climb the hill to the chapel" }, m_player.Choices);
+        }
+
+        [Fact]
+        public void J19_J24_PausedAdventureContinuesFromItsSavedLogAndIsDeleted()
+        {
+            var context = Start();
+            m_player.Choose("Search the docks");
+            m_player.Choose("Enter the warehouse");
+            var attributes = context.Character.Attributes.ToDictionary(a => a.Key, a => a.Value.Value);
+            var items = context.Character.Items.Select(i => i.Name + i.GetAttributeValueOrZero("QTY")).OrderBy(n => n).ToList();
+
+            AdventureSignals.AdventurePaused.Dispatch(context);
+            Assert.Null(Runner.CurrentAdventure);
+            Assert.Equal(TopLevelViewOption.Menu, m_player.TopLevelViews.Last());
+
+            Runner.ContinueLastAdventure(m_fixture.LoadAdventure("innsmouth"), m_character);
+            var resumed = Runner.CurrentAdventure;
+
+            Assert.NotSame(context, resumed);
+            Assert.Equal("warehouse", resumed.CurrentRoom.Id);
+            Assert.Equal(new[] { "Sneak past the guard" }, m_player.Choices);
+            Assert.Equal(attributes, resumed.Character.Attributes.ToDictionary(a => a.Key, a => a.Value.Value));
+            Assert.Equal(items, resumed.Character.Items.Select(i => i.Name + i.GetAttributeValueOrZero("QTY")).OrderBy(n => n).ToList());
+
+            AdventureSignals.AdventurePaused.Dispatch(resumed);
+            AdventureSignals.AbandonPausedAdventure.Dispatch("innsmouth", m_character.Guid.ToString());
+            Assert.False(Logs.AdventureLogExists("innsmouth", m_character.Guid.ToString(), true));
+        }
+
+        [Fact]
+        public void J20_AdventuresEndCompletedOrDead()
+        {
+            var context = Start();
+            SneakIntoTheWarehouse(99);
+            m_player.TakeGeneratedItems();
+            m_player.Choose("Climb the hill to the chapel");
+            m_player.Choose("Hire a boat and leave town");
+
+            Assert.Equal(CompleteAdventureStatus.Completed, context.Status);
+            Assert.Equal(99, m_player.Score["AP"]);
+            Assert.Equal(99, m_character.GetAttributeValueOrZero("AP"));
+            Assert.Equal("", m_character.InProgressAdventureStoreId);
+            Assert.True(Logs.AdventureLogExists("innsmouth", m_character.Guid.ToString(), false));
+
+            var dying = m_fixture.NewCharacter();
+            dying.SetAttribute("HEALTH", 0f);
+            context = Start("innsmouth", dying);
+            Assert.Equal("death", m_player.Room);
+            m_player.Choose("Your story ends here");
+
             Assert.Equal(CompleteAdventureStatus.Player_Died, context.Status);
             Assert.True(m_player.ScoreShown);
             Assert.Null(m_player.Score);
@@ -138,106 +239,20 @@ namespace NortaTecAdventures.Tests.Systems
         }
 
         [Fact]
-        public void J16_SavingRollsPassAndFail()
-        {
-            var context = Start();
-
-            m_player.Choose("Climb the broken stair");
-            m_player.SavingRoll(61);
-            m_player.Choose("Climb the broken stair");
-            m_player.SavingRoll(59);
-
-            var rolls = context.Log.Entries.OfType<SavingRollResult>().Select(r => r.Success).ToList();
-            Assert.Equal(new[] { true, false }, rolls);
-            Assert.Equal(2 * 61 + 2 * 59, context.Character.GetAttributeValueOrZero("AP"));
-            Assert.IsType<DisplayGroupEvent>(context.CurrentEvent);
-        }
-
-        [Fact]
-        public void J17_GeneratedItemsAreAcquired()
-        {
-            var context = Start();
-            m_player.Choose("Open the vault");
-
-            var items = m_player.TakeGeneratedItems();
-
-            Assert.Equal("Silver Locket", items.Single().Name);
-            Assert.NotNull(context.Character.GetItemOrNull("Silver Locket"));
-            Assert.Single(context.Log.Entries.OfType<GenerateItemsEventResult>());
-            Assert.Equal(new[] { "Back to the hall" }, m_player.Choices);
-        }
-
-        [Fact]
-        public void J19_J24_PausedAdventureContinuesFromItsSavedLogAndIsDeleted()
-        {
-            var context = Start();
-            m_player.Choose("Search the hall");
-            m_player.Choose("Open the vault");
-            m_player.TakeGeneratedItems();
-            var attributes = context.Character.Attributes.ToDictionary(a => a.Key, a => a.Value.Value);
-            var items = context.Character.Items.Select(i => i.Name).OrderBy(n => n).ToList();
-
-            AdventureSignals.AdventurePaused.Dispatch(context);
-            Assert.Null(Runner.CurrentAdventure);
-            Assert.Equal(TopLevelViewOption.Menu, m_player.TopLevelViews.Last());
-
-            Runner.ContinueLastAdventure(m_fixture.LoadAdventure("systems_tour"), m_character);
-            var resumed = Runner.CurrentAdventure;
-
-            Assert.NotSame(context, resumed);
-            Assert.Equal("vault", resumed.CurrentRoom.Id);
-            Assert.Equal(new[] { "Back to the hall" }, m_player.Choices);
-            Assert.Equal(attributes, resumed.Character.Attributes.ToDictionary(a => a.Key, a => a.Value.Value));
-            Assert.Equal(items, resumed.Character.Items.Select(i => i.Name).OrderBy(n => n).ToList());
-
-            AdventureSignals.AdventurePaused.Dispatch(resumed);
-            AdventureSignals.AbandonPausedAdventure.Dispatch(m_adventure.Id, m_character.Guid.ToString());
-            Assert.False(Logs.AdventureLogExists(m_adventure.Id, m_character.Guid.ToString(), true));
-        }
-
-        [Fact]
-        public void J20_AdventuresEndCompletedDiedOrWiped()
-        {
-            var context = Start();
-            m_player.Choose("Climb the broken stair");
-            m_player.SavingRoll(50);
-            m_player.Choose("Leave the house");
-            m_player.Choose("Walk away");
-
-            Assert.Equal(CompleteAdventureStatus.Completed, context.Status);
-            Assert.Equal(100, m_player.Score["AP"]);
-            Assert.Equal(100, m_character.GetAttributeValueOrZero("AP"));
-            Assert.Equal("", m_character.InProgressAdventureStoreId);
-            Assert.True(Logs.AdventureLogExists(m_adventure.Id, m_character.Guid.ToString(), false));
-
-            foreach (var end in new[] { ("Walk into the sea", CompleteAdventureStatus.Player_Died), ("Lead everyone into the sea", CompleteAdventureStatus.Party_Wiped) })
-            {
-                context = Start();
-                m_player.Choose("Leave the house");
-                m_player.Choose(end.Item1);
-
-                Assert.Equal(end.Item2, context.Status);
-                Assert.True(m_player.ScoreShown);
-                Assert.Null(m_player.Score);
-                Assert.Null(Runner.CurrentAdventure);
-            }
-        }
-
-        [Fact]
         public void J21_BardRetellsAFinishedAdventure()
         {
-            Start();
-            m_player.Choose("Search the hall");
-            m_player.Choose("Leave the house");
-            m_player.Choose("Walk away");
+            Start("miskatonic");
+            m_player.Choose("Descend to the vault");
+            m_player.Choose("Search the vault");
+            m_player.Fight(enemyRoll: 0, playerRoll: 100);
             var bards = Provider.Get<IBardRetellingSystem>();
 
             var bard = bards.GetBardsForAdventure(m_adventure).Single();
             var text = bards.Retell(bard, Logs.GetAdventureLog(m_adventure, m_character, false));
 
-            Assert.Equal("Old Tom", bard.Bard.Name);
-            Assert.Contains("They searched the hall and heard a drowned bell.", text);
-            Assert.Contains("At dawn they walked away.", text);
+            Assert.Equal("Old Whateley", bard.Bard.Name);
+            Assert.Contains("Jack Marlow searched the reading room.", text);
+            Assert.Contains("Jack Marlow left the vault empty-handed, and alive.", text);
         }
     }
 }

@@ -15,7 +15,7 @@ using Xunit;
 namespace NortaTecAdventures.Tests.Systems
 {
     /// <summary>
-    /// The rules the adventure jobs rest on: the standard combat rounds and treasure generation.
+    /// The rules the adventure jobs rest on beyond the sample IP: the standard combat rounds.
     /// </summary>
     [Collection("Systems")]
     public class AdventureRulesTests
@@ -25,11 +25,6 @@ namespace NortaTecAdventures.Tests.Systems
         public AdventureRulesTests(SystemsFixture fixture)
         {
             m_fixture = fixture;
-        }
-
-        private string IpConfigurationPath(string ipId)
-        {
-            return Path.Combine(m_fixture.StreamingPath, "IP_Data", ipId, "Metadata", "IpConfiguration.lua");
         }
 
         /// <summary>
@@ -47,7 +42,7 @@ namespace NortaTecAdventures.Tests.Systems
             Provider.Register<IDataPersistanceSystem>(dps);
             try
             {
-                dps.LoadIpConfiguration(IpConfigurationPath("Standard"));
+                dps.LoadIpConfiguration(Path.Combine(m_fixture.Root, "tests", "NortaTecAdventures.Tests", "Systems", "StandardIpConfiguration.lua"));
                 var system = new CombatSystem().InitializeProcessors();
 
                 var won = StandardCombat();
@@ -70,7 +65,7 @@ namespace NortaTecAdventures.Tests.Systems
             finally
             {
                 Provider.Register<IDataPersistanceSystem>(m_fixture.Dps);
-                m_fixture.Dps.LoadIpConfiguration(IpConfigurationPath(SystemsFixture.IpId));
+                m_fixture.Dps.LoadIpConfiguration(m_fixture.IpConfigurationPath(SystemsFixture.IpId));
             }
         }
 
@@ -89,38 +84,6 @@ namespace NortaTecAdventures.Tests.Systems
                 Monsters = new List<Monster> { monster },
                 Players = new List<Character> { player },
             };
-        }
-
-        /// <summary>
-        /// A generator whose events set the treasure type "Gold" gives one stack of gold coins of
-        /// the rolled count, and hands the adventure back to the room.
-        /// </summary>
-        [Fact]
-        public void GoldTreasureIsOneCoinStackOfTheRolledCount()
-        {
-            var runner = Provider.Get<IAdventureRunnerSystem>();
-            runner.StartNewAdventure(m_fixture.LoadAdventure("systems_tour"), m_fixture.NewCharacter());
-            var context = runner.CurrentAdventure;
-            var generator = Provider.Get<IItemGenerator>();
-            List<AdventureObject> items = null;
-            EventHandler<ItemGenerationCompleteEventArgs> complete = (s, e) => items = e.Items;
-            generator.GenerationComplete += complete;
-            try
-            {
-                generator.Initialize(context.ItemGeneratorDefinitions["Purse"], null, context);
-            }
-            finally
-            {
-                generator.GenerationComplete -= complete;
-                AdventureSignals.AdventurePaused.Dispatch(context);
-            }
-
-            var gold = items.Single();
-            Assert.Equal("Gold", gold.Name);
-            Assert.InRange(gold.GetAttributeValueOrZero("QTY"), 2, 12);
-            Assert.Equal(1, gold.GetAttributeValueOrZero("GPV"));
-            Assert.True(gold.HasAttribute("COIN"));
-            Assert.Same(context.CurrentRoom.EventGroup, context.EventGroup);
         }
     }
 }

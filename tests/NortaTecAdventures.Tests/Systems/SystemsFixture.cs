@@ -17,19 +17,22 @@ namespace NortaTecAdventures.Tests.Systems
 {
     /// <summary>
     /// Joins the systems the way the start does (ApplicationViewModel's registrations and
-    /// InitializeSystems, then the metadata step), over the test data and a fresh persistent folder.
+    /// InitializeSystems, then the metadata step), over the sample data and a fresh persistent folder.
     /// </summary>
     public sealed class SystemsFixture : IDisposable
     {
         public const string IpId = "Cthulhu";
+        public const string Jack = "6f1c2a9e-3b7d-4e51-9a0c-1d2e3f405161";
 
+        public string Root { get; }
         public string StreamingPath { get; }
         public string PersistentPath { get; }
         public IDataPersistanceSystem Dps { get; }
 
         public SystemsFixture()
         {
-            StreamingPath = Path.Combine(FindRoot(), "tests", "NortaTecAdventures.Tests", "Systems", "Data");
+            Root = FindRoot();
+            StreamingPath = Path.Combine(Root, "002_Assets", "StreamingAssets");
             PersistentPath = Path.Combine(Path.GetTempPath(), "nortatec-systems-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(PersistentPath);
 
@@ -53,7 +56,7 @@ namespace NortaTecAdventures.Tests.Systems
             Provider.Get<IAdventureEngine>().Initialize();
             Provider.Get<IAchievementSystem>().Initialize(IpId);
 
-            Dps.LoadIpConfiguration(Path.Combine(StreamingPath, "IP_Data", IpId, "Metadata", "IpConfiguration.lua"));
+            Dps.LoadIpConfiguration(IpConfigurationPath(IpId));
             Dps.CopyOverDefaultCharacters();
             Provider.Get<ICharacterManager>().Initialize();
             Provider.Get<ICombatSystem>().InitializeProcessors();
@@ -64,12 +67,17 @@ namespace NortaTecAdventures.Tests.Systems
             return Dps.LoadAdventure(Path.Combine(StreamingPath, "IP_Data", IpId, "Adventures", adventureId + ".lua"));
         }
 
-        /// <summary>
-        /// A fresh copy of the sample character under a new id, so each test has its own logs.
-        /// </summary>
-        public Character NewCharacter()
+        public string IpConfigurationPath(string ipId)
         {
-            Character character = Dps.LoadAllCharacters().First(c => c.Name == "Ada Marsh");
+            return Path.Combine(StreamingPath, "IP_Data", ipId, "Metadata", "IpConfiguration.lua");
+        }
+
+        /// <summary>
+        /// A fresh copy of a default character under a new id, so each test has its own logs.
+        /// </summary>
+        public Character NewCharacter(string guid = Jack)
+        {
+            Character character = Dps.LoadAllCharacters().First(c => c.Guid == Guid.Parse(guid));
             character.Guid = Guid.NewGuid();
             return character;
         }

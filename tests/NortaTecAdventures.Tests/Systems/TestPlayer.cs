@@ -137,6 +137,11 @@ namespace NortaTecAdventures.Tests.Systems
             EventHandler<ItemGenerationCompleteEventArgs> complete = (s, e) => items = e.Items;
             generator.GenerationComplete += complete;
             generator.Initialize(Context.ItemGeneratorDefinitions[generateItems.Generator], generateItems.GeneratorEventGroup, Context);
+            // The generator's own choices are pressed as they come up.
+            for (int i = 0; items == null && i < 10; i++)
+            {
+                Context.ProcessCurrentEvent();
+            }
             generator.GenerationComplete -= complete;
             Assert.NotNull(items);
             generateItems.GeneratedItems = items;
