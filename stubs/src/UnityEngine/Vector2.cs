@@ -1,7 +1,5 @@
 // Stand-in for UnityEngine.Vector2: a 2D vector, computed for real. == is Unity's approximate
 // equality (squared distance below 1e-10).
-using System.Globalization;
-
 namespace UnityEngine
 {
     public struct Vector2
@@ -70,11 +68,6 @@ namespace UnityEngine
         public override int GetHashCode()
         {
             return x.GetHashCode() ^ (y.GetHashCode() << 2);
-        }
-
-        public override string ToString()
-        {
-            return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
         }
     }
 }
