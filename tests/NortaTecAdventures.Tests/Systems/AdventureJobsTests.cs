@@ -137,12 +137,12 @@ namespace NortaTecAdventures.Tests.Systems
             Assert.Contains(Profile.Achievements, a => a.Key == "INNSMOUTH_DEEP_ONE" && a.AchievedByGuid == m_character.Guid);
             Assert.IsType<GenerateItemsEvent>(context.CurrentEvent);
 
-            context = Start();
-            SneakIntoTheWarehouse(0);
-            m_player.Choose("Fight the Deep One");
+            context = Start("miskatonic");
+            m_player.Choose("Descend to the vault");
+            m_player.Choose("Search the vault");
             m_player.Fight(enemyRoll: 100, playerRoll: 0);
 
-            Assert.False(context.Log.Entries.OfType<CombatEventResult>().Single().Success);
+            Assert.False(context.Log.Entries.OfType<WanderingMonsterEventResult>().Single().Success);
             Assert.True(context.Character.DeadCheck().IsDead);
             Assert.Equal(CompleteAdventureStatus.Party_Wiped, context.Status);
             Assert.True(m_player.ScoreShown);
