@@ -22,10 +22,12 @@ public class CacheManager : ICacheManager
 {
 	public const string IpDataFolder = "IP_Data";
 	public const string RemoteRootSetting = "NORTATEC_IPDATA_URL";
+	public const int MaxRequestsAtOnce = 4;
 
 	private readonly Dictionary<string, IpDataCache> m_ipDataCaches = new Dictionary<string, IpDataCache>();
 	private string m_localRoot;
 	private string m_remoteRoot;
+	private int m_requestsAtOnce;
 
 	public void Initialize()
 	{
@@ -191,18 +193,36 @@ public class CacheManager : ICacheManager
 		return request.isNetworkError ? request.error : "HTTP " + request.responseCode;
 	}
 
-	private static void Send(string url, string method, Action<UnityWebRequest> done)
+	private void Send(string url, string method, Action<UnityWebRequest> done)
 	{
 		var taskManager = Provider.Get<ITaskManager>() as UnityTaskManager;
 		taskManager.StartCoroutine(SendCoroutine(url, method, done));
 	}
 
-	private static IEnumerator SendCoroutine(string url, string method, Action<UnityWebRequest> done)
+	/// <summary>
+	/// Runs on the main thread. At most MaxRequestsAtOnce requests are open at a time: a small
+	/// content server drops connections beyond its listen queue.
+	/// </summary>
+	private IEnumerator SendCoroutine(string url, string method, Action<UnityWebRequest> done)
 	{
+		while (m_requestsAtOnce >= MaxRequestsAtOnce)
+		{
+			yield return null;
+		}
+
+		m_requestsAtOnce++;
 		var request = new UnityWebRequest(url);
-		request.method = method;
-		request.downloadHandler = new DownloadHandlerBuffer();
-		yield return request.Send();
+		try
+		{
+			request.method = method;
+			request.downloadHandler = new DownloadHandlerBuffer();
+			yield return request.Send();
+		}
+		finally
+		{
+			m_requestsAtOnce--;
+		}
+
 		try
 		{
 			done(request);
