@@ -39,7 +39,7 @@ namespace NortaTec.Adventures.Systems.Dice
         /// Rolls NumberOfDie dice with as many faces as the DieType's value, e.g. 2 D6 give a
         /// total of 2 to 12.
         /// </summary>
-        public RollResults Roll(RollConfiguration configuration, object tag)
+        private RollResults Roll(RollConfiguration configuration, object tag)
         {
             var dieResults = new List<int>();
             for (int i = 0; i < configuration.NumberOfDie; i++)
