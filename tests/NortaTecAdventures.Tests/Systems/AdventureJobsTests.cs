@@ -101,6 +101,7 @@ namespace NortaTecAdventures.Tests.Systems
 
             Assert.Equal(CompleteAdventureStatus.Completed, innsmouth.Status);
             Assert.Equal(CompleteAdventureStatus.Completed, miskatonic.Status);
+            // Every event type of the two samples; the combat event's own result is J15's.
             var results = innsmouth.Log.Entries.Concat(miskatonic.Log.Entries).OfType<IAdventureEventResult>().Select(r => r.GetType()).ToList();
             foreach (var resultType in new[]
             {
