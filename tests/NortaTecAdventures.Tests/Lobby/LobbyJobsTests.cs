@@ -36,7 +36,9 @@ namespace NortaTecAdventures.Tests.Lobby
             using (var program = TestProgram.Run(previews: true))
             {
                 var lobby = (ChooseAdventureViewModel)program.App.TopLevelView;
-                Assert.Equal(new[] { "cthulhu_store_harbour", "cthulhu_store_archive", "innsmouth", "miskatonic" }, lobby.AdventureCatalogs.Select(t => t.Data.StoreItemId).Take(2).Concat(lobby.AdventureCatalogs.Skip(2).Select(t => t.Data.StoreItemId).OrderBy(id => id)));
+                var ids = lobby.AdventureCatalogs.Select(t => t.Data.StoreItemId).ToList();
+                Assert.Equal(new[] { "cthulhu_store_harbour", "cthulhu_store_archive" }, ids.Take(2));
+                Assert.Equal(new[] { "innsmouth", "miskatonic" }, ids.Skip(2).OrderBy(id => id));
                 Assert.Same(lobby.AdventureCatalogs[0].Data, lobby.FeaturedAdventure);
 
                 var preview = lobby.AdventureCatalogs.First(t => t.Data.StoreItemId == "innsmouth");
