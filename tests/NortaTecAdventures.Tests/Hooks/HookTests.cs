@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using Assets.Scripts;
+using Assets.Utilities;
+using Assets.ViewModels.AudioTest;
+using GameAnalyticsSDK;
+using NortaTec.Adventures.Data.AdventureSignals;
+using NortaTec.Adventures.Signals;
+using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
+using NortaTec.Core.Services;
+using NortaTecAdventures.Tests.Systems;
+using UnityEngine;
+using Xunit;
+
+namespace NortaTecAdventures.Tests.Hooks
+{
+    /// <summary>
+    /// The scene's sound, analytics and logging hooks on their stand-ins (Wwise, GameAnalytics,
+    /// the engine's log), fed by the program's signals.
+    /// </summary>
+    [Collection("Systems")]
+    public class HookTests : IDisposable
+    {
+        private readonly SystemsFixture m_fixture;
+        private readonly string m_folder = Path.Combine(Path.GetTempPath(), "hooks-" + Guid.NewGuid().ToString("N"));
+        private readonly string m_streamingAssets = Application.streamingAssetsPath;
+        private readonly TextWriter m_console = Console.Out;
+        private readonly List<string> m_log = new List<string>();
+        private readonly GameObject m_scene = new GameObject("Scene");
+
+        public HookTests(SystemsFixture fixture)
+        {
+            m_fixture = fixture;
+            Application.persistentDataPath = m_folder;
+            Application.streamingAssetsPath = m_folder;
+            Application.logMessageReceived += Logged;
+            ResetStatic(typeof(SoundEngine), "m_instance");
+            ResetStatic(typeof(LoggingHooks), "m_instance");
+        }
+
+        public void Dispose()
+        {
+            Application.logMessageReceived -= Logged;
+            Console.SetOut(m_console);
+            foreach (var listener in Trace.Listeners.OfType<DebugTraceListener>().ToList())
+            {
+                Trace.Listeners.Remove(listener);
+            }
+            ResetStatic(typeof(SoundEngine), "m_instance");
+            ResetStatic(typeof(LoggingHooks), "m_instance");
+            foreach (var analytics in m_scene.GetComponents<GameAnalyticsManager>())
+            {
+                SignalListeners.RemoveAll(analytics);
+            }
+            UnityEngine.Object.Destroy(m_scene);
+            PlayerLoop.RunFrame();
+            Application.streamingAssetsPath = m_streamingAssets;
+            Directory.Delete(m_folder, true);
+        }
+
+        private void Logged(string message, string stackTrace, LogType type)
+        {
+            lock (m_log)
+            {
+                m_log.Add(message);
+            }
+        }
+
+        /// <summary>
+        /// Clears a script's process-wide instance (taking its listeners off first), so each test
+        /// starts the way the game does.
+        /// </summary>
+        private static void ResetStatic(Type type, string fieldName)
+        {
+            var field = type.GetField(fieldName, BindingFlags.NonPublic | BindingFlags.Static);
+            var instance = field.GetValue(null);
+            if (instance != null)
+            {
+                SignalListeners.RemoveAll(instance);
+            }
+            field.SetValue(null, null);
+        }
+
+        [Fact]
+        public void SoundManager_LoadsBanksAndPlaysOnTheSoundSignals_AndTheAudioTestPlaysItsSounds()
+        {
+            AkSoundEngine.ClearCalls();
+            m_scene.AddComponent<SoundManager>();
+            Assert.Equal(new[] { "LoadBank(Global)" }, AkSoundEngine.Calls.Where(c => c.StartsWith("LoadBank")));
+            Assert.Contains("AddBasePath(" + SoundEngine.SoundBankBasePath + ")", AkSoundEngine.Calls);
+            Assert.Contains("SetRTPCValue(Bus_Volume_Master, 50)", AkSoundEngine.Calls);
+
+            AkSoundEngine.ClearCalls();
+            SoundSignals.LoadSoundBanks.Dispatch(new List<string> { "Cthulhu.bnk" });
+            SoundSignals.PlayMusic.Dispatch("Harbour");
+            SoundSignals.PlaySoundTrigger.Dispatch("Stinger");
+            new AudioTestViewModel().States.First(c => c.Name == "Death").Execute();
+            Assert.Equal(new[]
+            {
+                "LoadBank(Cthulhu)",
+                "PostEvent(Music_End)", "PostEvent(Music_Start)", "PostEvent(Harbour)", "PostEvent(Music_Switch_Base_Ambient)",
+                "PostTrigger(Stinger)",
+                "PostEvent(Death)",
+            }, AkSoundEngine.Calls);
+
+            // At the mute threshold the music stops and nothing more is played.
+            AkSoundEngine.ClearCalls();
+            SoundEngine.Instance.Volume = 0.1f;
+            SoundSignals.PlaySoundEffect.Dispatch("Door");
+            Assert.Equal(new[] { "PostEvent(Music_End)", "PostEvent(Spinner_End)", "SetRTPCValue(Bus_Volume_Master, 0.1)" }, AkSoundEngine.Calls);
+        }
+
+        [Fact]
+        public void GameAnalyticsManager_SendsTheAdventureProgression()
+        {
+            GameAnalytics.ClearCalls();
+            m_scene.AddComponent<GameAnalyticsManager>();
+            var runner = Provider.Get<IAdventureRunnerSystem>();
+            var character = m_fixture.NewCharacter();
+            runner.StartNewAdventure(m_fixture.LoadAdventure("systems_tour"), character);
+            AdventureSignals.AdventurePaused.Dispatch(runner.CurrentAdventure);
+            AdventureSignals.AbandonPausedAdventure.Dispatch("systems_tour", character.Guid.ToString());
+
+            // The running adventure is the context's clone of the loaded one, id and all.
+            Assert.Equal(new[]
+            {
+                "Initialize()",
+                "NewProgressionEvent(Start, systems_tour_clone, " + character.Name + ")",
+                "NewDesignEvent(pause:systems_tour_clone, 1)",
+                "NewProgressionEvent(Fail, systems_tour, 0)",
+                "NewDesignEvent(abandon:systems_tour)",
+            }, GameAnalytics.Calls);
+        }
+
+        [Fact]
+        public void LoggingHooks_ForwardConsoleAndTraceOutputToTheLog_AndMarkTheVersionOnTheProfileTimer()
+        {
+            m_scene.SetActive(false);
+            var hooks = m_scene.AddComponent<LoggingHooks>();
+            hooks.EnableProfileTimer = true;
+            m_scene.SetActive(true);
+
+            Console.WriteLine("from the console");
+            Trace.WriteLine("from a trace");
+
+            Assert.Contains(m_log, l => l.StartsWith("[ProfileTimer]") && l.EndsWith("NortaTec.Adventures Version: Version Not Found"));
+            Assert.Contains("from the console", m_log);
+            Assert.Contains("from a trace", m_log);
+        }
+    }
+}
