@@ -37,7 +37,7 @@ namespace NortaTecAdventures.Tests.Assets
             Directory.Delete(m_persistent, true);
         }
 
-        private static AssetCache StartCache()
+        internal static AssetCache StartCache()
         {
             var cacheManager = new CacheManager();
             Provider.Register<ICacheManager>(cacheManager);

@@ -48,12 +48,7 @@ namespace NortaTecAdventures.Tests.Converters
             var dataLoader = new FileSystemDataLoader { EnableEncryption = true, AllowPlainTextRetry = true };
             var dps = new DataPersistanceSystem(new BaseDataPeristanceConfig { ApplicationVersion = "1.0", StreamingDataPath = Application.streamingAssetsPath, PersistantDataPath = m_persistent }, dataLoader);
             Provider.Register<IDataPersistanceSystem>(dps);
-            var cacheManager = new CacheManager();
-            Provider.Register<ICacheManager>(cacheManager);
-            cacheManager.Initialize();
-            var assetCache = new AssetCache();
-            Provider.Register<IAssetCache>(assetCache);
-            assetCache.Intialize();
+            IpContentCacheTests.StartCache();
             var templatization = new TemplatizationManager();
             Provider.Register<ITemplatizationManager>(templatization);
             templatization.Initialize();

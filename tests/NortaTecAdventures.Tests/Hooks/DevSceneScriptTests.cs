@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using System.Linq;
 using DiceMaster;
 using PlayFab;
@@ -14,39 +12,8 @@ namespace NortaTecAdventures.Tests.Hooks
     /// and the PlayFab store and account scripts list the store and the player's (empty)
     /// inventory after a login; buying answers unpaid.
     /// </summary>
-    public class DevSceneScriptTests : IDisposable
+    public class DevSceneScriptTests : SceneTest
     {
-        private readonly List<string> m_log = new List<string>();
-        private readonly GameObject m_scene = new GameObject("DevScene");
-
-        public DevSceneScriptTests()
-        {
-            Application.logMessageReceived += Logged;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Logged;
-            foreach (var script in m_scene.GetComponents<MonoBehaviour>())
-            {
-                SignalListeners.RemoveAll(script);
-            }
-            UnityEngine.Object.Destroy(m_scene);
-            PlayerLoop.RunFrame();
-        }
-
-        private void Logged(string message, string stackTrace, LogType type)
-        {
-            m_log.Add(type == LogType.Log ? message : type + ": " + message);
-        }
-
-        private GameObject Child(string name)
-        {
-            var child = new GameObject(name);
-            child.transform.SetParent(m_scene.transform);
-            return child;
-        }
-
         [Fact]
         public void DiceScripts_LogTheShownNumbers()
         {
@@ -57,29 +24,29 @@ namespace NortaTecAdventures.Tests.Hooks
             }
             var dice = Child("Dice").AddComponent<Dice>();
             dice.dynamicFaceGos = faces;
-            m_scene.AddComponent<TestCustomFaces>().targetDice = dice;
-            m_scene.AddComponent<TestDiceRegister>().dice = new[] { dice };
-            var spawner = m_scene.AddComponent<Spawner>();
-            m_scene.AddComponent<TestSpawnRegister>();
-            m_scene.AddComponent<TestDiceSpawner>().spawner = spawner;
+            Scene.AddComponent<TestCustomFaces>().targetDice = dice;
+            Scene.AddComponent<TestDiceRegister>().dice = new[] { dice };
+            var spawner = Scene.AddComponent<Spawner>();
+            Scene.AddComponent<TestSpawnRegister>();
+            Scene.AddComponent<TestDiceSpawner>().spawner = spawner;
             PlayerLoop.RunFrame();
 
-            var shown = m_log.Single(l => l.StartsWith("Got "));
-            Assert.Equal("Total: " + shown.Substring(4), m_log.Last());
+            var shown = Log.Single(l => l.StartsWith("Got "));
+            Assert.Equal("Total: " + shown.Substring(4), Log.Last());
 
             // The key press the spawner script waits for: the new die's number is logged too.
             spawner.Trigger();
             PlayerLoop.RunFrame();
             PlayerLoop.RunFrame();
-            Assert.Equal(2, m_log.Count(l => l.StartsWith("Got ")));
-            Assert.DoesNotContain(m_log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
+            Assert.Equal(2, Log.Count(l => l.StartsWith("Got ")));
+            Assert.DoesNotContain(Log, l => l.StartsWith("Exception") || l.StartsWith("Error"));
         }
 
         [Fact]
         public void PlayFabScripts_ListTheStoreAfterALogin_AndAPurchaseAnswersUnpaid()
         {
-            var store = m_scene.AddComponent<PlayFabStoreTest>();
-            m_scene.AddComponent<PlayFabUserAccountTest>();
+            var store = Scene.AddComponent<PlayFabStoreTest>();
+            Scene.AddComponent<PlayFabUserAccountTest>();
             PlayerLoop.RunFrame();
             PlayFabClientAPI.LoginWithCustomID(new LoginWithCustomIDRequest { CustomId = "dev-scene" }, r => { }, e => { });
             PlayFabSignals.LoginComplete.Dispatch();
@@ -93,7 +60,7 @@ namespace NortaTecAdventures.Tests.Hooks
 
             adventure.PurchaseWithCurrencySecondary();
             Assert.False(adventure.PlayerOwned);
-            Assert.StartsWith("Error: PlayFab purchase failed", m_log.Last());
+            Assert.StartsWith("Error: PlayFab purchase failed", Log.Last());
         }
     }
 }

@@ -23,28 +23,24 @@ namespace NortaTecAdventures.Tests.Hooks
     /// the engine's log), fed by the program's signals.
     /// </summary>
     [Collection("Systems")]
-    public class HookTests : IDisposable
+    public class HookTests : SceneTest
     {
         private readonly SystemsFixture m_fixture;
         private readonly string m_folder = Path.Combine(Path.GetTempPath(), "hooks-" + Guid.NewGuid().ToString("N"));
         private readonly string m_streamingAssets = Application.streamingAssetsPath;
         private readonly TextWriter m_console = Console.Out;
-        private readonly List<string> m_log = new List<string>();
-        private readonly GameObject m_scene = new GameObject("Scene");
 
         public HookTests(SystemsFixture fixture)
         {
             m_fixture = fixture;
             Application.persistentDataPath = m_folder;
             Application.streamingAssetsPath = m_folder;
-            Application.logMessageReceived += Logged;
             ResetStatic(typeof(SoundEngine), "m_instance");
             ResetStatic(typeof(LoggingHooks), "m_instance");
         }
 
-        public void Dispose()
+        public override void Dispose()
         {
-            Application.logMessageReceived -= Logged;
             Console.SetOut(m_console);
             foreach (var listener in Trace.Listeners.OfType<DebugTraceListener>().ToList())
             {
@@ -52,22 +48,9 @@ namespace NortaTecAdventures.Tests.Hooks
             }
             ResetStatic(typeof(SoundEngine), "m_instance");
             ResetStatic(typeof(LoggingHooks), "m_instance");
-            foreach (var analytics in m_scene.GetComponents<GameAnalyticsManager>())
-            {
-                SignalListeners.RemoveAll(analytics);
-            }
-            UnityEngine.Object.Destroy(m_scene);
-            PlayerLoop.RunFrame();
+            base.Dispose();
             Application.streamingAssetsPath = m_streamingAssets;
             Directory.Delete(m_folder, true);
-        }
-
-        private void Logged(string message, string stackTrace, LogType type)
-        {
-            lock (m_log)
-            {
-                m_log.Add(message);
-            }
         }
 
         /// <summary>
@@ -89,7 +72,7 @@ namespace NortaTecAdventures.Tests.Hooks
         public void SoundManager_LoadsBanksAndPlaysOnTheSoundSignals_AndTheAudioTestPlaysItsSounds()
         {
             AkSoundEngine.ClearCalls();
-            m_scene.AddComponent<SoundManager>();
+            Scene.AddComponent<SoundManager>();
             Assert.Equal(new[] { "LoadBank(Global)" }, AkSoundEngine.Calls.Where(c => c.StartsWith("LoadBank")));
             Assert.Contains("AddBasePath(" + SoundEngine.SoundBankBasePath + ")", AkSoundEngine.Calls);
             Assert.Contains("SetRTPCValue(Bus_Volume_Master, 50)", AkSoundEngine.Calls);
@@ -118,7 +101,7 @@ namespace NortaTecAdventures.Tests.Hooks
         public void GameAnalyticsManager_SendsTheAdventureProgression()
         {
             GameAnalytics.ClearCalls();
-            m_scene.AddComponent<GameAnalyticsManager>();
+            Scene.AddComponent<GameAnalyticsManager>();
             var runner = Provider.Get<IAdventureRunnerSystem>();
             var character = m_fixture.NewCharacter();
             runner.StartNewAdventure(m_fixture.LoadAdventure("systems_tour"), character);
@@ -139,17 +122,17 @@ namespace NortaTecAdventures.Tests.Hooks
         [Fact]
         public void LoggingHooks_ForwardConsoleAndTraceOutputToTheLog_AndMarkTheVersionOnTheProfileTimer()
         {
-            m_scene.SetActive(false);
-            var hooks = m_scene.AddComponent<LoggingHooks>();
+            Scene.SetActive(false);
+            var hooks = Scene.AddComponent<LoggingHooks>();
             hooks.EnableProfileTimer = true;
-            m_scene.SetActive(true);
+            Scene.SetActive(true);
 
             Console.WriteLine("from the console");
             Trace.WriteLine("from a trace");
 
-            Assert.Contains(m_log, l => l.StartsWith("[ProfileTimer]") && l.EndsWith("NortaTec.Adventures Version: Version Not Found"));
-            Assert.Contains("from the console", m_log);
-            Assert.Contains("from a trace", m_log);
+            Assert.Contains(Log, l => l.StartsWith("[ProfileTimer]") && l.EndsWith("NortaTec.Adventures Version: Version Not Found"));
+            Assert.Contains("from the console", Log);
+            Assert.Contains("from a trace", Log);
         }
     }
 }

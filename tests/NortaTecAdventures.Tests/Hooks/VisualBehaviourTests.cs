@@ -1,5 +1,3 @@
-using System;
-using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -10,39 +8,8 @@ namespace NortaTecAdventures.Tests.Hooks
     /// The visual scripts (faders, transitions, the combat wheel, timers, anims) run their frame
     /// logic on the engine stand-in's frames, without error, to their end values.
     /// </summary>
-    public class VisualBehaviourTests : IDisposable
+    public class VisualBehaviourTests : SceneTest
     {
-        private readonly List<string> m_errors = new List<string>();
-        private readonly GameObject m_scene = new GameObject("Visuals");
-
-        public VisualBehaviourTests()
-        {
-            Application.logMessageReceived += Logged;
-        }
-
-        public void Dispose()
-        {
-            Application.logMessageReceived -= Logged;
-            UnityEngine.Object.Destroy(m_scene);
-            PlayerLoop.RunFrame();
-        }
-
-        private void Logged(string message, string stackTrace, LogType type)
-        {
-            if (type != LogType.Log && type != LogType.Warning)
-            {
-                m_errors.Add(type + ": " + message);
-            }
-        }
-
-        private GameObject Child(string name, bool active = true)
-        {
-            var child = new GameObject(name);
-            child.SetActive(active);
-            child.transform.SetParent(m_scene.transform);
-            return child;
-        }
-
         private static void RunSeconds(float seconds)
         {
             for (int frame = 0; frame < seconds / PlayerLoop.FrameTime; frame++)
@@ -94,7 +61,7 @@ namespace NortaTecAdventures.Tests.Hooks
             Assert.Equal(2, swapped);
             Assert.Same(imageTransition.sprite, imageTransition.image.sprite);
             Assert.Equal(1f, imageTransition.image.color.a);
-            Assert.Empty(m_errors);
+            Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
         }
 
         [Fact]
@@ -132,7 +99,7 @@ namespace NortaTecAdventures.Tests.Hooks
             Assert.False(scale.enabled);
             Assert.Equal(Vector3.one, zoom.transform.localScale);
             Assert.False(zoom.enabled);
-            Assert.Empty(m_errors);
+            Assert.DoesNotContain(Log, l => l.StartsWith("Error") || l.StartsWith("Exception"));
         }
     }
 }
