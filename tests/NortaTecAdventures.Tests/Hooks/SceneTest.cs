@@ -42,7 +42,7 @@ namespace NortaTecAdventures.Tests.Hooks
         {
             var child = new GameObject(name);
             child.SetActive(active);
-            child.transform.SetParent(Scene.transform);
+            child.transform.SetParent(Scene.transform, false);
             return child;
         }
     }
