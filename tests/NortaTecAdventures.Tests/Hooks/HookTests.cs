@@ -104,18 +104,18 @@ namespace NortaTecAdventures.Tests.Hooks
             Scene.AddComponent<GameAnalyticsManager>();
             var runner = Provider.Get<IAdventureRunnerSystem>();
             var character = m_fixture.NewCharacter();
-            runner.StartNewAdventure(m_fixture.LoadAdventure("systems_tour"), character);
+            runner.StartNewAdventure(m_fixture.LoadAdventure("innsmouth"), character);
             AdventureSignals.AdventurePaused.Dispatch(runner.CurrentAdventure);
-            AdventureSignals.AbandonPausedAdventure.Dispatch("systems_tour", character.Guid.ToString());
+            AdventureSignals.AbandonPausedAdventure.Dispatch("innsmouth", character.Guid.ToString());
 
             // The running adventure is the context's clone of the loaded one, id and all.
             Assert.Equal(new[]
             {
                 "Initialize()",
-                "NewProgressionEvent(Start, systems_tour_clone, " + character.Name + ")",
-                "NewDesignEvent(pause:systems_tour_clone, 1)",
-                "NewProgressionEvent(Fail, systems_tour, 0)",
-                "NewDesignEvent(abandon:systems_tour)",
+                "NewProgressionEvent(Start, innsmouth_clone, " + character.Name + ")",
+                "NewDesignEvent(pause:innsmouth_clone, 1)",
+                "NewProgressionEvent(Fail, innsmouth, 0)",
+                "NewDesignEvent(abandon:innsmouth)",
             }, GameAnalytics.Calls);
         }
 
