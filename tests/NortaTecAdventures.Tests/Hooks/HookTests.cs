@@ -46,9 +46,9 @@ namespace NortaTecAdventures.Tests.Hooks
             {
                 Trace.Listeners.Remove(listener);
             }
+            base.Dispose();
             ResetStatic(typeof(SoundEngine), "m_instance");
             ResetStatic(typeof(LoggingHooks), "m_instance");
-            base.Dispose();
             Application.streamingAssetsPath = m_streamingAssets;
             Directory.Delete(m_folder, true);
         }
