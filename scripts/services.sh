@@ -25,8 +25,10 @@ start_azurite() {
   export NORTATEC_STORAGE_TABLE_ENDPOINT='http://127.0.0.1:10002/{0}/'
 }
 
+# HTTP/1.1 keeps the connections alive; under HTTP/1.0 some of the cache's many parallel requests
+# ended without a response.
 start_ipdata_server() {
-  python3 -m http.server --bind 127.0.0.1 --directory "$ROOT/002_Assets/StreamingAssets/IP_Data" 10080 >/dev/null 2>&1 &
+  python3 -m http.server --protocol HTTP/1.1 --bind 127.0.0.1 --directory "$ROOT/002_Assets/StreamingAssets/IP_Data" 10080 >/dev/null 2>&1 &
   PIDS+=($!)
   wait_port 10080
   export NORTATEC_IPDATA_URL='http://127.0.0.1:10080/'

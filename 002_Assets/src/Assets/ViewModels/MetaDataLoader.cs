@@ -232,7 +232,7 @@ namespace Assets.ViewModels
             {
                 foreach (string imagepath in definition.ImagePaths)
                 {
-                    portraitsGroup.AddAsset(imagepath);
+                    portraitsGroup.AddAsset(imagepath, AssetType.CharacterImage);
                 }
             }
 
