@@ -362,6 +362,18 @@ namespace Assets.ViewModels
             NavigationSignals.SetTopLevelViewModel.Dispatch(viewModel);
         }
 
+        /// <summary>
+        /// The bards' retelling of this character's finished run of the listed adventure; its back
+        /// button returns to the heroes. Only catalogs that carry their adventure can be retold.
+        /// </summary>
+        public void ShowRetelling()
+        {
+            if (AdventureCatalog != null && AdventureCatalog.Adventure != null)
+            {
+                NavigationSignals.SetTopLevelViewModel.Dispatch(new BardsRetelling.BardsRetellingViewModel(AdventureCatalog.Adventure, Data));
+            }
+        }
+
         private OutOfAdventureCharacterDetailsViewModel m_detailsViewModel;
 
         public void ShowDetails(INavigationContainer parent)

@@ -79,11 +79,9 @@ namespace Assets.ViewModels.AdventureRunner
             // shown. Records from other characters on the same profile are excluded.
             Achievements = adventureContext.UserProfile.Achievements.Where(ar => ar.AchievedByGuid == adventureContext.Character.Guid &&  adventureAchievementIds.Contains(ar.Key)).ToList();
             CloseScoreScreen = new SimpleBind.EventBinding.Command("LOBBY", CloseScoreScreenCommand);
-            RetellCommand = new SimpleBind.EventBinding.Command("RETELL", () => NortaTec.Adventures.Signals.NavigationSignals.SetTopLevelViewModel.Dispatch(new BardsRetelling.BardsRetellingViewModel(adventureContext.Adventure, adventureContext.Character)));
         }
 
         public SimpleBind.EventBinding.Command CloseScoreScreen;
-        public SimpleBind.EventBinding.Command RetellCommand;
         public string CharacterName { get; private set; }
         public string AdventureCompleteText { get; private set; }
         public string CharacterImagePath { get; private set; }
