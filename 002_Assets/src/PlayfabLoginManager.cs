@@ -43,9 +43,11 @@ public class PlayfabLoginManager : ILoginManager
 
 	public void Logout(Action<ActionAttemptResult> callback)
 	{
-		// Leaving the registered account returns to this device's own player.
+		// The device then signs in as a new player of its own; the account stays reachable by
+		// e-mail login.
 		PlayFabClientAPI.ForgetAllCredentials();
 		PlayFabSessionData.Clear();
+		PlayerPrefs.SetString(CustomIdKey, string.Empty);
 		LoginWithDeviceId(r =>
 		{
 			CompleteLogin(false);
@@ -79,12 +81,6 @@ public class PlayfabLoginManager : ILoginManager
 	{
 		var request = new AddUsernamePasswordRequest { Username = username, Password = password, Email = email };
 		PlayFabClientAPI.AddUsernamePassword(request, result => UpdateAccountInfo(callback), error => Failed(error, callback));
-	}
-
-	public void SendAccountRecoveryEmail(Action<ActionAttemptResult> callback, string email)
-	{
-		var request = new SendAccountRecoveryEmailRequest { Email = email };
-		PlayFabClientAPI.SendAccountRecoveryEmail(request, result => callback.TryExecute(ActionAttemptResult.SuccessResult()), error => Failed(error, callback));
 	}
 
 	private void LoginWithDeviceId(Action<ActionAttemptResult> loaded, Action<PlayFabError> failed)
