@@ -6,6 +6,7 @@ using Assets.Scripts.Interfaces;
 using Assets.ViewModels;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Core.Services;
+using NortaTecAdventures.Tests.Assets;
 using Xunit;
 
 namespace NortaTecAdventures.Tests.Program
@@ -21,21 +22,13 @@ namespace NortaTecAdventures.Tests.Program
                 persistent = program.PersistentPath;
                 AssertInLobby(program);
                 Assert.True(File.Exists(Path.Combine(persistent, "IP_Data", "Cthulhu", "Metadata", "IpConfiguration.lua")));
-                Assert.NotEmpty(Directory.GetFiles(Path.Combine(persistent, "Characters"), "*.lua"));
-
-                string sas = PlayFabSessionData.TitleData["CreatorStorageToken"].TrimStart('?');
-                using (var http = new HttpClient())
+                foreach (string character in Directory.GetFiles(Path.Combine(UnityEngine.Application.streamingAssetsPath, "IP_Data", "Cthulhu", "DefaultCharacters")))
                 {
-                    http.DefaultRequestHeaders.Add("Accept", "application/json;odata=nometadata");
-                    foreach (string container in new[] { "cthulhu-playeradventures", "cthulhu-creatoradventures" })
-                    {
-                        Assert.True(http.GetAsync(Endpoint("BLOB") + container + "?restype=container&" + sas).Result.IsSuccessStatusCode, container);
-                    }
-                    foreach (string table in new[] { "CTHULHUplayeradventureindex", "CTHULHUcreatoradventureindex" })
-                    {
-                        Assert.True(http.GetAsync(Endpoint("TABLE") + table + "()?$top=1&" + sas).Result.IsSuccessStatusCode, table);
-                    }
+                    Assert.True(File.Exists(Path.Combine(persistent, "Characters", Path.GetFileName(character))), character);
                 }
+
+                // The storage is provisioned by thread-pool jobs started at login, beside the rest.
+                Frames.RunUntil(SharedAdventureStorageExists);
             }
 
             string ipData = Environment.GetEnvironmentVariable("NORTATEC_IPDATA_URL");
@@ -63,6 +56,17 @@ namespace NortaTecAdventures.Tests.Program
             Assert.NotEmpty(Provider.Get<IStoreManager>().Adventures);
             Assert.All(Provider.Get<IStoreManager>().Adventures, item => Assert.Contains(item.StoreItemId, listed));
             Assert.NotEmpty(Provider.Get<ICharacterManager>().Characters);
+        }
+
+        private static bool SharedAdventureStorageExists()
+        {
+            string sas = PlayFabSessionData.TitleData["CreatorStorageToken"].TrimStart('?');
+            using (var http = new HttpClient())
+            {
+                http.DefaultRequestHeaders.Add("Accept", "application/json;odata=nometadata");
+                return new[] { "cthulhu-playeradventures", "cthulhu-creatoradventures" }.All(container => http.GetAsync(Endpoint("BLOB") + container + "?restype=container&" + sas).Result.IsSuccessStatusCode)
+                    && new[] { "CTHULHUplayeradventureindex", "CTHULHUcreatoradventureindex" }.All(table => http.GetAsync(Endpoint("TABLE") + table + "()?$top=1&" + sas).Result.IsSuccessStatusCode);
+            }
         }
 
         private static string Endpoint(string kind)

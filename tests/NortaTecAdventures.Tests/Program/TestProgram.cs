@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using Assets.ViewModels;
-using NortaTec.Core.Services;
 using NortaTec.Core.Signals;
 using NortaTecAdventures.Tests.Assets;
 using UnityEngine;
@@ -15,8 +14,10 @@ namespace NortaTecAdventures.Tests.Program
     /// Starts the program as the Player does (application paths, the scene object with the start
     /// on it, frames run) and runs frames until the lobby is shown and ApplicationInitialized has
     /// fired. The program keeps its state in statics, so each start first clears what an earlier
-    /// one left: the scene objects, every signal's listeners, the provider's entries and the sound
-    /// engine singleton. Dispose clears them again; the persistent folder stays for a later start.
+    /// one left: the scene objects, every signal's listeners and the sound engine singleton. The
+    /// provider's entries stay (each start registers its own over them): an earlier start's
+    /// storage jobs may still be running on the thread pool and fetch the task manager.
+    /// Dispose clears them again; the persistent folder stays for a later start.
     /// Nothing in the program puts preview adventures into the persistent Adventures folder (the
     /// lobby lists them from there); with previews set, the sample IP adventures are copied there
     /// first, as a test's own setup.
@@ -87,11 +88,6 @@ namespace NortaTecAdventures.Tests.Program
             foreach (GameObject gameObject in gameObjects.Cast<GameObject>().ToArray())
             {
                 UnityEngine.Object.DestroyImmediate(gameObject);
-            }
-            var entries = (IList)typeof(Provider).GetField("s_entries", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            lock (typeof(Provider).GetField("s_lock", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
-            {
-                entries.Clear();
             }
             typeof(global::Assets.Scripts.SoundEngine).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 
