@@ -1,10 +1,13 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using Assets.ViewModels;
+using NortaTec.Core.Services;
 using NortaTec.Core.Signals;
+using NortaTec.Core.Threading.Interfaces;
 using NortaTecAdventures.Tests.Assets;
 using UnityEngine;
 
@@ -14,9 +17,9 @@ namespace NortaTecAdventures.Tests.Program
     /// Starts the program as the Player does (application paths, the scene object with the start
     /// on it, frames run) and runs frames until the lobby is shown and ApplicationInitialized has
     /// fired. The program keeps its state in statics, so each start first clears what an earlier
-    /// one left: the scene objects, every signal's listeners and the sound engine singleton. The
-    /// provider's entries stay (each start registers its own over them): an earlier start's
-    /// storage jobs may still be running on the thread pool and fetch the task manager.
+    /// one left: the scene objects, every signal's listeners, the sound engine singleton and the
+    /// provider's entries but the task manager: storage jobs of an earlier start may still be
+    /// running on the thread pool and fetch it (without one they would throw there).
     /// Dispose clears them again; the persistent folder stays for a later start.
     /// Nothing in the program puts preview adventures into the persistent Adventures folder (the
     /// lobby lists them from there); with previews set, the sample IP adventures are copied there
@@ -88,6 +91,11 @@ namespace NortaTecAdventures.Tests.Program
             foreach (GameObject gameObject in gameObjects.Cast<GameObject>().ToArray())
             {
                 UnityEngine.Object.DestroyImmediate(gameObject);
+            }
+            var entries = (List<KeyValuePair<Type, object>>)typeof(Provider).GetField("s_entries", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            lock (typeof(Provider).GetField("s_lock", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+            {
+                entries.RemoveAll(entry => entry.Key != typeof(ITaskManager));
             }
             typeof(global::Assets.Scripts.SoundEngine).GetField("m_instance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
 
