@@ -1,0 +1,91 @@
+using System.Collections.Generic;
+using System.Linq;
+using Assets.ViewModels;
+using Assets.ViewModels.AdventureRunner;
+using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
+using NortaTec.Adventures.Data.DataPersistance.Interfaces;
+using NortaTec.Adventures.Systems.Combat;
+using NortaTec.Adventures.Systems.Combat.Interfaces;
+using NortaTec.Core.Services;
+using NortaTecAdventures.Tests.Program;
+using Xunit;
+
+namespace NortaTecAdventures.Tests.Play
+{
+    /// <summary>
+    /// The sample adventures played from the start as a player does, through the adventure view
+    /// models; results are read from the view models, the character and the saved log.
+    /// </summary>
+    public class PlayTests
+    {
+        private static IAdventureLogSystem Logs => Provider.Get<IAdventureLogSystem>();
+
+        [Fact]
+        public void J13_PlayWithACharacterEntersTheStartRoomAndItsChoices()
+        {
+            using (var program = TestProgram.Run(previews: true))
+            {
+                var play = new AdventurePlayer(program);
+                var room = play.Start("innsmouth", "Jack Marlow");
+
+                Assert.Equal("Fog rolls over the rotting piers of Innsmouth.", room.Description);
+                Assert.Equal(new[] { "Search the docks", "Enter the warehouse" }, play.Choices);
+
+                play.Choose("Search the docks");
+                Assert.Equal(new[] { "Enter the warehouse" }, play.Choices);
+                var jack = AdventurePlayer.Character("Jack Marlow");
+                Assert.Equal("innsmouth", jack.InProgressAdventureStoreId);
+                Assert.Equal(5, room.CharacterStats.Character.Items.Single(i => i.Name == "Matches").GetAttributeValueOrZero("QTY"));
+                Assert.NotEmpty(Logs.GetAdventureLog("innsmouth", jack.Guid.ToString(), true).Entries);
+            }
+        }
+
+        /// <summary>
+        /// The vault's wandering horror fought to a win and to a loss, with the IP's own (Cthulhu)
+        /// round processors and with the standard ones: a win completes the adventure with its
+        /// achievement, a loss wipes the party; both end on the score screen, then the lobby.
+        /// </summary>
+        [Fact]
+        public void J15_CombatToAWinAndALossInCthulhuAndStandardRounds()
+        {
+            using (var program = TestProgram.Run(previews: true))
+            {
+                var play = new AdventurePlayer(program);
+                var cthulhu = Provider.Get<ICombatSystem>();
+                var standard = new Dictionary<int, string> { { 1, "StandardRoundAttackProcessor" }, { 2, "CombatDamageRoundProcessor" }, { 3, "ApplyDamageRoundProcessor" }, { 4, "CombatCompleteCheckRoundProcessor" } };
+                foreach (bool standardRounds in new[] { false, true })
+                {
+                    if (standardRounds)
+                    {
+                        Provider.Get<IDataPersistanceSystem>().CurrentIpConfiguration.CombatProcessors = standard;
+                        Provider.Register<ICombatSystem>(new CombatSystem().InitializeProcessors());
+                    }
+                    foreach (bool win in new[] { true, false })
+                    {
+                        AdventurePlayer.Character("Jack Marlow").SetAttribute("ATHL", win ? 1000 : -1000);
+                        play.Start("miskatonic", "Jack Marlow");
+                        play.Choose("Descend to the vault");
+                        play.Choose("Search the vault");
+
+                        var combat = play.Fight();
+                        Assert.Equal(win ? "SUCCESS!" : "FAILED", combat.OverallResult);
+                        Assert.Equal(win ? "WON" : "LOST", combat.CombatResultColorStatusFlag);
+                        if (!standardRounds)
+                        {
+                            Assert.Equal(win ? "0" : "14", combat.EnemyHealth);
+                            Assert.Equal(win, combat.PlayerHealthBar > 0);
+                        }
+
+                        var score = Assert.IsType<AdventureScoreViewModel>(play.Top);
+                        Assert.Equal(win, score.Completed);
+                        Assert.True(!win || score.Achievements.Any(a => a.Key == "MISKATONIC_WHISPERS"), "unlocked");
+                        Assert.Equal(!win, score.Failed);
+                        score.CloseScoreScreen.Execute();
+                        Assert.IsType<ChooseAdventureViewModel>(play.Top);
+                        Assert.Equal(string.Empty, AdventurePlayer.Character("Jack Marlow").InProgressAdventureStoreId);
+                    }
+                }
+            }
+        }
+    }
+}
