@@ -10,6 +10,7 @@ using Assets.ViewModels.Interfaces;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Core.Services;
+using NortaTecAdventures.Tests.Assets;
 using NortaTecAdventures.Tests.Program;
 using Xunit;
 
@@ -43,8 +44,10 @@ namespace NortaTecAdventures.Tests.Play
 
         public string[] Choices => Room.ChoiceCommands.Select(c => c.Name).ToArray();
 
+        /// <summary>The sample character (its copy from the IP data may land a few frames after the lobby).</summary>
         public static Character Character(string name)
         {
+            Frames.RunUntil(() => Provider.Get<ICharacterManager>().Characters.Any(c => c.Name == name));
             return Provider.Get<ICharacterManager>().Characters.First(c => c.Name == name);
         }
 

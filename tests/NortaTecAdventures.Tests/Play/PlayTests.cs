@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Assets.ViewModels;
 using Assets.ViewModels.AdventureRunner;
+using Assets.ViewModels.BardsRetelling;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
@@ -85,6 +86,57 @@ namespace NortaTecAdventures.Tests.Play
                         Assert.Equal(string.Empty, AdventurePlayer.Character("Jack Marlow").InProgressAdventureStoreId);
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// The warehouse's saving roll (a failed one leads to the Deep One, won here), the crate's
+        /// item generation, then the chapel's inscription drives the investigator mad: the score
+        /// screen tells of it, and the bard retells the run from its log.
+        /// </summary>
+        [Fact]
+        public void J16_J17_J20_J21_SavingRollItemGenerationDeathAndTheBardsRetelling()
+        {
+            using (var program = TestProgram.Run(previews: true))
+            {
+                var play = new AdventurePlayer(program);
+                var jack = AdventurePlayer.Character("Jack Marlow");
+                jack.SetAttribute("ATHL", 1000);
+                jack.SetAttribute("INT", 0);
+                jack.SetAttribute("SANITY", 5);
+                play.Start("innsmouth", "Jack Marlow");
+                play.Choose("Enter the warehouse");
+                Assert.Equal(new[] { "Sneak past the guard" }, play.Choices);
+                play.Choose("Sneak past the guard");
+
+                var roll = play.SavingRoll();
+                Assert.Contains(roll.Result, new[] { "Success!", "Failed" });
+                if (roll.Result == "Failed")
+                {
+                    Assert.Equal("SUCCESS!", play.Fight().OverallResult);
+                }
+
+                var crate = Assert.IsType<ItemGenerationViewModel>(play.Room.ContentOverlay);
+                Assert.Equal("Search the crate", crate.ChoiceCommand.Name);
+                crate.ChoiceCommand.Execute();
+                Assert.Equal("Take it", crate.ChoiceCommand.Name);
+                Assert.Equal("Inside the crate you find...", crate.SubTitle);
+                string found = crate.GeneratedItemsText.Trim();
+                crate.ChoiceCommand.Execute();
+                Assert.Null(play.Room.ContentOverlay);
+                Assert.Contains(play.Room.CharacterStats.Character.Items, i => found.Contains(i.Name));
+
+                play.Choose("Climb the hill to the chapel");
+                play.Choose("Read the inscription");
+                var score = Assert.IsType<AdventureScoreViewModel>(play.Top);
+                Assert.True(score.Insaned);
+                Assert.Equal("-5", score.SanityValue);
+                Assert.Equal(string.Empty, jack.InProgressAdventureStoreId);
+                Assert.True(Logs.AdventureLogExists("innsmouth", jack.Guid.ToString(), false));
+
+                score.RetellCommand.Execute();
+                var retelling = Assert.IsType<BardsRetellingViewModel>(play.Top);
+                Assert.Contains("Jack Marlow", retelling.Retelling);
             }
         }
     }

@@ -79,7 +79,13 @@ namespace Assets.ViewModels.AdventureRunner
             // shown. Records from other characters on the same profile are excluded.
             Achievements = adventureContext.UserProfile.Achievements.Where(ar => ar.AchievedByGuid == adventureContext.Character.Guid &&  adventureAchievementIds.Contains(ar.Key)).ToList();
             CloseScoreScreen = new SimpleBind.EventBinding.Command("LOBBY", CloseScoreScreenCommand);
-            RetellCommand = new SimpleBind.EventBinding.Command("RETELL", () => NortaTec.Adventures.Signals.NavigationSignals.SetTopLevelViewModel.Dispatch(new BardsRetelling.BardsRetellingViewModel(adventureContext.Adventure, adventureContext.Character)));
+            // The run played a clone of the adventure ("<id>_clone"); its log is kept under the
+            // adventure's own id, which the finished clone takes back for the retelling.
+            RetellCommand = new SimpleBind.EventBinding.Command("RETELL", () =>
+            {
+                adventureContext.Adventure.Id = adventureId;
+                NortaTec.Adventures.Signals.NavigationSignals.SetTopLevelViewModel.Dispatch(new BardsRetelling.BardsRetellingViewModel(adventureContext.Adventure, adventureContext.Character));
+            });
         }
 
         public SimpleBind.EventBinding.Command CloseScoreScreen;
