@@ -139,5 +139,66 @@ namespace NortaTecAdventures.Tests.Play
                 Assert.Contains("Jack Marlow", retelling.Retelling);
             }
         }
+
+        /// <summary>
+        /// From the room menu: the party sheet, its inventory (drop, unequip, equip) and the upgrade
+        /// screen, whose AP stays spent after a commit and a back. Then an investigator who carries
+        /// nothing finds no room for the docks' matches and discards them on the full-inventory screen.
+        /// </summary>
+        [Fact]
+        public void J18_PartySheetInventoryUpgradeAndFullInventory()
+        {
+            using (var program = TestProgram.Run(previews: true))
+            {
+                var play = new AdventurePlayer(program);
+                var jack = AdventurePlayer.Character("Jack Marlow");
+                jack.SetAttribute("AP", 2000);
+                var room = play.Start("innsmouth", "Jack Marlow");
+
+                room.Options.PartyCommand.Execute();
+                var party = Assert.IsType<InAdventureCharacterDetailsViewModel>(play.Adventure.CurrentRoomViewModel);
+                Assert.Equal("Jack Marlow Information", party.Header.Title);
+                party.ShowInventory();
+                var inventory = Assert.IsType<InAdventureCharacterInventoryViewModel>(play.Adventure.CurrentRoomViewModel);
+                inventory.Inventory.Single(i => i.Item.Name == "Matches").CommandList.Single(c => c.Name == "Drop").Execute();
+                play.Yes();
+                inventory.Inventory.Single(i => i.Item.Name == "Revolver").CommandList.Single(c => c.Name == "Unequip").Execute();
+                Assert.Equal(new[] { "Equip", "Drop" }, inventory.Inventory.Single(i => i.Item.Name == "Revolver").CommandList.Select(c => c.Name));
+                inventory.Inventory.Single(i => i.Item.Name == "Revolver").CommandList.Single(c => c.Name == "Equip").Execute();
+                inventory.GotoAdventure();
+                Assert.Same(room, play.Room);
+                Assert.DoesNotContain(room.CharacterStats.Character.Items, i => i.Name == "Matches");
+                Assert.True(room.CharacterStats.Character.Items.Single(i => i.Name == "Revolver").IsAttributeFlagTrue("EQUIPD"));
+
+                for (int visit = 0; visit < 2; visit++)
+                {
+                    room.Options.UpgradeCommand.Execute();
+                    var upgrade = Assert.IsType<ModifyAttributesViewModel>(play.Adventure.CurrentRoomViewModel);
+                    upgrade.Attributes.Single(a => a.Key == "ATHL").IncreaseCommand.Execute();
+                    upgrade.CommitAttributes();
+                    upgrade.Header.BackCommand.Execute();
+                }
+                Assert.Same(room, play.Room);
+                Assert.Equal(2000 - 600 - 610, room.CharacterStats.Character.GetAttributeValueOrZero("AP"));
+                Assert.Equal(62, room.CharacterStats.Character.GetAttributeValueOrZero("ATHL"));
+            }
+
+            using (var program = TestProgram.Run(previews: true))
+            {
+                var play = new AdventurePlayer(program);
+                var eleanor = AdventurePlayer.Character("Eleanor Pike");
+                eleanor.Items.Clear();
+                eleanor.SetAttribute("INVBASESIZE", 0);
+                play.Start("innsmouth", "Eleanor Pike");
+                play.Choose("Search the docks");
+
+                var full = Assert.IsType<CharacterManageFullInventoryViewModel>(play.Adventure.CurrentRoomViewModel);
+                Assert.Empty(full.Inventory);
+                full.ExtraItemsToAcquire.Single(i => i.Item.Name == "Matches").CommandList.Single(c => c.Name == "Drop").Execute();
+                play.Yes();
+                Assert.Equal(new[] { "Enter the warehouse" }, play.Choices);
+                Assert.Equal(new[] { "Dollars" }, play.Room.CharacterStats.Character.Items.Select(i => i.Name));
+            }
+        }
     }
 }

@@ -165,10 +165,9 @@ namespace Assets.ViewModels.AdventureRunner
             {
                 this.CurrentInventorySize = (int)this.Character.GetAttributeValueOrZero("INVCURRSIZE");
                 this.MaxInventorySize = (int)this.Character.GetAttributeValueOrZero("INVMAXSIZE");
-                // With no carried items, neither collection is created and both stay null after
-                // ClearInventory. Inventory and ExtraItemsToAcquire then stay null even when extra
-                // items are pending.
-                if (this.Character.Items != null && this.Character.Items.Any())
+                // With no carried items the inventory is empty, and the pending items are still
+                // listed.
+                if (this.Character.Items != null)
                 {
                     this.ExtraItemsToAcquire = new ObservableCollection<ExtraItemViewModel>();
                     this.Inventory = new ObservableCollection<InventoryItemViewModel>();

@@ -108,6 +108,7 @@ namespace Assets.ViewModels.AdventureRunner
         public void CommitAttributes()
         {
             Character.SetAttribute("AP", CurrentAP);
+            MaxAP = CurrentAP;
             foreach (var attributeModificationItemViewModel in Attributes)
             {
                 Character.SetAttribute(attributeModificationItemViewModel.Key, attributeModificationItemViewModel.Value);
