@@ -3,11 +3,13 @@ using System.Linq;
 using Assets.ViewModels;
 using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.BardsRetelling;
+using Assets.ViewModels.Settings;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
 using NortaTec.Adventures.Systems.Combat.Interfaces;
 using NortaTec.Core.Services;
+using NortaTecAdventures.Tests.Assets;
 using NortaTecAdventures.Tests.Program;
 using Xunit;
 
@@ -198,6 +200,69 @@ namespace NortaTecAdventures.Tests.Play
                 play.Yes();
                 Assert.Equal(new[] { "Enter the warehouse" }, play.Choices);
                 Assert.Equal(new[] { "Dollars" }, play.Room.CharacterStats.Character.Items.Select(i => i.Name));
+            }
+        }
+
+        /// <summary>
+        /// Pause from the room menu, continue from the lobby's details and from the character list,
+        /// both back in the room where the run was paused; then a new adventure abandons the paused one.
+        /// </summary>
+        [Fact]
+        public void J19_PauseContinueFromTheLobbyOrTheCharacterAndAbandon()
+        {
+            using (var program = TestProgram.Run(previews: true))
+            {
+                var play = new AdventurePlayer(program);
+                var jack = AdventurePlayer.Character("Jack Marlow");
+                play.Start("innsmouth", "Jack Marlow");
+                play.Choose("Search the docks");
+
+                play.Room.Options.PauseCommand.Execute();
+                Assert.Equal("innsmouth", jack.InProgressAdventureStoreId);
+                Assert.True(Logs.AdventureLogExists("innsmouth", jack.Guid.ToString(), true));
+                var details = play.Details("innsmouth");
+                Assert.Equal("Resume Game", details.PlayCommand.Name);
+                details.PlayCommand.Execute();
+                Assert.Equal(new[] { "Enter the warehouse" }, play.Choices);
+
+                play.Room.Options.PauseCommand.Execute();
+                play.Lobby.ShowCharacterSelect();
+                Assert.IsType<ExistingCharactersViewModel>(play.Top).AvailableCharacters.Single(c => c.Data == jack).ContinueLastAdventure();
+                Frames.RunUntil(() => play.Top is AdventureViewModel);
+                Assert.Equal(new[] { "Enter the warehouse" }, play.Choices);
+                Assert.Equal(5, play.Room.CharacterStats.Character.Items.Single(i => i.Name == "Matches").GetAttributeValueOrZero("QTY"));
+
+                play.Room.Options.PauseCommand.Execute();
+                play.Details("miskatonic").PlayCommand.Execute();
+                play.Yes();
+                Assert.Equal(string.Empty, jack.InProgressAdventureStoreId);
+                Assert.False(Logs.AdventureLogExists("innsmouth", jack.Guid.ToString(), true));
+                Assert.IsType<ExistingCharactersViewModel>(play.Lobby.CurrentViewModel);
+            }
+        }
+
+        /// <summary>
+        /// With the editor setting turned on in the settings, a started adventure shows the editor
+        /// beside the room; an overlay hides it.
+        /// </summary>
+        [Fact]
+        public void J22_EditorViewWithTheSettingOn()
+        {
+            using (var program = TestProgram.Run(previews: true))
+            {
+                var play = new AdventurePlayer(program);
+                play.Lobby.ShowSetting();
+                var settings = Assert.IsType<SettingsViewModel>(play.Top);
+                settings.Settings.Editor.IsOn = true;
+                settings.Header.BackCommand.Execute();
+                play.Start("innsmouth", "Jack Marlow");
+
+                var editor = Assert.IsType<AdventureEditorViewModel>(play.Adventure.EditorViewModel);
+                Assert.Equal("harbour", editor.AdventureContext.CurrentRoom.Id);
+                play.Choose("Enter the warehouse");
+                play.Choose("Sneak past the guard");
+                Assert.IsType<SavingRollViewModel>(play.Room.ContentOverlay);
+                Assert.Null(play.Adventure.EditorViewModel);
             }
         }
     }
