@@ -3,6 +3,7 @@ using System.Linq;
 using Assets.ViewModels;
 using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.BardsRetelling;
+using Assets.ViewModels.Dialogs;
 using Assets.ViewModels.Settings;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
@@ -67,6 +68,12 @@ namespace NortaTecAdventures.Tests.Play
                     {
                         AdventurePlayer.Character("Jack Marlow").SetAttribute("ATHL", win ? 1000 : -1000);
                         play.Start("miskatonic", "Jack Marlow");
+                        if (standardRounds || !win)
+                        {
+                            // The clue found in the first run is recalled at each later start.
+                            Assert.Equal("Previously Found Clues", Assert.IsType<ClueRecapDialogViewModel>(play.Dialogs.Last()).Title);
+                            play.Dialogs.Clear();
+                        }
                         play.Choose("Descend to the vault");
                         play.Choose("Search the vault");
 
