@@ -101,7 +101,7 @@ namespace NortaTecAdventures.Tests.Play
         /// <summary>
         /// The warehouse's saving roll (a failed one leads to the Deep One, won here), the crate's
         /// item generation, then the chapel's inscription drives the investigator mad: the score
-        /// screen tells of it, and the bard retells the run from its log.
+        /// screen tells of it, and from the hero's row the bard retells the run from its log.
         /// </summary>
         [Fact]
         public void J16_J17_J20_J21_SavingRollItemGenerationDeathAndTheBardsRetelling()
@@ -143,7 +143,9 @@ namespace NortaTecAdventures.Tests.Play
                 Assert.Equal(string.Empty, jack.InProgressAdventureStoreId);
                 Assert.True(Logs.AdventureLogExists("innsmouth", jack.Guid.ToString(), false));
 
-                score.RetellCommand.Execute();
+                score.CloseScoreScreen.Execute();
+                play.Details("innsmouth").PlayCommand.Execute();
+                Assert.IsType<ExistingCharactersViewModel>(play.Lobby.CurrentViewModel).AvailableCharacters.Single(c => c.Data == jack).ShowRetelling();
                 var retelling = Assert.IsType<BardsRetellingViewModel>(play.Top);
                 Assert.Contains("Jack Marlow", retelling.Retelling);
             }
