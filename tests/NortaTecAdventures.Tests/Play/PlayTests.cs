@@ -122,6 +122,7 @@ namespace NortaTecAdventures.Tests.Play
                 Assert.Contains(roll.Result, new[] { "Success!", "Failed" });
                 if (roll.Result == "Failed")
                 {
+                    play.Choose("Fight the Deep One");
                     Assert.Equal("SUCCESS!", play.Fight().OverallResult);
                 }
 
@@ -130,10 +131,11 @@ namespace NortaTecAdventures.Tests.Play
                 crate.ChoiceCommand.Execute();
                 Assert.Equal("Take it", crate.ChoiceCommand.Name);
                 Assert.Equal("Inside the crate you find...", crate.SubTitle);
-                string found = crate.GeneratedItemsText.Trim();
+                Assert.NotEmpty(crate.GeneratedItemsText.Trim());
+                float loot = Loot(play);
                 crate.ChoiceCommand.Execute();
                 Assert.Null(play.Room.ContentOverlay);
-                Assert.Contains(play.Room.CharacterStats.Character.Items, i => found.Contains(i.Name));
+                Assert.True(Loot(play) > loot);
 
                 play.Choose("Climb the hill to the chapel");
                 play.Choose("Read the inscription");
@@ -149,6 +151,12 @@ namespace NortaTecAdventures.Tests.Play
                 var retelling = Assert.IsType<BardsRetellingViewModel>(play.Top);
                 Assert.Contains("Jack Marlow", retelling.Retelling);
             }
+        }
+
+        /// <summary>What a crate can hold, counted on the investigator.</summary>
+        private static float Loot(AdventurePlayer play)
+        {
+            return play.Room.CharacterStats.Character.Items.Where(i => new[] { "Bandages", "Dollars", "Brass Idol" }.Contains(i.Name)).Sum(i => i.GetAttributeValueOrZero("QTY"));
         }
 
         /// <summary>
