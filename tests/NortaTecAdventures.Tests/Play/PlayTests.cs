@@ -5,6 +5,7 @@ using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.BardsRetelling;
 using Assets.ViewModels.Dialogs;
 using Assets.ViewModels.Settings;
+using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
@@ -92,7 +93,10 @@ namespace NortaTecAdventures.Tests.Play
                         Assert.Equal(!win, score.Failed);
                         score.CloseScoreScreen.Execute();
                         Assert.IsType<ChooseAdventureViewModel>(play.Top);
-                        Assert.Equal(string.Empty, AdventurePlayer.Character("Jack Marlow").InProgressAdventureStoreId);
+                        var jack = AdventurePlayer.Character("Jack Marlow");
+                        Assert.Equal(string.Empty, jack.InProgressAdventureStoreId);
+                        var logged = Logs.GetAdventureLog("miskatonic", jack.Guid.ToString(), false).Entries.OfType<WanderingMonsterEventResult>().Single();
+                        Assert.Equal(win, logged.Success);
                     }
                 }
             }
