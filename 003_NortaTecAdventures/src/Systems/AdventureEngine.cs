@@ -282,14 +282,14 @@ namespace NortaTec.Adventures.Systems
         }
 
         /// <summary>
-        /// If no persistence system is registered, Adventure is left unchanged.
+        /// If no persistence system is registered, or the load fails, Adventure is left unchanged.
         /// </summary>
         private void LoadAdventure(string localPath)
         {
             var dps = Provider.Get<IDataPersistanceSystem>();
             if (dps != null)
             {
-                Adventure = dps.LoadAdventure(localPath);
+                Adventure = dps.LoadAdventure(localPath) ?? Adventure;
 
                 // We are not loading in an old adventure. This will bypass the database check in case we are loading an adventure in development.
                 if (String.IsNullOrEmpty(Adventure.IpId))
