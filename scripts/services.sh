@@ -4,6 +4,8 @@
 # Sourced by test.sh and start.sh.
 ROOT=$(cd "$(dirname "${BASH_SOURCE[0]}")/.." && pwd)
 PIDS=()
+# NORTATEC_PORT_BASE moves all three ports (blob = base, table = base + 2, content = base + 80).
+BASE=${NORTATEC_PORT_BASE:-10000}
 
 wait_port() { # port
   for _ in $(seq 1 100); do
@@ -16,22 +18,22 @@ wait_port() { # port
 start_azurite() {
   local bin="$ROOT/.tools/node_modules/.bin/azurite"
   [ -x "$bin" ] || npm install --prefix "$ROOT/.tools" azurite@3.37.0 --no-audit --no-fund --loglevel=error >&2
-  "$bin" --blobHost 127.0.0.1 --blobPort 10000 --queueHost 127.0.0.1 --queuePort 10001 \
-    --tableHost 127.0.0.1 --tablePort 10002 --inMemoryPersistence --disableTelemetry \
+  "$bin" --blobHost 127.0.0.1 --blobPort $BASE --queueHost 127.0.0.1 --queuePort $((BASE + 1)) \
+    --tableHost 127.0.0.1 --tablePort $((BASE + 2)) --inMemoryPersistence --disableTelemetry \
     --skipApiVersionCheck --loose --silent >/dev/null 2>&1 &
   PIDS+=($!)
-  wait_port 10000 && wait_port 10002
-  export NORTATEC_STORAGE_BLOB_ENDPOINT='http://127.0.0.1:10000/{0}/'
-  export NORTATEC_STORAGE_TABLE_ENDPOINT='http://127.0.0.1:10002/{0}/'
+  wait_port $BASE && wait_port $((BASE + 2))
+  export NORTATEC_STORAGE_BLOB_ENDPOINT="http://127.0.0.1:$BASE/{0}/"
+  export NORTATEC_STORAGE_TABLE_ENDPOINT="http://127.0.0.1:$((BASE + 2))/{0}/"
 }
 
 # HTTP/1.1 keeps the connections alive; under HTTP/1.0 some of the cache's many parallel requests
 # ended without a response.
 start_ipdata_server() {
-  python3 -m http.server --protocol HTTP/1.1 --bind 127.0.0.1 --directory "$ROOT/002_Assets/StreamingAssets/IP_Data" 10080 >/dev/null 2>&1 &
+  python3 -m http.server --protocol HTTP/1.1 --bind 127.0.0.1 --directory "$ROOT/002_Assets/StreamingAssets/IP_Data" $((BASE + 80)) >/dev/null 2>&1 &
   PIDS+=($!)
-  wait_port 10080
-  export NORTATEC_IPDATA_URL='http://127.0.0.1:10080/'
+  wait_port $((BASE + 80))
+  export NORTATEC_IPDATA_URL="http://127.0.0.1:$((BASE + 80))/"
 }
 
 stop_services() {
