@@ -32,8 +32,8 @@ global{
 }
 
 -- The docks: loose matches and a few dollars lie about.
-item{ Name="Matches", Description="A box of matches.", ImagePath="ip:Item.png", Attributes={ QTY={Value=2}, GPV={Value=0.1}, STACKSIZE={Value=10} } }
-item{ Name="Dollars", Description="Crumpled dollar bills.", ImagePath="ip:Item.png", Attributes={ QTY={Value=6}, GPV={Value=1}, COIN={Value=1} } }
+item{ Name="Matches", PluralName="Matches", Description="A box of matches.", ImagePath="ip:Item.png", Attributes={ QTY={Value=2}, GPV={Value=0.1}, STACKSIZE={Value=10} } }
+item{ Name="Dollars", PluralName="Dollars", Description="Crumpled dollar bills.", ImagePath="ip:Item.png", Attributes={ QTY={Value=6}, GPV={Value=1}, COIN={Value=1} } }
 room{
 	Id="harbour",
 	Name="The Harbour",
@@ -60,9 +60,9 @@ room{
 }
 
 -- Crate contents (item generator "Crates"): a d6 picks the item by name.
-item{ Name="Bandages", Description="Clean linen bandages.", ImagePath="ip:Item.png", Attributes={ QTY={Value=2}, GPV={Value=1}, STACKSIZE={Value=10} } }
-item{ Name="Dollars", Description="A roll of dollar bills.", ImagePath="ip:Item.png", Attributes={ QTY={Value=5}, GPV={Value=1}, COIN={Value=1} } }
-item{ Name="Brass Idol", Description="A squat idol of a thing with tentacles.", ImagePath="ip:Item.png", Attributes={ QTY={Value=1}, GPV={Value=20}, TREAS={Value=1} } }
+item{ Name="Bandages", PluralName="Bandages", Description="Clean linen bandages.", ImagePath="ip:Item.png", Attributes={ QTY={Value=2}, GPV={Value=1}, STACKSIZE={Value=10} } }
+item{ Name="Dollars", PluralName="Dollars", Description="A roll of dollar bills.", ImagePath="ip:Item.png", Attributes={ QTY={Value=5}, GPV={Value=1}, COIN={Value=1} } }
+item{ Name="Brass Idol", PluralName="Brass Idols", Description="A squat idol of a thing with tentacles.", ImagePath="ip:Item.png", Attributes={ QTY={Value=1}, GPV={Value=20}, TREAS={Value=1} } }
 rollStringLookup{
 	Name="CrateContents",
 	Description="What a crate holds",

@@ -57,7 +57,7 @@ rollLookupTable{
 }
 
 -- The library: take the tome, listen to the whispers (event group "Whispers") or go down.
-item{ Name="Old Tome", Description="A book bound in something like leather.", ImagePath="ip:Item.png", Attributes={ QTY={Value=1}, GPV={Value=15}, TREAS={Value=1} }, Tags={ Restricted="yes" } }
+item{ Name="Old Tome", PluralName="Old Tomes", Description="A book bound in something like leather.", ImagePath="ip:Item.png", Attributes={ QTY={Value=1}, GPV={Value=15}, TREAS={Value=1} }, Tags={ Restricted="yes" } }
 room{
 	Id="library",
 	Name="The Reading Room",

@@ -1,4 +1,5 @@
--- Kindreds (characterRace). Modifiers are applied when the kindred is chosen.
+-- Kindreds (characterRace). Modifiers are applied when the kindred is chosen; they also give a
+-- new character its starting HEALTH and SANITY (nothing else sets them).
 characterRace{
 	Name="Arkhamite",
 	PluralName="Arkhamites",
@@ -7,7 +8,7 @@ characterRace{
 	FullDescription="Arkhamites are used to strange things and keep a level head.",
 	ImagePath="ip:Icon.png",
 	Attributes={},
-	Modifiers={ INT={ { TargetKey="INT", BaseKey="INT", Amount=5, Mode="Additive" } } },
+	Modifiers={ HEALTH={ { TargetKey="HEALTH", BaseKey="HEALTH", Amount=12, Mode="Absolute" } }, SANITY={ { TargetKey="SANITY", BaseKey="SANITY", Amount=50, Mode="Absolute" } }, INT={ { TargetKey="INT", BaseKey="INT", Amount=5, Mode="Additive" } } },
 	Tags={},
 }
 characterRace{
@@ -18,6 +19,6 @@ characterRace{
 	FullDescription="Innsmouthers swim well and never feel the cold.",
 	ImagePath="ip:Icon.png",
 	Attributes={},
-	Modifiers={ CON={ { TargetKey="CON", BaseKey="CON", Amount=5, Mode="Additive" } }, APP={ { TargetKey="APP", BaseKey="APP", Amount=-5, Mode="Additive" } } },
+	Modifiers={ HEALTH={ { TargetKey="HEALTH", BaseKey="HEALTH", Amount=12, Mode="Absolute" } }, SANITY={ { TargetKey="SANITY", BaseKey="SANITY", Amount=50, Mode="Absolute" } }, CON={ { TargetKey="CON", BaseKey="CON", Amount=5, Mode="Additive" } }, APP={ { TargetKey="APP", BaseKey="APP", Amount=-5, Mode="Additive" } } },
 	Tags={},
 }
