@@ -1,14 +1,17 @@
-// Stand-in for UnityEngine.Debug: log lines go to the process's own standard output (opened
-// directly, never through Console.Out, which the game may redirect into Debug.Log), and are
-// raised on Application.logMessageReceived. Safe from any thread.
+// Stand-in for UnityEngine.Debug: log lines go to the process's own standard output (file
+// descriptor 1 written as a plain file, never through Console.Out, which the game redirects into
+// Debug.Log, nor Console's own stream, which takes Console.Out's lock: a thread writing to
+// Console.Out while another logged here deadlocked), and are raised on
+// Application.logMessageReceived. Safe from any thread.
 using System;
 using System.IO;
+using Microsoft.Win32.SafeHandles;
 
 namespace UnityEngine
 {
     public static class Debug
     {
-        private static readonly TextWriter s_out = TextWriter.Synchronized(new StreamWriter(Console.OpenStandardOutput()) { AutoFlush = true });
+        private static readonly TextWriter s_out = TextWriter.Synchronized(new StreamWriter(new FileStream(new SafeFileHandle((IntPtr)1, false), FileAccess.Write, 1)) { AutoFlush = true });
 
         public static void Log(object message)
         {

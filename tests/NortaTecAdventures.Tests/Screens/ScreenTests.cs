@@ -77,7 +77,7 @@ namespace NortaTecAdventures.Tests.Screens
 
                 Assert.IsType<OutOfAdventureCharacterDetailsViewModel>(play.Top);
                 Assert.Equal(100, jack.GetAttributeValueOrZero("AP"));
-                Frames.RunUntil(() => Saved(jack).GetAttributeValueOrZero("ATHL") == 61);
+                Frames.RunUntil(() => Saved(jack)?.GetAttributeValueOrZero("ATHL") == 61);
                 Assert.Equal(100, Saved(jack).GetAttributeValueOrZero("AP"));
             }
         }
@@ -103,7 +103,7 @@ namespace NortaTecAdventures.Tests.Screens
 
                 inventory.MoveToVault(inventory.Treasures.Single(i => i.Item.Name == "Dollars"));
                 Assert.DoesNotContain(jack.Items, i => i.Name == "Dollars");
-                Frames.RunUntil(() => Saved(jack).Vault.Items.Any(i => i.Name == "Dollars"));
+                Frames.RunUntil(() => Saved(jack)?.Vault.Items.Any(i => i.Name == "Dollars") == true);
                 inventory.Vault.Single().CommandList.Single(c => c.Name == "To Inventory").Execute();
                 Assert.Empty(inventory.Vault);
                 Assert.Contains(inventory.Treasures, i => i.Item.Name == "Dollars");
@@ -130,7 +130,7 @@ namespace NortaTecAdventures.Tests.Screens
             return inventory.Inventory.Single(i => i.Item.Name == item).CommandList.Single(c => c.Name == name);
         }
 
-        /// <summary>The character as saved on disk.</summary>
+        /// <summary>The character as saved on disk; null while a save (on a timer thread) is writing its file.</summary>
         private static Character Saved(Character character)
         {
             return Provider.Get<IDataPersistanceSystem>().LoadAllCharacters().FirstOrDefault(c => c.Guid == character.Guid);
