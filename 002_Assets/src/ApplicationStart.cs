@@ -11,13 +11,11 @@ using UnityEngine.UI;
 /// registers, lets the scene's managers start beside it, then creates the application view model
 /// and keeps it as the view root. The scene objects the dialog manager and the login hook are
 /// wired to are plain objects here: dialogs are shown as children of "Dialogs", each holding its
-/// view model in a BindingContext.
+/// view model in a BindingContext; the saving roll's "ResultText" holds its disabled ScaleAnim.
 /// </summary>
 public class ApplicationStart : MonoBehaviour
 {
 	public ApplicationViewModel ApplicationViewModel { get; private set; }
-
-	public Transform Dialogs { get; private set; }
 
 	private void Awake()
 	{
@@ -28,11 +26,12 @@ public class ApplicationStart : MonoBehaviour
 		gameObject.AddComponent<SoundManager>();
 
 		var dialogManager = gameObject.AddComponent<DialogManager>();
-		Dialogs = dialogManager.ParentTransform = new GameObject("Dialogs").transform;
+		dialogManager.ParentTransform = new GameObject("Dialogs").transform;
 		dialogManager.BlockOverlay = Template<Image>("BlockOverlay");
 		dialogManager.DialogContent = Template<BindingContext>("DialogContent");
 
 		gameObject.AddComponent<GameAnalyticsManager>();
+		new GameObject("ResultText").AddComponent<ScaleAnim>().enabled = false;
 
 		// The hook reads its views when it wakes, so its object wakes once they are set.
 		var startView = new GameObject("StartView");

@@ -22,4 +22,6 @@ public interface ILoginManager
 	void LoginWithEmail(Action<ActionAttemptResult> callback, string email, string password);
 
 	void AddUsernameAndPassword(Action<ActionAttemptResult> callback, string username, string password, string email);
+
+	void SendAccountRecoveryEmail(Action<ActionAttemptResult> callback, string email);
 }

@@ -83,6 +83,12 @@ public class PlayfabLoginManager : ILoginManager
 		PlayFabClientAPI.AddUsernamePassword(request, result => UpdateAccountInfo(callback), error => Failed(error, callback));
 	}
 
+	public void SendAccountRecoveryEmail(Action<ActionAttemptResult> callback, string email)
+	{
+		var request = new SendAccountRecoveryEmailRequest { Email = email };
+		PlayFabClientAPI.SendAccountRecoveryEmail(request, result => callback.TryExecute(ActionAttemptResult.SuccessResult()), error => Failed(error, callback));
+	}
+
 	private void LoginWithDeviceId(Action<ActionAttemptResult> loaded, Action<PlayFabError> failed)
 	{
 		var customId = PlayerPrefs.GetString(CustomIdKey);

@@ -1,10 +1,13 @@
 using System;
 using Assets.ViewModels.Interfaces;
+using NortaTec.Core.Extentions;
+using NortaTec.Core.Services;
 using NortaTec.Core.Threading;
 
 /// <summary>
-/// Asks for the e-mail address of the account whose password is to be reset. The callback, if
-/// any, receives failure when the user backs out.
+/// Asks for the e-mail address of the account whose password is to be reset and sends the account
+/// recovery request for it. The callback, if any, receives success when the request is sent, and
+/// failure when the user backs out.
 /// </summary>
 public class ResetPasswordDialogViewModel : IDialogViewModel
 {
@@ -24,16 +27,40 @@ public class ResetPasswordDialogViewModel : IDialogViewModel
 
 	public String Email { get; set; }
 
+	public String Error { get; set; }
+
+	public void ResetPassword()
+	{
+		Provider.Get<ILoginManager>().SendAccountRecoveryEmail(ResetPasswordCallback, Email);
+	}
+
 	public void Back()
 	{
-		if (m_closeCallback != null)
+		m_closeCallback.TryExecute(ActionAttemptResult.FailResult());
+		OnClose();
+	}
+
+	private void ResetPasswordCallback(ActionAttemptResult result)
+	{
+		if (result.Success)
 		{
-			m_closeCallback(ActionAttemptResult.FailResult());
+			Error = null;
+			Text = "An e-mail to reset your password was sent to " + Email + ".";
+			m_closeCallback.TryExecute(ActionAttemptResult.SuccessResult());
+			OnClose();
 		}
-		var close = Close;
-		if (close != null)
+		else
 		{
-			close(this, EventArgs.Empty);
+			// On failure the dialog stays open and shows the error message.
+			Error = result.ErrorMessage;
+		}
+	}
+
+	private void OnClose()
+	{
+		if (Close != null)
+		{
+			Close(this, EventArgs.Empty);
 		}
 	}
 }

@@ -15,7 +15,7 @@ namespace Player
 	/// </summary>
 	public static class Program
 	{
-		private static volatile bool s_stop;
+		private static volatile bool m_stop;
 
 		public static int Main(string[] args)
 		{
@@ -37,15 +37,15 @@ namespace Player
 			Application.persistentDataPath = Path.GetFullPath(paths.Count > 0 ? paths[0] : Path.Combine(home, "persistent"));
 			Application.temporaryCachePath = Path.GetFullPath(paths.Count > 1 ? paths[1] : Path.Combine(home, "cache"));
 
-			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; s_stop = true; };
-			using (PosixSignalRegistration.Create(PosixSignal.SIGTERM, context => { context.Cancel = true; s_stop = true; }))
+			Console.CancelKeyPress += (sender, e) => { e.Cancel = true; m_stop = true; };
+			using (PosixSignalRegistration.Create(PosixSignal.SIGTERM, context => { context.Cancel = true; m_stop = true; }))
 			{
 				var scene = new GameObject("Application");
 				scene.AddComponent<ApplicationStart>();
 
 				var clock = Stopwatch.StartNew();
 				long frames = 0;
-				while (!s_stop && clock.Elapsed.TotalSeconds < seconds)
+				while (!m_stop && clock.Elapsed.TotalSeconds < seconds)
 				{
 					PlayerLoop.RunFrame();
 					frames++;

@@ -9,31 +9,31 @@ namespace NortaTec.Core.ErrorHandling
     /// </summary>
     public static class ProfileTimer
     {
-        private static readonly object s_lock = new object();
-        private static Stopwatch s_stopwatch;
-        private static long s_lastMarkMs;
+        private static readonly object m_lock = new object();
+        private static Stopwatch m_stopwatch;
+        private static long m_lastMarkMs;
 
         public static void Start()
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_stopwatch = Stopwatch.StartNew();
-                s_lastMarkMs = 0;
+                m_stopwatch = Stopwatch.StartNew();
+                m_lastMarkMs = 0;
             }
         }
 
         public static void Mark(string label)
         {
             string line;
-            lock (s_lock)
+            lock (m_lock)
             {
-                if (s_stopwatch == null)
+                if (m_stopwatch == null)
                 {
                     return;
                 }
-                long now = s_stopwatch.ElapsedMilliseconds;
-                line = string.Format("[ProfileTimer] {0} ms (+{1} ms) {2}", now, now - s_lastMarkMs, label);
-                s_lastMarkMs = now;
+                long now = m_stopwatch.ElapsedMilliseconds;
+                line = string.Format("[ProfileTimer] {0} ms (+{1} ms) {2}", now, now - m_lastMarkMs, label);
+                m_lastMarkMs = now;
             }
             Console.WriteLine(line);
         }

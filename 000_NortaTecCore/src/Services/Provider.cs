@@ -9,9 +9,9 @@ namespace NortaTec.Core.Services
     /// </summary>
     public static class Provider
     {
-        private static readonly object s_lock = new object();
+        private static readonly object m_lock = new object();
         // Registration order is kept so that the lookup by assignability finds the latest.
-        private static readonly List<KeyValuePair<Type, object>> s_entries = new List<KeyValuePair<Type, object>>();
+        private static readonly List<KeyValuePair<Type, object>> m_entries = new List<KeyValuePair<Type, object>>();
 
         /// <summary>
         /// Registers the instance under T.
@@ -39,18 +39,18 @@ namespace NortaTec.Core.Services
         /// </summary>
         public static T Get<T>()
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                foreach (KeyValuePair<Type, object> entry in s_entries)
+                foreach (KeyValuePair<Type, object> entry in m_entries)
                 {
                     if (entry.Key == typeof(T))
                     {
                         return entry.Value is T registered ? registered : default(T);
                     }
                 }
-                for (int i = s_entries.Count - 1; i >= 0; i--)
+                for (int i = m_entries.Count - 1; i >= 0; i--)
                 {
-                    if (s_entries[i].Value is T match)
+                    if (m_entries[i].Value is T match)
                     {
                         return match;
                     }
@@ -61,12 +61,12 @@ namespace NortaTec.Core.Services
 
         private static void Add(Type key, object instance)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_entries.RemoveAll(e => e.Key == key);
+                m_entries.RemoveAll(e => e.Key == key);
                 if (instance != null)
                 {
-                    s_entries.Add(new KeyValuePair<Type, object>(key, instance));
+                    m_entries.Add(new KeyValuePair<Type, object>(key, instance));
                 }
             }
         }

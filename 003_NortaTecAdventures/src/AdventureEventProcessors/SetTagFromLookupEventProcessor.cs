@@ -35,7 +35,7 @@ namespace NortaTec.Adventures.AdventureEventProcessors
                         {
                             // An existing tag with this key is overwritten. A null table value
                             // throws here and ends up in the catch.
-                            objectToModify.Tags[adventureEvent.Key] = value.ToString();
+                            objectToModify.SetTag(adventureEvent.Key, value.ToString());
                         }
                         else
                         {

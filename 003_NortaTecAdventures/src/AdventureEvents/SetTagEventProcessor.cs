@@ -28,7 +28,7 @@ namespace NortaTec.Adventures.AdventureEvents
                                 new AdventureExpression(adventureEvent.ValueExp).Evaluate(context);
                     // The value is stored as its ToString form and overwrites any existing tag
                     // with the same key.
-                    target.Tags[adventureEvent.Key] = value.ToString();
+                    target.SetTag(adventureEvent.Key, value.ToString());
                 }
                 else
                 {

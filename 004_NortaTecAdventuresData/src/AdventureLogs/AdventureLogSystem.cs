@@ -56,6 +56,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
             m_objectToStringMapping.RegisterType<LeaveRoomLogEntry>("leaveRoom");
             m_objectToStringMapping.RegisterType<AdventureEvents.GotoRoomEventResult>("gotoRoom");
             m_objectToStringMapping.RegisterType<CharacterAttributeUpdatedLogEntry>("characterAttributeUpdate");
+            m_objectToStringMapping.RegisterType<CharacterTagUpdatedLogEntry>("characterTagUpdate");
             m_objectToStringMapping.RegisterType<CharacterDroppedItemLogEntry>("droppedItem");
             m_objectToStringMapping.RegisterType<CharacterEquippedItemsUpdatedLogEntry>("equippedItemsUpdated");
             m_objectToStringMapping.RegisterType<AdventureEvents.ModifyAttributeResult>("modifyAttribute");

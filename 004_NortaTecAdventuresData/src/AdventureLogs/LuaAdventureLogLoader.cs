@@ -64,6 +64,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
 	        this.RegisterLogEntry<LeaveRoomLogEntry>(script, "leaveRoom");
 	        this.RegisterLogEntry<Data.AdventureEvents.GotoRoomEventResult>(script, "gotoRoom");
 	        this.RegisterLogEntry<CharacterAttributeUpdatedLogEntry>(script, "characterAttributeUpdate");
+	        this.RegisterLogEntry<CharacterTagUpdatedLogEntry>(script, "characterTagUpdate");
 	        this.RegisterLogEntry<CharacterDroppedItemLogEntry>(script, "droppedItem");
 	        this.RegisterLogEntry<CharacterEquippedItemsUpdatedLogEntry>(script, "equippedItemsUpdated");
 	        this.RegisterLogEntry<ModifyAttributeResult> (script, "modifyAttribute");

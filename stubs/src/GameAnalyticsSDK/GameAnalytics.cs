@@ -6,17 +6,17 @@ namespace GameAnalyticsSDK
 {
     public static class GameAnalytics
     {
-        private static readonly CallLog s_calls = new CallLog();
+        private static readonly CallLog m_calls = new CallLog();
 
         /// <summary>The calls recorded so far, oldest first.</summary>
         public static string[] Calls
         {
-            get { return s_calls.ToArray(); }
+            get { return m_calls.ToArray(); }
         }
 
         public static void ClearCalls()
         {
-            s_calls.Clear();
+            m_calls.Clear();
         }
 
         public static void Initialize()
@@ -61,7 +61,7 @@ namespace GameAnalyticsSDK
             {
                 parts[i] = string.Format(CultureInfo.InvariantCulture, "{0}", args[i]);
             }
-            s_calls.Add(call + "(" + string.Join(", ", parts) + ")");
+            m_calls.Add(call + "(" + string.Join(", ", parts) + ")");
         }
     }
 }

@@ -2,7 +2,8 @@
 // Here it is local and answers at once, on the caller's thread: every login succeeds for one
 // local player (an e-mail login only with the credentials added in this process); title data and
 // the store catalog come from TitleData.json and Catalog.json beside this file (embedded in the
-// assembly); the inventory is empty, both currencies are 0, and every purchase or spend fails
+// assembly); an account recovery request succeeds only for the e-mail added in this process and
+// sends nothing; the inventory is empty, both currencies are 0, and every purchase or spend fails
 // (unpaid). Nothing here can be set to answer otherwise.
 using System;
 using System.Collections.Generic;
@@ -15,12 +16,12 @@ namespace PlayFab
 {
     public static class PlayFabClientAPI
     {
-        private static readonly object s_lock = new object();
-        private static string s_playFabId;
-        private static string s_registeredPlayFabId;
-        private static string s_username;
-        private static string s_email;
-        private static string s_password;
+        private static readonly object m_lock = new object();
+        private static string m_playFabId;
+        private static string m_registeredPlayFabId;
+        private static string m_username;
+        private static string m_email;
+        private static string m_password;
 
         public static void LoginWithCustomID(LoginWithCustomIDRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
@@ -37,9 +38,9 @@ namespace PlayFab
         public static void LoginWithEmailAddress(LoginWithEmailAddressRequest request, Action<LoginResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
         {
             string id;
-            lock (s_lock)
+            lock (m_lock)
             {
-                id = s_email != null && string.Equals(request.Email, s_email, StringComparison.OrdinalIgnoreCase) && request.Password == s_password ? s_registeredPlayFabId : null;
+                id = m_email != null && string.Equals(request.Email, m_email, StringComparison.OrdinalIgnoreCase) && request.Password == m_password ? m_registeredPlayFabId : null;
             }
             if (id == null)
             {
@@ -60,21 +61,41 @@ namespace PlayFab
                 Fail(errorCallback, "InvalidParams", "Username, Email and Password are required.");
                 return;
             }
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_registeredPlayFabId = s_playFabId;
-                s_username = request.Username;
-                s_email = request.Email;
-                s_password = request.Password;
+                m_registeredPlayFabId = m_playFabId;
+                m_username = request.Username;
+                m_email = request.Email;
+                m_password = request.Password;
             }
             resultCallback?.Invoke(new AddUsernamePasswordResult());
         }
 
+        public static void SendAccountRecoveryEmail(SendAccountRecoveryEmailRequest request, Action<SendAccountRecoveryEmailResult> resultCallback, Action<PlayFabError> errorCallback, object customData = null, Dictionary<string, string> extraHeaders = null)
+        {
+            if (string.IsNullOrEmpty(request.Email))
+            {
+                Fail(errorCallback, "InvalidParams", "Email is required.");
+                return;
+            }
+            bool known;
+            lock (m_lock)
+            {
+                known = string.Equals(request.Email, m_email, StringComparison.OrdinalIgnoreCase);
+            }
+            if (!known)
+            {
+                Fail(errorCallback, "AccountNotFound", "No account is registered with this email address.");
+                return;
+            }
+            resultCallback?.Invoke(new SendAccountRecoveryEmailResult());
+        }
+
         public static void ForgetAllCredentials()
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_playFabId = null;
+                m_playFabId = null;
             }
         }
 
@@ -85,15 +106,15 @@ namespace PlayFab
                 return;
             }
             UserAccountInfo info;
-            lock (s_lock)
+            lock (m_lock)
             {
-                var registered = s_playFabId == s_registeredPlayFabId;
+                var registered = m_playFabId == m_registeredPlayFabId;
                 info = new UserAccountInfo
                 {
-                    PlayFabId = s_playFabId,
-                    Username = registered ? s_username : null,
-                    TitleInfo = new UserTitleInfo { DisplayName = registered ? s_username : null },
-                    PrivateInfo = new UserPrivateAccountInfo { Email = registered ? s_email : null }
+                    PlayFabId = m_playFabId,
+                    Username = registered ? m_username : null,
+                    TitleInfo = new UserTitleInfo { DisplayName = registered ? m_username : null },
+                    PrivateInfo = new UserPrivateAccountInfo { Email = registered ? m_email : null }
                 };
             }
             resultCallback?.Invoke(new GetAccountInfoResult { AccountInfo = info });
@@ -151,18 +172,18 @@ namespace PlayFab
 
         private static LoginResult SignIn(string playFabId)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_playFabId = playFabId;
+                m_playFabId = playFabId;
             }
             return new LoginResult { PlayFabId = playFabId, SessionTicket = playFabId + "-" + Guid.NewGuid().ToString("N") };
         }
 
         private static bool IsLoggedIn(Action<PlayFabError> errorCallback)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                if (s_playFabId != null)
+                if (m_playFabId != null)
                 {
                     return true;
                 }

@@ -6,7 +6,7 @@ namespace SimpleJSON
 {
     public class JSONNode
     {
-        private static readonly JsonDocumentOptions s_options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
+        private static readonly JsonDocumentOptions m_options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
 
         private readonly JsonElement? m_element;
 
@@ -17,7 +17,7 @@ namespace SimpleJSON
 
         public static JSONNode Parse(string aJSON)
         {
-            using (JsonDocument document = JsonDocument.Parse(aJSON, s_options))
+            using (JsonDocument document = JsonDocument.Parse(aJSON, m_options))
             {
                 return new JSONNode(document.RootElement.Clone());
             }

@@ -9,8 +9,8 @@ namespace UnityEngine
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
-        private static string s_persistentDataPath;
-        private static string s_temporaryCachePath;
+        private static string m_persistentDataPath;
+        private static string m_temporaryCachePath;
 
         [ThreadStatic] private static bool t_raising;
 
@@ -29,21 +29,21 @@ namespace UnityEngine
 
         public static string persistentDataPath
         {
-            get { return s_persistentDataPath; }
+            get { return m_persistentDataPath; }
             set
             {
                 Directory.CreateDirectory(value);
-                s_persistentDataPath = value;
+                m_persistentDataPath = value;
             }
         }
 
         public static string temporaryCachePath
         {
-            get { return s_temporaryCachePath; }
+            get { return m_temporaryCachePath; }
             set
             {
                 Directory.CreateDirectory(value);
-                s_temporaryCachePath = value;
+                m_temporaryCachePath = value;
             }
         }
 

@@ -11,7 +11,7 @@ namespace UnityEngine
 {
     public static class Debug
     {
-        private static readonly TextWriter s_out = TextWriter.Synchronized(new StreamWriter(new FileStream(new SafeFileHandle((IntPtr)1, false), FileAccess.Write, 1)) { AutoFlush = true });
+        private static readonly TextWriter m_out = TextWriter.Synchronized(new StreamWriter(new FileStream(new SafeFileHandle((IntPtr)1, false), FileAccess.Write, 1)) { AutoFlush = true });
 
         public static void Log(object message)
         {
@@ -41,7 +41,7 @@ namespace UnityEngine
         private static void Write(LogType type, object message)
         {
             string text = message == null ? "Null" : message.ToString();
-            s_out.WriteLine(type == LogType.Log ? text : type + ": " + text);
+            m_out.WriteLine(type == LogType.Log ? text : type + ": " + text);
             Application.RaiseLogMessage(text, string.Empty, type);
         }
     }

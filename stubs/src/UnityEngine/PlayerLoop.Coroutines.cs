@@ -8,8 +8,8 @@ namespace UnityEngine
 {
     public static partial class PlayerLoop
     {
-        private static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
-        private static readonly List<Coroutine> s_queuedCoroutines = new List<Coroutine>();
+        private static readonly List<Coroutine> m_coroutines = new List<Coroutine>();
+        private static readonly List<Coroutine> m_queuedCoroutines = new List<Coroutine>();
 
         internal static void StartCoroutine(Coroutine coroutine)
         {
@@ -19,9 +19,9 @@ namespace UnityEngine
             }
             else
             {
-                lock (s_lock)
+                lock (m_lock)
                 {
-                    s_queuedCoroutines.Add(coroutine);
+                    m_queuedCoroutines.Add(coroutine);
                 }
             }
         }
@@ -29,10 +29,10 @@ namespace UnityEngine
         private static void StartQueuedCoroutines()
         {
             Coroutine[] queued;
-            lock (s_lock)
+            lock (m_lock)
             {
-                queued = s_queuedCoroutines.ToArray();
-                s_queuedCoroutines.Clear();
+                queued = m_queuedCoroutines.ToArray();
+                m_queuedCoroutines.Clear();
             }
             foreach (Coroutine coroutine in queued)
             {
@@ -49,9 +49,9 @@ namespace UnityEngine
                 coroutine.m_done = true;
                 return;
             }
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_coroutines.Add(coroutine);
+                m_coroutines.Add(coroutine);
             }
             Step(coroutine);
         }
@@ -59,9 +59,9 @@ namespace UnityEngine
         private static void StepCoroutines()
         {
             Coroutine[] running;
-            lock (s_lock)
+            lock (m_lock)
             {
-                running = s_coroutines.ToArray();
+                running = m_coroutines.ToArray();
             }
             foreach (Coroutine coroutine in running)
             {
@@ -153,24 +153,24 @@ namespace UnityEngine
         private static void Finish(Coroutine coroutine)
         {
             coroutine.m_done = true;
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_coroutines.Remove(coroutine);
+                m_coroutines.Remove(coroutine);
             }
         }
 
         private static void StopCoroutines(MonoBehaviour owner)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                foreach (Coroutine coroutine in s_coroutines)
+                foreach (Coroutine coroutine in m_coroutines)
                 {
                     if (ReferenceEquals(coroutine.m_owner, owner))
                     {
                         coroutine.m_done = true;
                     }
                 }
-                s_coroutines.RemoveAll(c => ReferenceEquals(c.m_owner, owner));
+                m_coroutines.RemoveAll(c => ReferenceEquals(c.m_owner, owner));
             }
         }
     }

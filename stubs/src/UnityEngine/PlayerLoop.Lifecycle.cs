@@ -8,7 +8,7 @@ namespace UnityEngine
 {
     public static partial class PlayerLoop
     {
-        private static readonly ConcurrentDictionary<(Type, string, int), MethodInfo> s_messages = new ConcurrentDictionary<(Type, string, int), MethodInfo>();
+        private static readonly ConcurrentDictionary<(Type, string, int), MethodInfo> m_messages = new ConcurrentDictionary<(Type, string, int), MethodInfo>();
 
         /// <summary>
         /// Brings a script in line with its object's state: Awake the first time the object is
@@ -91,7 +91,7 @@ namespace UnityEngine
         /// <summary>The most derived instance method of that name and parameter count, of any visibility.</summary>
         internal static MethodInfo FindMethod(Type type, string name, int parameterCount)
         {
-            return s_messages.GetOrAdd((type, name, parameterCount), key =>
+            return m_messages.GetOrAdd((type, name, parameterCount), key =>
             {
                 for (Type current = type; current != null && current != typeof(Object); current = current.BaseType)
                 {
@@ -152,9 +152,9 @@ namespace UnityEngine
                 parent.m_children.Remove(gameObject.transform);
                 gameObject.transform.m_parent = null;
             }
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_gameObjects.Remove(gameObject);
+                m_gameObjects.Remove(gameObject);
             }
         }
 
@@ -177,9 +177,9 @@ namespace UnityEngine
                     SendMessage(behaviour, "OnDestroy");
                 }
                 StopCoroutines(behaviour);
-                lock (s_lock)
+                lock (m_lock)
                 {
-                    s_behaviours.Remove(behaviour);
+                    m_behaviours.Remove(behaviour);
                 }
             }
             component.m_destroyed = true;

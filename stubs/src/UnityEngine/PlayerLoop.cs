@@ -7,11 +7,11 @@ namespace UnityEngine
 {
     public static partial class PlayerLoop
     {
-        private static readonly object s_lock = new object();
-        private static readonly List<GameObject> s_gameObjects = new List<GameObject>();
-        private static readonly List<MonoBehaviour> s_behaviours = new List<MonoBehaviour>();
-        private static readonly List<Object> s_pendingDestroys = new List<Object>();
-        private static Thread s_mainThread;
+        private static readonly object m_lock = new object();
+        private static readonly List<GameObject> m_gameObjects = new List<GameObject>();
+        private static readonly List<MonoBehaviour> m_behaviours = new List<MonoBehaviour>();
+        private static readonly List<Object> m_pendingDestroys = new List<Object>();
+        private static Thread m_mainThread;
 
         /// <summary>Seconds of game time one frame advances (Time.deltaTime); 1/60 unless set.</summary>
         public static float FrameTime { get; set; } = 1f / 60f;
@@ -22,7 +22,7 @@ namespace UnityEngine
         /// </summary>
         public static void RunFrame()
         {
-            s_mainThread = Thread.CurrentThread;
+            m_mainThread = Thread.CurrentThread;
             Time.Advance(FrameTime);
 
             StartQueuedCoroutines();
@@ -43,42 +43,42 @@ namespace UnityEngine
 
         internal static bool IsMainThread
         {
-            get { return s_mainThread == Thread.CurrentThread; }
+            get { return m_mainThread == Thread.CurrentThread; }
         }
 
         internal static void Register(GameObject gameObject)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                if (s_mainThread == null)
+                if (m_mainThread == null)
                 {
-                    s_mainThread = Thread.CurrentThread;
+                    m_mainThread = Thread.CurrentThread;
                 }
-                s_gameObjects.Add(gameObject);
+                m_gameObjects.Add(gameObject);
             }
         }
 
         internal static void Register(MonoBehaviour behaviour)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_behaviours.Add(behaviour);
+                m_behaviours.Add(behaviour);
             }
         }
 
         internal static GameObject[] AllGameObjects()
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                return s_gameObjects.ToArray();
+                return m_gameObjects.ToArray();
             }
         }
 
         private static MonoBehaviour[] Behaviours()
         {
-            lock (s_lock)
+            lock (m_lock)
             {
-                return s_behaviours.ToArray();
+                return m_behaviours.ToArray();
             }
         }
 
@@ -99,19 +99,19 @@ namespace UnityEngine
             {
                 return;
             }
-            lock (s_lock)
+            lock (m_lock)
             {
-                s_pendingDestroys.Add(obj);
+                m_pendingDestroys.Add(obj);
             }
         }
 
         private static void ProcessDestroys()
         {
             Object[] pending;
-            lock (s_lock)
+            lock (m_lock)
             {
-                pending = s_pendingDestroys.ToArray();
-                s_pendingDestroys.Clear();
+                pending = m_pendingDestroys.ToArray();
+                m_pendingDestroys.Clear();
             }
             foreach (Object obj in pending)
             {

@@ -16,18 +16,18 @@ namespace UnityEngine
             public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
         }
 
-        private static readonly object s_lock = new object();
-        private static Store s_store;
-        private static string s_loadedFrom;
-        private static bool s_dirty;
+        private static readonly object m_lock = new object();
+        private static Store m_store;
+        private static string m_loadedFrom;
+        private static bool m_dirty;
 
         static PlayerPrefs()
         {
             AppDomain.CurrentDomain.ProcessExit += (sender, e) =>
             {
-                lock (s_lock)
+                lock (m_lock)
                 {
-                    if (s_loadedFrom != null && Directory.Exists(Path.GetDirectoryName(s_loadedFrom)))
+                    if (m_loadedFrom != null && Directory.Exists(Path.GetDirectoryName(m_loadedFrom)))
                     {
                         WritePending();
                     }
@@ -43,14 +43,14 @@ namespace UnityEngine
         private static Store Current()
         {
             string path = FilePath;
-            if (s_store == null || s_loadedFrom != path)
+            if (m_store == null || m_loadedFrom != path)
             {
                 WritePending();
-                s_store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path)) : new Store();
-                s_loadedFrom = path;
-                s_dirty = false;
+                m_store = File.Exists(path) ? JsonSerializer.Deserialize<Store>(File.ReadAllText(path)) : new Store();
+                m_loadedFrom = path;
+                m_dirty = false;
             }
-            return s_store;
+            return m_store;
         }
 
         /// <summary>"" when the key is absent.</summary>
@@ -61,7 +61,7 @@ namespace UnityEngine
 
         public static string GetString(string key, string defaultValue)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
                 string value;
                 return Current().Strings.TryGetValue(key, out value) ? value : defaultValue;
@@ -70,7 +70,7 @@ namespace UnityEngine
 
         public static float GetFloat(string key, float defaultValue)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
                 float value;
                 return Current().Floats.TryGetValue(key, out value) ? value : defaultValue;
@@ -79,29 +79,29 @@ namespace UnityEngine
 
         public static void SetString(string key, string value)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
                 Store store = Current();
                 store.Floats.Remove(key);
                 store.Strings[key] = value;
-                s_dirty = true;
+                m_dirty = true;
             }
         }
 
         public static void SetFloat(string key, float value)
         {
-            lock (s_lock)
+            lock (m_lock)
             {
                 Store store = Current();
                 store.Strings.Remove(key);
                 store.Floats[key] = value;
-                s_dirty = true;
+                m_dirty = true;
             }
         }
 
         public static void Save()
         {
-            lock (s_lock)
+            lock (m_lock)
             {
                 WritePending();
             }
@@ -109,13 +109,13 @@ namespace UnityEngine
 
         private static void WritePending()
         {
-            if (s_store == null || !s_dirty)
+            if (m_store == null || !m_dirty)
             {
                 return;
             }
-            Directory.CreateDirectory(Path.GetDirectoryName(s_loadedFrom));
-            File.WriteAllText(s_loadedFrom, JsonSerializer.Serialize(s_store));
-            s_dirty = false;
+            Directory.CreateDirectory(Path.GetDirectoryName(m_loadedFrom));
+            File.WriteAllText(m_loadedFrom, JsonSerializer.Serialize(m_store));
+            m_dirty = false;
         }
     }
 }

@@ -3,12 +3,12 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static float s_deltaTime = 1f / 60f;
+        private static float m_deltaTime = 1f / 60f;
 
         /// <summary>Seconds the current frame advanced (PlayerLoop.FrameTime).</summary>
         public static float deltaTime
         {
-            get { return s_deltaTime; }
+            get { return m_deltaTime; }
         }
 
         internal static float time { get; private set; }
@@ -17,7 +17,7 @@ namespace UnityEngine
 
         internal static void Advance(float frameTime)
         {
-            s_deltaTime = frameTime;
+            m_deltaTime = frameTime;
             time += frameTime;
             frameCount++;
         }

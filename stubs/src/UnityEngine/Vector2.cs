@@ -52,7 +52,7 @@ namespace UnityEngine
 
         public static bool operator ==(Vector2 lhs, Vector2 rhs)
         {
-            return (lhs - rhs).sqrMagnitude < 9.99999944E-11f;
+            return (lhs - rhs).sqrMagnitude < 1e-10f;
         }
 
         public static bool operator !=(Vector2 lhs, Vector2 rhs)

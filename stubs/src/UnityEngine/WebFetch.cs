@@ -21,9 +21,9 @@ namespace UnityEngine
             public Dictionary<string, string> Headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         }
 
-        private static readonly HttpClient s_client = new HttpClient(new SocketsHttpHandler { UseProxy = false });
+        private static readonly HttpClient m_client = new HttpClient(new SocketsHttpHandler { UseProxy = false });
 
-        private static readonly HashSet<string> s_contentHeaders = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
+        private static readonly HashSet<string> m_contentHeaders = new HashSet<string>(StringComparer.OrdinalIgnoreCase)
         {
             "Content-Type", "Content-MD5", "Content-Encoding", "Content-Language", "Content-Disposition", "Content-Range", "Expires", "Last-Modified"
         };
@@ -51,7 +51,7 @@ namespace UnityEngine
                     var contentHeaders = new List<KeyValuePair<string, string>>();
                     foreach (KeyValuePair<string, string> header in headers)
                     {
-                        if (s_contentHeaders.Contains(header.Key))
+                        if (m_contentHeaders.Contains(header.Key))
                         {
                             contentHeaders.Add(header);
                         }
@@ -73,7 +73,7 @@ namespace UnityEngine
                             request.Content.Headers.TryAddWithoutValidation(header.Key, header.Value);
                         }
                     }
-                    using (HttpResponseMessage response = await s_client.SendAsync(request).ConfigureAwait(false))
+                    using (HttpResponseMessage response = await m_client.SendAsync(request).ConfigureAwait(false))
                     {
                         var result = new Result
                         {

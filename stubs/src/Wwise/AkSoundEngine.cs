@@ -5,17 +5,17 @@ using UnityEngine;
 
 public static class AkSoundEngine
 {
-    private static readonly CallLog s_calls = new CallLog();
+    private static readonly CallLog m_calls = new CallLog();
 
     /// <summary>The calls recorded so far, oldest first (AkBankManager's too).</summary>
     public static string[] Calls
     {
-        get { return s_calls.ToArray(); }
+        get { return m_calls.ToArray(); }
     }
 
     public static void ClearCalls()
     {
-        s_calls.Clear();
+        m_calls.Clear();
     }
 
     public static void SetRTPCValue(string rtpcName, float value)
@@ -45,6 +45,6 @@ public static class AkSoundEngine
 
     internal static void Record(string call)
     {
-        s_calls.Add(call);
+        m_calls.Add(call);
     }
 }

@@ -25,7 +25,7 @@ public static class iTween
         public string OnComplete;
     }
 
-    private static readonly List<Tween> s_tweens = new List<Tween>();
+    private static readonly List<Tween> m_tweens = new List<Tween>();
 
     /// <summary>Pairs of key and value into a Hashtable.</summary>
     public static Hashtable Hash(params object[] args)
@@ -51,18 +51,18 @@ public static class iTween
             CompleteTarget = (args["oncompletetarget"] as GameObject) ?? target,
             OnComplete = args["oncomplete"] as string
         };
-        lock (s_tweens)
+        lock (m_tweens)
         {
-            s_tweens.Add(tween);
+            m_tweens.Add(tween);
         }
     }
 
     internal static void Step(float deltaTime)
     {
         Tween[] running;
-        lock (s_tweens)
+        lock (m_tweens)
         {
-            running = s_tweens.ToArray();
+            running = m_tweens.ToArray();
         }
         foreach (Tween tween in running)
         {
@@ -90,9 +90,9 @@ public static class iTween
 
     private static void Remove(Tween tween)
     {
-        lock (s_tweens)
+        lock (m_tweens)
         {
-            s_tweens.Remove(tween);
+            m_tweens.Remove(tween);
         }
     }
 

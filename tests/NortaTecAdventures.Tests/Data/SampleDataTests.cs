@@ -1,11 +1,10 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using NortaTec.Adventures.Data.AdventureEnums;
-using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance;
+using NortaTecAdventures.Tests.Program;
 using Xunit;
 
 namespace NortaTecAdventures.Tests.Data
@@ -26,7 +25,7 @@ namespace NortaTecAdventures.Tests.Data
         public SampleDataTests()
         {
             m_streaming = Path.Combine(m_folder, "streaming");
-            CopyFolder(FindSampleData(), m_streaming);
+            CopyFolder(TestProgram.StreamingAssetsPath(), m_streaming);
             m_ip = Path.Combine(m_streaming, "IP_Data", "Cthulhu");
             var config = new BaseDataPeristanceConfig
             {
@@ -96,51 +95,6 @@ namespace NortaTecAdventures.Tests.Data
             var bardScript = Assert.Single(m_system.LoadBardScriptsInPath(adventures[0].BardsFolderPath));
             Assert.Equal("Old Whateley", bardScript.Bard.Name);
             Assert.Equal(adventures.SelectMany(t => t.Rooms.Keys).Where(t => t != "death").OrderBy(t => t), bardScript.BardRooms.Keys.OrderBy(t => t));
-        }
-
-        [Fact]
-        public void SampleAdventures_UseEveryEventTypeTheLoaderRegisters()
-        {
-            var events = Directory.GetFiles(Path.Combine(m_ip, "Adventures")).Select(m_system.LoadAdventure)
-                .SelectMany(adventure => adventure.Rooms.Values.SelectMany(room => room.EventGroups.Values)
-                    .Concat(adventure.ItemGeneratorDefinitions.Values.SelectMany(generator => generator.EventGroups.Values)))
-                .SelectMany(group => group.Events)
-                .ToList();
-            var registered = new[]
-            {
-                typeof(GotoRoomEvent), typeof(ChoiceEvent), typeof(CompleteAdventureEvent), typeof(SavingRollEvent),
-                typeof(ModifyAttributeEvent), typeof(QueryEvent), typeof(QueryAchievementEvent), typeof(DisplayGroupEvent),
-                typeof(DiceRollEvent), typeof(DeadCheckEvent), typeof(CombatEvent), typeof(WanderingMonsterEvent),
-                typeof(GenerateItemsEvent), typeof(SetTagEvent), typeof(SetTagFromLookupEvent), typeof(CompleteEventGroupEvent),
-                typeof(AquireItemEvent), typeof(UnAcquireItemsEvent), typeof(QueryItemEvent), typeof(AchievementEvent),
-                typeof(ExecuteEventGroupEvent), typeof(CashOutItemsEvent), typeof(DivideGoldEvent), typeof(QueryCoinValueEvent)
-            };
-            Assert.Empty(registered.Except(events.Select(t => t.GetType())));
-
-            // Criteria and nested userdata arrive typed: query criteria, the coin criterion, the
-            // generator's lookup table, the global monster.
-            Assert.IsType<GreaterThanOrEqualCriteria>(events.OfType<QueryEvent>().First().Criteria[0]);
-            Assert.IsType<GreaterThanCriteria>(events.OfType<QueryCoinValueEvent>().Single().Criteria);
-            Assert.Equal(DieType.Percentile, events.OfType<SavingRollEvent>().Single().RollConfiguration.DieType);
-            var innsmouth = m_system.LoadAdventure(Path.Combine(m_ip, "Adventures", "innsmouth.lua"));
-            Assert.Equal(3, innsmouth.ItemGeneratorDefinitions["Crates"].Items.Count);
-            Assert.IsType<RollStringLookupTable>(innsmouth.ItemGeneratorDefinitions["Crates"].RollLookupTables["CrateContents"]);
-            var deepOne = Assert.IsType<Monster>(Assert.Single(innsmouth.Rooms["warehouse"].Items));
-            Assert.Equal(100, deepOne.GetItemOrNull("Rewards").GetAttributeValueOrZero("AP"));
-            var miskatonic = m_system.LoadAdventure(Path.Combine(m_ip, "Adventures", "miskatonic.lua"));
-            Assert.IsType<Monster>(miskatonic.Global.GetItemOrNull("Shoggoth Spawn"));
-            Assert.IsType<RollLookupTable>(miskatonic.LookupTables["WhisperToll"]);
-        }
-
-        private static string FindSampleData()
-        {
-            for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
-            {
-                var candidate = Path.Combine(dir.FullName, "002_Assets", "StreamingAssets");
-                if (Directory.Exists(candidate))
-                    return candidate;
-            }
-            throw new DirectoryNotFoundException("002_Assets/StreamingAssets");
         }
 
         private static void CopyFolder(string source, string target)

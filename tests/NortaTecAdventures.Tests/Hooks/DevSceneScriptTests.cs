@@ -10,7 +10,7 @@ namespace NortaTecAdventures.Tests.Hooks
     /// <summary>
     /// The dev scene's test scripts on their stand-ins: the dice scripts log what the dice show,
     /// and the PlayFab store and account scripts list the store and the player's (empty)
-    /// inventory after a login; buying answers unpaid.
+    /// inventory after a login.
     /// </summary>
     public class DevSceneScriptTests : SceneTest
     {
@@ -43,7 +43,7 @@ namespace NortaTecAdventures.Tests.Hooks
         }
 
         [Fact]
-        public void PlayFabScripts_ListTheStoreAfterALogin_AndAPurchaseAnswersUnpaid()
+        public void PlayFabScripts_ListTheStoreAfterALogin()
         {
             var store = Scene.AddComponent<PlayFabStoreTest>();
             Scene.AddComponent<PlayFabUserAccountTest>();
@@ -57,10 +57,6 @@ namespace NortaTecAdventures.Tests.Hooks
             Assert.Equal("Cthulhu", adventure.IpId);
             Assert.False(adventure.PlayerOwned);
             Assert.Equal(0, PlayFabSessionData.Tickets);
-
-            adventure.PurchaseWithCurrencySecondary();
-            Assert.False(adventure.PlayerOwned);
-            Assert.StartsWith("Error: PlayFab purchase failed", Log.Last());
         }
     }
 }

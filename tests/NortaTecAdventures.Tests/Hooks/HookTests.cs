@@ -7,32 +7,25 @@ using System.Reflection;
 using Assets.Scripts;
 using Assets.Utilities;
 using Assets.ViewModels.AudioTest;
-using GameAnalyticsSDK;
 using NortaTec.Adventures.Data.AdventureSignals;
-using NortaTec.Adventures.Signals;
-using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
-using NortaTec.Core.Services;
-using NortaTecAdventures.Tests.Systems;
 using UnityEngine;
 using Xunit;
 
 namespace NortaTecAdventures.Tests.Hooks
 {
     /// <summary>
-    /// The scene's sound, analytics and logging hooks on their stand-ins (Wwise, GameAnalytics,
-    /// the engine's log), fed by the program's signals.
+    /// The scene's sound and logging hooks on their stand-ins (Wwise, the engine's log), fed by the
+    /// program's signals; the analytics are checked where the program pauses and abandons an
+    /// adventure (PlayTests).
     /// </summary>
-    [Collection("Systems")]
     public class HookTests : SceneTest
     {
-        private readonly SystemsFixture m_fixture;
         private readonly string m_folder = Path.Combine(Path.GetTempPath(), "hooks-" + Guid.NewGuid().ToString("N"));
         private readonly string m_streamingAssets = Application.streamingAssetsPath;
         private readonly TextWriter m_console = Console.Out;
 
-        public HookTests(SystemsFixture fixture)
+        public HookTests()
         {
-            m_fixture = fixture;
             Application.persistentDataPath = m_folder;
             Application.streamingAssetsPath = m_folder;
             ResetStatic(typeof(SoundEngine), "m_instance");
@@ -95,28 +88,6 @@ namespace NortaTecAdventures.Tests.Hooks
             SoundEngine.Instance.Volume = 0.1f;
             SoundSignals.PlaySoundEffect.Dispatch("Door");
             Assert.Equal(new[] { "PostEvent(Music_End)", "PostEvent(Spinner_End)", "SetRTPCValue(Bus_Volume_Master, 0.1)" }, AkSoundEngine.Calls);
-        }
-
-        [Fact]
-        public void GameAnalyticsManager_SendsTheAdventureProgression()
-        {
-            GameAnalytics.ClearCalls();
-            Scene.AddComponent<GameAnalyticsManager>();
-            var runner = Provider.Get<IAdventureRunnerSystem>();
-            var character = m_fixture.NewCharacter();
-            runner.StartNewAdventure(m_fixture.LoadAdventure("innsmouth"), character);
-            AdventureSignals.AdventurePaused.Dispatch(runner.CurrentAdventure);
-            AdventureSignals.AbandonPausedAdventure.Dispatch("innsmouth", character.Guid.ToString());
-
-            // The running adventure is the context's clone of the loaded one, id and all.
-            Assert.Equal(new[]
-            {
-                "Initialize()",
-                "NewProgressionEvent(Start, innsmouth_clone, " + character.Name + ")",
-                "NewDesignEvent(pause:innsmouth_clone, 1)",
-                "NewProgressionEvent(Fail, innsmouth, 0)",
-                "NewDesignEvent(abandon:innsmouth)",
-            }, GameAnalytics.Calls);
         }
 
         [Fact]

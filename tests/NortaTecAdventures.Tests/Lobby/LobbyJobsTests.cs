@@ -101,7 +101,7 @@ namespace NortaTecAdventures.Tests.Lobby
         }
 
         [Fact]
-        public void Settings_RegisterLogoutLoginThroughTheLoginManager_SoundToggleReachesTheEngineAndIsSaved()
+        public void Settings_RegisterLogoutResetPasswordLoginThroughTheLoginManager_SoundToggleReachesTheEngineAndIsSaved()
         {
             using (var program = TestProgram.Run())
             {
@@ -126,6 +126,18 @@ namespace NortaTecAdventures.Tests.Lobby
                 settings.LoginToggle();
                 Dialogs<YesNoDialogViewModel>(program).Single().YesCommand.Execute();
                 Assert.False(settings.IsRegisteredUser);
+
+                settings.LoginToggle();
+                Dialogs<UserLoginOnlyViewModel>(program).Single().ForgotPassword();
+                var reset = Dialogs<ResetPasswordDialogViewModel>(program).Single();
+                reset.Email = "stranger@example.com";
+                reset.ResetPassword();
+                Assert.Equal("No account is registered with this email address.", reset.Error);
+                Assert.Same(reset, Dialogs<object>(program).Single());
+                reset.Email = "keeper@example.com";
+                reset.ResetPassword();
+                Assert.Equal("An e-mail to reset your password was sent to keeper@example.com.", reset.Text);
+                Assert.Empty(Dialogs<object>(program));
 
                 settings.LoginToggle();
                 var login = Dialogs<UserLoginOnlyViewModel>(program).Single();
@@ -278,7 +290,7 @@ namespace NortaTecAdventures.Tests.Lobby
         private static T[] Dialogs<T>(TestProgram program) where T : class
         {
             PlayerLoop.RunFrame();
-            return program.Start.Dialogs.Cast<Transform>().Select(t => t.gameObject.GetComponent<BindingContext>()).Where(c => c != null).Select(c => c.Value).OfType<T>().ToArray();
+            return GameObject.Find("Dialogs").transform.Cast<Transform>().Select(t => t.gameObject.GetComponent<BindingContext>()).Where(c => c != null).Select(c => c.Value).OfType<T>().ToArray();
         }
     }
 }

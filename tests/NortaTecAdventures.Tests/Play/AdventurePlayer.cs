@@ -67,6 +67,12 @@ namespace NortaTecAdventures.Tests.Play
         public AdventureRoomViewModel Start(string adventureId, string characterName)
         {
             Details(adventureId).PlayCommand.Execute();
+            return PlayAs(characterName);
+        }
+
+        /// <summary>In the character list: the character's row, its details' play button.</summary>
+        public AdventureRoomViewModel PlayAs(string characterName)
+        {
             Assert.IsType<ExistingCharactersViewModel>(Lobby.CurrentViewModel).AvailableCharacters.First(c => c.Data.Name == characterName).Select();
             Assert.IsType<OutOfAdventureCharacterDetailsViewModel>(Lobby.CurrentViewModel).Play();
             return Room;
@@ -121,6 +127,24 @@ namespace NortaTecAdventures.Tests.Play
             Assert.Equal("Continue", roll.Command.Name);
             roll.Command.Execute();
             return roll;
+        }
+
+        /// <summary>
+        /// Into the warehouse, past its guard (or through the Deep One when the roll fails), and the
+        /// crate's item taken.
+        /// </summary>
+        public void ThroughTheWarehouse()
+        {
+            Choose("Enter the warehouse");
+            Choose("Sneak past the guard");
+            if (SavingRoll().Result == "Failed")
+            {
+                Choose("Fight the Deep One");
+                Fight();
+            }
+            var crate = Assert.IsType<ItemGenerationViewModel>(Room.ContentOverlay);
+            crate.ChoiceCommand.Execute();
+            crate.ChoiceCommand.Execute();
         }
 
         private static void Fire(Func<bool> timerActive, Action onTimerFired)

@@ -5,9 +5,14 @@ using Assets.ViewModels.AdventureRunner;
 using Assets.ViewModels.BardsRetelling;
 using Assets.ViewModels.Dialogs;
 using Assets.ViewModels.Settings;
+using GameAnalyticsSDK;
+using NortaTec.Adventures.Data.AdventureEnums;
 using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureLogs.Interfaces;
+using NortaTec.Adventures.Data.AdventureLogs.LogEntries;
+using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
+using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
 using NortaTec.Adventures.Systems.Combat.Interfaces;
 using NortaTec.Core.Services;
@@ -42,6 +47,63 @@ namespace NortaTecAdventures.Tests.Play
                 Assert.Equal("innsmouth", jack.InProgressAdventureStoreId);
                 Assert.Equal(5, room.CharacterStats.Character.Items.Single(i => i.Name == "Matches").GetAttributeValueOrZero("QTY"));
                 Assert.NotEmpty(Logs.GetAdventureLog("innsmouth", jack.Guid.ToString(), true).Entries);
+            }
+        }
+
+        /// <summary>
+        /// Both sample adventures played to their end: between them every event type the loaders
+        /// register gives its result in the run's log, and the tag, item and attribute events
+        /// change the investigator and the rooms.
+        /// </summary>
+        [Fact]
+        public void J14_EveryEventTypeGivesItsResult()
+        {
+            using (var program = TestProgram.Run(previews: true))
+            {
+                var play = new AdventurePlayer(program);
+                var runner = Provider.Get<IAdventureRunnerSystem>();
+                AdventurePlayer.Character("Jack Marlow").SetAttribute("ATHL", 1000);
+                play.Start("innsmouth", "Jack Marlow");
+                var innsmouth = runner.CurrentAdventure;
+                play.Choose("Search the docks");
+                play.ThroughTheWarehouse();
+                play.Choose("Climb the hill to the chapel");
+                play.Choose("Read the inscription");
+                play.Choose("Hire a boat and leave town");
+                Assert.IsType<AdventureScoreViewModel>(play.Top).CloseScoreScreen.Execute();
+
+                play.Start("miskatonic", "Jack Marlow");
+                var miskatonic = runner.CurrentAdventure;
+                play.Choose("Take the old tome");
+                for (int i = 0; i < 100 && !miskatonic.Log.Entries.OfType<ExecuteEventGroupResult>().Any(); i++)
+                {
+                    play.Choose("Listen to the whispers");
+                }
+                play.Choose("Descend to the vault");
+                play.Choose("Search the vault");
+                play.Fight();
+
+                Assert.Equal(CompleteAdventureStatus.Completed, innsmouth.Status);
+                Assert.Equal(CompleteAdventureStatus.Completed, miskatonic.Status);
+                var results = innsmouth.Log.Entries.Concat(miskatonic.Log.Entries).OfType<IAdventureEventResult>().Select(r => r.GetType()).ToList();
+                foreach (var resultType in new[]
+                {
+                    typeof(DisplayGroupEventResult), typeof(ChoiceEventResult), typeof(GotoRoomEventResult), typeof(AquireItemEventResult),
+                    typeof(SetTagEventResult), typeof(ModifyAttributeResult), typeof(SavingRollResult), typeof(DiceRollResult),
+                    typeof(SetTagFromLookupEventResult), typeof(CompleteEventGroupEventResult), typeof(GenerateItemsEventResult),
+                    typeof(DeadCheckEventResult), typeof(QueryEventResult), typeof(QueryCoinValueEventResult), typeof(DivideGoldEventResult),
+                    typeof(CompleteAdventureResult), typeof(QueryItemEventResult), typeof(ExecuteEventGroupResult),
+                    typeof(WanderingMonsterEventResult), typeof(QueryAchievementEventResult), typeof(UnAcquireItemsResult),
+                    typeof(CashOutItemsEventResult), typeof(AchievementEventResult),
+                })
+                {
+                    Assert.Contains(resultType, results);
+                }
+                Assert.Equal("yes", miskatonic.Character.Tags["HasTome"]);
+                Assert.True(miskatonic.Adventure.Rooms["library"].Tags.ContainsKey("Whisper"));
+                // Three of his own and two from the docks, one struck in the vault.
+                Assert.Equal(4, miskatonic.Character.GetItemOrNull("Matches").GetAttributeValueOrZero("QTY"));
+                Assert.Null(miskatonic.Character.GetItemOrNull("Old Tome"));
             }
         }
 
@@ -123,7 +185,9 @@ namespace NortaTecAdventures.Tests.Play
                 play.Choose("Sneak past the guard");
 
                 var roll = play.SavingRoll();
-                Assert.Contains(roll.Result, new[] { "Success!", "Failed" });
+                // The roll is kept on the room; ATHL 1000 leaves the least value needed, 5.
+                float rolled = Provider.Get<IAdventureRunnerSystem>().CurrentAdventure.CurrentRoom.GetAttributeValueOrZero("SNEAKROLL");
+                Assert.Equal(rolled >= 5 ? "Success!" : "Failed", roll.Result);
                 if (roll.Result == "Failed")
                 {
                     play.Choose("Fight the Deep One");
@@ -164,9 +228,10 @@ namespace NortaTecAdventures.Tests.Play
         }
 
         /// <summary>
-        /// From the room menu: the party sheet, its inventory (drop, unequip, equip) and the upgrade
-        /// screen, whose AP stays spent after a commit and a back. Then an investigator who carries
-        /// nothing finds no room for the docks' matches and discards them on the full-inventory screen.
+        /// From the room menu: the party sheet and its inventory (drop, unequip, equip); the upgrade
+        /// screen opened after the warehouse and the chapel shows the AP earned there and commits a
+        /// raise it covers. Then the library's loose pages are more than the investigator has room
+        /// for: on the full-inventory screen she drops her matches and keeps every page.
         /// </summary>
         [Fact]
         public void J18_PartySheetInventoryUpgradeAndFullInventory()
@@ -175,7 +240,9 @@ namespace NortaTecAdventures.Tests.Play
             {
                 var play = new AdventurePlayer(program);
                 var jack = AdventurePlayer.Character("Jack Marlow");
-                jack.SetAttribute("AP", 2000);
+                jack.SetAttribute("ATHL", 1000);
+                jack.SetAttribute("INT", 70);
+                jack.SetAttribute("APP", 5);
                 var room = play.Start("innsmouth", "Jack Marlow");
 
                 room.Options.PartyCommand.Execute();
@@ -193,72 +260,92 @@ namespace NortaTecAdventures.Tests.Play
                 Assert.DoesNotContain(room.CharacterStats.Character.Items, i => i.Name == "Matches");
                 Assert.True(room.CharacterStats.Character.Items.Single(i => i.Name == "Revolver").IsAttributeFlagTrue("EQUIPD"));
 
-                for (int visit = 0; visit < 2; visit++)
-                {
-                    room.Options.UpgradeCommand.Execute();
-                    var upgrade = Assert.IsType<ModifyAttributesViewModel>(play.Adventure.CurrentRoomViewModel);
-                    upgrade.Attributes.Single(a => a.Key == "ATHL").IncreaseCommand.Execute();
-                    upgrade.CommitAttributes();
-                    upgrade.Header.BackCommand.Execute();
-                }
-                Assert.Same(room, play.Room);
-                Assert.Equal(2000 - 600 - 610, room.CharacterStats.Character.GetAttributeValueOrZero("AP"));
-                Assert.Equal(62, room.CharacterStats.Character.GetAttributeValueOrZero("ATHL"));
-            }
+                play.ThroughTheWarehouse();
+                play.Choose("Climb the hill to the chapel");
+                play.Choose("Read the inscription");
+                var investigator = play.Room.CharacterStats.Character;
+                float earned = investigator.GetAttributeValueOrZero("AP");
+                Assert.True(earned > 50, "the roll's AP and the chapel's 50");
+                play.Room.Options.UpgradeCommand.Execute();
+                var upgrade = Assert.IsType<ModifyAttributesViewModel>(play.Adventure.CurrentRoomViewModel);
+                Assert.Equal(earned, upgrade.CurrentAP);
+                upgrade.Attributes.Single(a => a.Key == "APP").IncreaseCommand.Execute();
+                upgrade.CommitAttributes();
+                upgrade.Header.BackCommand.Execute();
+                Assert.Equal(new[] { "Read the inscription", "Hire a boat and leave town" }, play.Choices);
+                Assert.Equal(earned - 50, investigator.GetAttributeValueOrZero("AP"));
+                Assert.Equal(6, investigator.GetAttributeValueOrZero("APP"));
+                play.Room.Options.PauseCommand.Execute();
 
-            using (var program = TestProgram.Run(previews: true))
-            {
-                var play = new AdventurePlayer(program);
-                var eleanor = AdventurePlayer.Character("Eleanor Pike");
-                eleanor.Items.Clear();
-                eleanor.SetAttribute("INVBASESIZE", 0);
-                play.Start("innsmouth", "Eleanor Pike");
-                play.Choose("Search the docks");
-
-                var full = Assert.IsType<CharacterManageFullInventoryViewModel>(play.Adventure.CurrentRoomViewModel);
-                Assert.Empty(full.Inventory);
-                full.ExtraItemsToAcquire.Single(i => i.Item.Name == "Matches").CommandList.Single(c => c.Name == "Drop").Execute();
+                // Playing another adventure abandons Jack's paused one first.
+                play.Details("miskatonic").PlayCommand.Execute();
                 play.Yes();
-                Assert.Equal(new[] { "Enter the warehouse" }, play.Choices);
-                Assert.Equal(new[] { "Dollars" }, play.Room.CharacterStats.Character.Items.Select(i => i.Name));
+                play.PlayAs("Eleanor Pike");
+                play.Choose("Gather the loose pages");
+                var full = Assert.IsType<CharacterManageFullInventoryViewModel>(play.Adventure.CurrentRoomViewModel);
+                Assert.Equal("Loose Page", full.ExtraItemsToAcquire.Single().Item.Name);
+                full.Header.BackCommand.Execute();
+                Assert.Equal("Inventory full", Assert.IsType<OkDialogViewModel>(play.Dialogs.Last()).Title);
+                Assert.Same(full, play.Adventure.CurrentRoomViewModel);
+                full.Inventory.Single(i => i.Item.Name == "Matches").CommandList.Single(c => c.Name == "Drop").Execute();
+                play.Yes();
+                full.Header.BackCommand.Execute();
+                Assert.Equal(new[] { "Take the old tome", "Gather the loose pages", "Listen to the whispers", "Descend to the vault" }, play.Choices);
+                var carried = play.Room.CharacterStats.Character.Items;
+                Assert.Equal(30, carried.Count(i => i.Name == "Loose Page"));
+                Assert.DoesNotContain(carried, i => i.Name == "Matches");
             }
         }
 
         /// <summary>
-        /// Pause from the room menu, continue from the lobby's details and from the character list,
-        /// both back in the room where the run was paused; then a new adventure abandons the paused one.
+        /// Pause from the room menu once the tome is taken (a tag on the investigator); after a
+        /// restart of the program, continue from the lobby's details and from the character list,
+        /// both back in the library with the tag; then a new adventure abandons the paused one. The
+        /// analytics hook reports the pause and the abandon.
         /// </summary>
         [Fact]
-        public void J19_PauseContinueFromTheLobbyOrTheCharacterAndAbandon()
+        public void J19_J28_PauseRestartContinueFromTheLobbyOrTheCharacterAndAbandon()
         {
+            string persistentPath;
             using (var program = TestProgram.Run(previews: true))
             {
                 var play = new AdventurePlayer(program);
-                var jack = AdventurePlayer.Character("Jack Marlow");
-                play.Start("innsmouth", "Jack Marlow");
-                play.Choose("Search the docks");
-
+                play.Start("miskatonic", "Jack Marlow");
+                play.Choose("Take the old tome");
+                Assert.Equal("yes", play.Room.CharacterStats.Character.Tags["HasTome"]);
                 play.Room.Options.PauseCommand.Execute();
-                Assert.Equal("innsmouth", jack.InProgressAdventureStoreId);
-                Assert.True(Logs.AdventureLogExists("innsmouth", jack.Guid.ToString(), true));
-                var details = play.Details("innsmouth");
+                persistentPath = program.PersistentPath;
+                // The character is saved on a timer thread.
+                Frames.RunUntil(() => Provider.Get<IDataPersistanceSystem>().LoadAllCharacters().FirstOrDefault(c => c.Name == "Jack Marlow")?.InProgressAdventureStoreId == "miskatonic");
+            }
+
+            using (var program = TestProgram.Run(persistentPath))
+            {
+                var play = new AdventurePlayer(program);
+                var jack = AdventurePlayer.Character("Jack Marlow");
+                Assert.Equal("miskatonic", jack.InProgressAdventureStoreId);
+                Assert.Equal("HasTome", Logs.GetAdventureLog("miskatonic", jack.Guid.ToString(), true).Entries.OfType<CharacterTagUpdatedLogEntry>().First().Key);
+                var details = play.Details("miskatonic");
                 Assert.Equal("Resume Game", details.PlayCommand.Name);
                 details.PlayCommand.Execute();
-                Assert.Equal(new[] { "Enter the warehouse" }, play.Choices);
+                Assert.Equal("yes", play.Room.CharacterStats.Character.Tags["HasTome"]);
+                Assert.Equal("Descend to the vault", play.Choices.Last());
 
                 play.Room.Options.PauseCommand.Execute();
                 play.Lobby.ShowCharacterSelect();
                 Assert.IsType<ExistingCharactersViewModel>(play.Top).AvailableCharacters.Single(c => c.Data == jack).ContinueLastAdventure();
                 Frames.RunUntil(() => play.Top is AdventureViewModel);
-                Assert.Equal(new[] { "Enter the warehouse" }, play.Choices);
-                Assert.Equal(5, play.Room.CharacterStats.Character.Items.Single(i => i.Name == "Matches").GetAttributeValueOrZero("QTY"));
+                Assert.Equal("yes", play.Room.CharacterStats.Character.Tags["HasTome"]);
+                Assert.Equal("Descend to the vault", play.Choices.Last());
 
+                GameAnalytics.ClearCalls();
                 play.Room.Options.PauseCommand.Execute();
-                play.Details("miskatonic").PlayCommand.Execute();
+                play.Details("innsmouth").PlayCommand.Execute();
                 play.Yes();
                 Assert.Equal(string.Empty, jack.InProgressAdventureStoreId);
-                Assert.False(Logs.AdventureLogExists("innsmouth", jack.Guid.ToString(), true));
+                Assert.False(Logs.AdventureLogExists("miskatonic", jack.Guid.ToString(), true));
                 Assert.IsType<ExistingCharactersViewModel>(play.Lobby.CurrentViewModel);
+                Assert.Equal(new[] { "NewDesignEvent(pause:miskatonic_clone, 1)", "NewDesignEvent(inAdvLobby:innsmouth)", "NewProgressionEvent(Fail, miskatonic, 0)", "NewDesignEvent(abandon:miskatonic)" }, GameAnalytics.Calls);
             }
         }
 

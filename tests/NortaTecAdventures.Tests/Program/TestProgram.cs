@@ -72,7 +72,8 @@ namespace NortaTecAdventures.Tests.Program
             Reset();
         }
 
-        private static string StreamingAssetsPath()
+        /// <summary>The sample data, 002_Assets/StreamingAssets.</summary>
+        public static string StreamingAssetsPath()
         {
             for (var dir = new DirectoryInfo(AppContext.BaseDirectory); dir != null; dir = dir.Parent)
             {
@@ -87,13 +88,13 @@ namespace NortaTecAdventures.Tests.Program
 
         private static void Reset()
         {
-            var gameObjects = (IList)typeof(PlayerLoop).GetField("s_gameObjects", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            var gameObjects = (IList)typeof(PlayerLoop).GetField("m_gameObjects", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
             foreach (GameObject gameObject in gameObjects.Cast<GameObject>().ToArray())
             {
                 UnityEngine.Object.DestroyImmediate(gameObject);
             }
-            var entries = (List<KeyValuePair<Type, object>>)typeof(Provider).GetField("s_entries", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
-            lock (typeof(Provider).GetField("s_lock", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
+            var entries = (List<KeyValuePair<Type, object>>)typeof(Provider).GetField("m_entries", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null);
+            lock (typeof(Provider).GetField("m_lock", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))
             {
                 entries.RemoveAll(entry => entry.Key != typeof(ITaskManager));
             }

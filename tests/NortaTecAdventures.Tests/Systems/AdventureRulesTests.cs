@@ -5,11 +5,10 @@ using System.Linq;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
-using NortaTec.Adventures.Signals;
-using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
-using NortaTec.Adventures.Systems.ItemGeneration;
+using NortaTec.Adventures.Systems.Combat.Interfaces;
 using NortaTec.Core.Services;
+using NortaTecAdventures.Tests.Program;
 using Xunit;
 
 namespace NortaTecAdventures.Tests.Systems
@@ -17,16 +16,8 @@ namespace NortaTecAdventures.Tests.Systems
     /// <summary>
     /// The rules the adventure jobs rest on beyond the sample IP: the standard combat rounds.
     /// </summary>
-    [Collection("Systems")]
     public class AdventureRulesTests
     {
-        private readonly SystemsFixture m_fixture;
-
-        public AdventureRulesTests(SystemsFixture fixture)
-        {
-            m_fixture = fixture;
-        }
-
         /// <summary>
         /// An IP configured with the standard processors: the loser of a round takes the difference
         /// of the attack totals, and each six the loser rolled still hurts the winner (spite).
@@ -34,28 +25,31 @@ namespace NortaTecAdventures.Tests.Systems
         [Fact]
         public void StandardRoundsEndInAWinAndInALossWithSpiteDamage()
         {
+            string persistent = Path.Combine(Path.GetTempPath(), "nortatec-rules-" + Guid.NewGuid().ToString("N"));
+            string ipData = Path.Combine(TestProgram.StreamingAssetsPath(), "IP_Data", "Cthulhu");
             var dps = new DataPersistanceSystem(new BaseDataPeristanceConfig
             {
-                StreamingDataPath = m_fixture.StreamingPath,
-                PersistantDataPath = m_fixture.PersistentPath,
-            }, Provider.Get<IDataLoader>());
+                StreamingDataPath = TestProgram.StreamingAssetsPath(),
+                PersistantDataPath = persistent,
+            }, new FileSystemDataLoader { EnableEncryption = true, AllowPlainTextRetry = true });
             Provider.Register<IDataPersistanceSystem>(dps);
             try
             {
-                dps.LoadIpConfiguration(Path.Combine(m_fixture.Root, "tests", "NortaTecAdventures.Tests", "Systems", "StandardIpConfiguration.lua"));
+                dps.LoadIpConfiguration(Path.Combine(TestProgram.StreamingAssetsPath(), "..", "..", "tests", "NortaTecAdventures.Tests", "Systems", "StandardIpConfiguration.lua"));
+                dps.VerifyIpDefaultCharacters(Path.Combine(ipData, "DefaultCharacters"));
                 var system = new CombatSystem().InitializeProcessors();
 
-                var won = StandardCombat();
+                var won = StandardCombat(dps);
                 system.ProcessCombat(won);
-                TestPlayer.FightRounds(system, won, TestPlayer.Roll(0), TestPlayer.Roll(20));
+                FightRounds(system, won, Roll(0), Roll(20));
                 Assert.True(won.PlayersSurvived);
                 Assert.Equal(RoundResult.Won, won.CurrentRound.Result);
                 Assert.Equal(0, won.Monsters[0].GetAttributeValueOrZero("MR"));
                 Assert.Equal(10, won.Players[0].GetAttributeValueOrZero("CON"));
 
-                var lost = StandardCombat();
+                var lost = StandardCombat(dps);
                 system.ProcessCombat(lost);
-                TestPlayer.FightRounds(system, lost, TestPlayer.Roll(20), TestPlayer.Roll(12, 6, 6));
+                FightRounds(system, lost, Roll(20), Roll(12, 6, 6));
                 Assert.False(lost.PlayersSurvived);
                 Assert.Single(lost.Rounds);
                 Assert.Equal(RoundResult.Lost, lost.CurrentRound.Result);
@@ -64,18 +58,18 @@ namespace NortaTecAdventures.Tests.Systems
             }
             finally
             {
-                Provider.Register<IDataPersistanceSystem>(m_fixture.Dps);
-                m_fixture.Dps.LoadIpConfiguration(m_fixture.IpConfigurationPath(SystemsFixture.IpId));
+                dps.LoadIpConfiguration(Path.Combine(ipData, "Metadata", "IpConfiguration.lua"));
+                Directory.Delete(persistent, true);
             }
         }
 
-        private CombatContext StandardCombat()
+        private static CombatContext StandardCombat(IDataPersistanceSystem dps)
         {
             // Fighters are clones, as the combat processors make them.
             var monster = new Monster { Name = "Orc" }.CloneMonster();
             monster.Initialize();
             monster.SetAttribute("MR", 10f);
-            var player = m_fixture.NewCharacter();
+            var player = dps.LoadAllCharacters().First();
             player.SetAttribute("CON", 10f);
             // Athleticism at the adds threshold: no combat adds.
             player.SetAttribute("ATHL", 12f);
@@ -84,6 +78,29 @@ namespace NortaTecAdventures.Tests.Systems
                 Monsters = new List<Monster> { monster },
                 Players = new List<Character> { player },
             };
+        }
+
+        /// <summary>
+        /// Plays rounds with the given rolls, as CombatViewModel does with its wheel, until the
+        /// combat system reports the combat over.
+        /// </summary>
+        private static void FightRounds(ICombatSystem system, CombatContext combat, RollResults enemyRoll, RollResults playerRoll)
+        {
+            while (combat.CurrentState != CombatState.Completed)
+            {
+                system.ProcessCombat(combat);
+                combat.CurrentRound.EnemyRollResults = enemyRoll;
+                system.ProcessCombat(combat);
+                combat.CurrentRound.PlayerRollResults = playerRoll;
+                system.ProcessCombat(combat);
+                system.ProcessCombat(combat);
+                Assert.True(combat.Rounds.Count < 50);
+            }
+        }
+
+        private static RollResults Roll(int total, params int[] dice)
+        {
+            return new RollResults { TotalCount = total, DieResults = dice.Length > 0 ? dice.ToList() : new List<int> { total } };
         }
     }
 }

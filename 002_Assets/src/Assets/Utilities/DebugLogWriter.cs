@@ -10,7 +10,7 @@ namespace Assets.Utilities
     public class DebugLogWriter : TextWriter
     {
         [ThreadStatic]
-        private static bool s_isLogging;
+        private static bool m_isLogging;
 
         private readonly TextWriter m_originalOut;
         private readonly StringBuilder m_line = new StringBuilder();
@@ -50,19 +50,19 @@ namespace Assets.Utilities
         {
             // A Debug.Log that itself writes to the console would come back here; that write goes
             // to the console output this writer replaced.
-            if (s_isLogging)
+            if (m_isLogging)
             {
                 m_originalOut.WriteLine(line);
                 return;
             }
-            s_isLogging = true;
+            m_isLogging = true;
             try
             {
                 UnityEngine.Debug.Log(line);
             }
             finally
             {
-                s_isLogging = false;
+                m_isLogging = false;
             }
         }
     }

@@ -350,8 +350,8 @@ namespace Assets.ViewModels
                 }
             }
 
-            // The featured adventure is whatever now sits first in the list (none when it is empty).
-            FeaturedAdventure = AdventureCatalogs.FirstOrDefault()?.Data;
+            // The featured adventure is whatever now sits first in the list.
+            FeaturedAdventure = AdventureCatalogs[0].Data;
 
             // In-progress flags are set only after all entries exist, and before the initial-load
             // flag clears.
@@ -401,7 +401,7 @@ namespace Assets.ViewModels
             }
             // The featured tile is the first catalog entry. The old tile is deselected first so
             // only one stays selected.
-            SelectedAdventure = AdventureCatalogs.FirstOrDefault();
+            SelectedAdventure = AdventureCatalogs[0];
             if (SelectedAdventure != null)
             {
                 SelectedAdventure.IsSelected = true;

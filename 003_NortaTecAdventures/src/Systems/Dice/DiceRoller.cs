@@ -18,17 +18,17 @@ namespace NortaTec.Adventures.Systems.Dice
         /// The roller answering the signals; a newly initialized roller replaces it, so each
         /// request is answered once.
         /// </summary>
-        private static DiceRoller s_listening;
+        private static DiceRoller m_listening;
 
         public DiceRoller Initialize()
         {
-            if (s_listening != null)
+            if (m_listening != null)
             {
-                DiceSignals.SystemRoll.RemoveListener(s_listening.SystemRollHandler);
-                DiceSignals.VisualRoll.RemoveListener(s_listening.VisualRollHandler);
-                DiceSignals.EnemyVisualRoll.RemoveListener(s_listening.EnemyVisualRollHandler);
+                DiceSignals.SystemRoll.RemoveListener(m_listening.SystemRollHandler);
+                DiceSignals.VisualRoll.RemoveListener(m_listening.VisualRollHandler);
+                DiceSignals.EnemyVisualRoll.RemoveListener(m_listening.EnemyVisualRollHandler);
             }
-            s_listening = this;
+            m_listening = this;
             DiceSignals.SystemRoll.AddListener(SystemRollHandler);
             DiceSignals.VisualRoll.AddListener(VisualRollHandler);
             DiceSignals.EnemyVisualRoll.AddListener(EnemyVisualRollHandler);

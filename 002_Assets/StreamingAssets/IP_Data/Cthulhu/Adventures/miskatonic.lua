@@ -56,8 +56,10 @@ rollLookupTable{
 	Values={ [1]=10, [2]=5, [3]=0, [4]=0, [5]=0, [6]=0 },
 }
 
--- The library: take the tome, listen to the whispers (event group "Whispers") or go down.
+-- The library: take the tome, gather the loose pages (one slot each, more than an investigator has
+-- room for), listen to the whispers (event group "Whispers") or go down.
 item{ Name="Old Tome", PluralName="Old Tomes", Description="A book bound in something like leather.", ImagePath="ip:Item.png", Attributes={ QTY={Value=1}, GPV={Value=15}, TREAS={Value=1} }, Tags={ Restricted="yes" } }
+item{ Name="Loose Page", PluralName="Loose Pages", Description="A page torn from a forbidden book.", ImagePath="ip:Item.png", Attributes={ QTY={Value=30}, GPV={Value=0} } }
 room{
 	Id="library",
 	Name="The Reading Room",
@@ -73,7 +75,7 @@ room{
 	Tags={},
 	EventGroups={
 		Room={ Events={
-			displayGroup{ Id=1, Name="What do you do?", DisplayIds={ 2, 3, 4 } },
+			displayGroup{ Id=1, Name="What do you do?", DisplayIds={ 2, 9, 3, 4 } },
 			choice{ Id=2, Name="Take the old tome", NextEventId=5 },
 			diceRoll{ Id=3, Name="Listen to the whispers", Description="Roll a die.", Target="room", Attribute="WHISPER", RollConfiguration={ NumberOfDie=1, DieType="D6", RollType="Standard" }, Criteria={ lessThanOrEqualResult{ Value=2, NextEventId=8 } }, NextEventId=1 },
 			gotoRoom{ Id=4, Name="Descend to the vault", RoomId="vault" },
@@ -81,6 +83,8 @@ room{
 			queryItem{ Id=6, Target="player", ItemName="Old Tome", ItemAttribute="TREAS", SuccessEventId=7, FailEventId=1 },
 			setTag{ Id=7, Target="player", Key="HasTome", Value="yes", NextEventId=1 },
 			executeEventGroup{ Id=8, Target="room", EventGroupId="Whispers", NextEventId=1 },
+			choice{ Id=9, Name="Gather the loose pages", NextEventId=10 },
+			aquireItem{ Id=10, From="room", Target="player", ItemName="Loose Page", Copy=false, Quantity=0, NextEventId=1 },
 		} },
 		Whispers={ Events={
 			setTagFromLookup{ Id=1, Target="room", Key="Whisper", Lookup="Whispers", LookupKeyTarget="room", LookupKeyAttribute="WHISPER", LookupKey=1, NextEventId=2 },

@@ -211,6 +211,8 @@ namespace Assets.ViewModels.AdventureRunner
             if (CurrentRoomViewModel != null)
                 m_viewModelStack.Push(CurrentRoomViewModel);
 
+            // Initialized each time it opens, so it shows the AP earned since the start.
+            m_modifyAttributesViewModel.Initialize(context);
             CurrentRoomViewModel = m_modifyAttributesViewModel;
         }
 

@@ -125,7 +125,7 @@ namespace Assets.ViewModels.AdventureRunner
 
         public void OnWheelHasStopped() {
 
-            var scaleAnim = GameObject.Find("ResultText")?.GetComponent<ScaleAnim>();
+            var scaleAnim = GameObject.Find("ResultText").GetComponent<ScaleAnim>();
             if (scaleAnim != null) { scaleAnim.enabled = true; }
             
             // Must use the same comparison as RollComplete so the shown result matches where the
