@@ -188,6 +188,8 @@ namespace NortaTecAdventures.Tests.Play
                 // The roll is kept on the room; ATHL 1000 leaves the least value needed, 5.
                 float rolled = Provider.Get<IAdventureRunnerSystem>().CurrentAdventure.CurrentRoom.GetAttributeValueOrZero("SNEAKROLL");
                 Assert.Equal(rolled >= 5 ? "Success!" : "Failed", roll.Result);
+                // The result text's scale animation, held by the scene the start builds, plays.
+                Assert.True(UnityEngine.GameObject.Find("ResultText").GetComponent<ScaleAnim>().enabled);
                 if (roll.Result == "Failed")
                 {
                     play.Choose("Fight the Deep One");
