@@ -26,16 +26,17 @@ namespace NortaTecAdventures.Tests.Systems
         public void StandardRoundsEndInAWinAndInALossWithSpiteDamage()
         {
             string persistent = Path.Combine(Path.GetTempPath(), "nortatec-rules-" + Guid.NewGuid().ToString("N"));
-            string ipData = Path.Combine(TestProgram.StreamingAssetsPath(), "IP_Data", "Cthulhu");
+            string streaming = TestProgram.StreamingAssetsPath();
+            string ipData = Path.Combine(streaming, "IP_Data", "Cthulhu");
             var dps = new DataPersistanceSystem(new BaseDataPeristanceConfig
             {
-                StreamingDataPath = TestProgram.StreamingAssetsPath(),
+                StreamingDataPath = streaming,
                 PersistantDataPath = persistent,
             }, new FileSystemDataLoader { EnableEncryption = true, AllowPlainTextRetry = true });
             Provider.Register<IDataPersistanceSystem>(dps);
             try
             {
-                dps.LoadIpConfiguration(Path.Combine(TestProgram.StreamingAssetsPath(), "..", "..", "tests", "NortaTecAdventures.Tests", "Systems", "StandardIpConfiguration.lua"));
+                dps.LoadIpConfiguration(Path.Combine(streaming, "..", "..", "tests", "NortaTecAdventures.Tests", "Systems", "StandardIpConfiguration.lua"));
                 dps.VerifyIpDefaultCharacters(Path.Combine(ipData, "DefaultCharacters"));
                 var system = new CombatSystem().InitializeProcessors();
 
