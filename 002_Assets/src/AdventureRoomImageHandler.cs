@@ -194,9 +194,14 @@ public class AdventureRoomImageHandler : MonoBehaviour
 	
 	public void LoadNextSprite(string imagePath)
 	{
+		// A path that is not a templatization asset leaves no asset to recheck on a failed load.
+		m_currentAsset = null;
 		if (string.IsNullOrEmpty(imagePath))
 		{
-			m_nextTexture = m_emptyTexture;
+			// The spare is replaced by a copy of the placeholder, so later loads never write into
+			// the shared placeholder.
+			Destroy(m_nextTexture);
+			m_nextTexture = Instantiate(m_emptyTexture);
 			return;
 		}
 		
@@ -207,8 +212,11 @@ public class AdventureRoomImageHandler : MonoBehaviour
 			if (imagePath.StartsWith("r:"))
 			{
 				string path = imagePath.Substring(2);
-				Destroy(m_texture);
-				m_nextTexture = Resources.Load<Texture2D>(path);
+				Destroy(m_nextTexture);
+				// A copy, so the spare stays the handler's own to load into and destroy; a missing
+				// resource shows the placeholder.
+				Texture2D resource = Resources.Load<Texture2D>(path);
+				m_nextTexture = Instantiate(resource != null ? resource : m_emptyTexture);
 			}
 			else
 			{
@@ -253,7 +261,8 @@ public class AdventureRoomImageHandler : MonoBehaviour
 		catch (System.Exception e)
 		{
 			Debug.Log(e.ToString());
-			m_nextTexture = m_emptyTexture;
+			Destroy(m_nextTexture);
+			m_nextTexture = Instantiate(m_emptyTexture);
 			// On a failed templatization load the asset is rechecked and, if still missing,
 			// updated; the handler then reloads it.
 			if (m_currentAsset != null)

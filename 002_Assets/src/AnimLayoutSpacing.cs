@@ -40,10 +40,17 @@ public class AnimLayoutSpacing : MonoBehaviour {
 
     void OnEnable()
     {
-        // Each enable restarts from the start padding with the delay timer at zero.
+        // Each enable restarts from the start padding, at rest, with the delay timer at zero and
+        // the listed objects hidden again.
         layout.padding.top = Mathf.RoundToInt(startPaddingTop);
         curPaddingTop = startPaddingTop;
         t = 0;
+        momentum = 0;
+        hiddenObjsRevealed = false;
+        foreach (var go in hideObjsDuringDelay)
+        {
+            go.SetActive(false);
+        }
     }
 
     public void ForceImmediate()

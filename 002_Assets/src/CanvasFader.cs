@@ -23,9 +23,12 @@ public class CanvasFader : MonoBehaviour
 
 	private void Start()
 	{
-		// Start runs after the first OnEnable, so this default can overwrite a value set before
+		// Defaults to this object only when nothing was assigned in the inspector or before
 		// activation.
-		DialogContentToDestroy = base.gameObject;
+		if (DialogContentToDestroy == null)
+		{
+			DialogContentToDestroy = base.gameObject;
+		}
 	}
 
 	private void OnEnable()

@@ -44,8 +44,8 @@ public class CombatStatusPanelColorSelector : MonoBehaviour
 	
 	private Color AdjustColorForAlpha(Color color, float currentAlpha)
 	{
-		// currentAlpha is unused; the returned colour always has alpha 0.
-		Color retVal = new Color(color.r, color.g, color.b, 0.0f);
+		// Keeps the text's current alpha, so only the hue changes.
+		Color retVal = new Color(color.r, color.g, color.b, currentAlpha);
 		return retVal;
 	}
 }

@@ -2,8 +2,8 @@ using UnityEngine;
 using UnityEngine.Events;
 
 /// <summary>
-/// Counts up each frame and raises Fired once elapsedTime exceeds time; with repeat set it fires
-/// every period, otherwise only once until reset.
+/// While Activate is set, counts up each frame and raises Fired once elapsedTime exceeds time; with
+/// repeat set it fires every period, otherwise only once until reset.
 /// </summary>
 public class CombatTimer : MonoBehaviour
 {
@@ -37,9 +37,9 @@ public class CombatTimer : MonoBehaviour
 	// Update is called once per frame
 	void Update()
 	{
-		// Once fired without repeat, elapsedTime stops advancing until ResetTimer clears
-		// m_hasFired.
-		if (repeat || !m_hasFired)
+		// Counts only while activated. Once fired without repeat, elapsedTime stops advancing until
+		// ResetTimer clears m_hasFired.
+		if (m_isActivated && (repeat || !m_hasFired))
 		{
 
 			elapsedTime += Time.deltaTime;

@@ -11,6 +11,7 @@ public class PieCubeTexture : MonoBehaviour
     public int TextureSquareSize;
 
     private RawImage rawImage;
+    private Texture2D m_texture;
     private float[] combatSkills;
     private float playerCombatOdds;
 
@@ -57,6 +58,9 @@ public class PieCubeTexture : MonoBehaviour
         }
 
         texture.Apply();
+        // The texture of the previous draw is no longer shown, so it is freed.
+        Destroy(m_texture);
+        m_texture = texture;
         rawImage.texture = texture;
     }
   

@@ -386,8 +386,8 @@ public class ScrollSelectedContainerIntoView : MonoBehaviour {
             //tests the left and right corners of the virtual rectangle for being inside
             if (!(m_RectTransform.rect.Contains(new Vector2(TransformLocationRelativeToContainer.x, -TransformLocationRelativeToContainer.y)) &&
                     m_RectTransform.rect.Contains(new Vector2(TransformLocationRelativeToContainer.x + width, -TransformLocationRelativeToContainer.y))) &&
-                    TransformLocationRelativeToContainer.x != m_RectTransform.rect.width &&
-                    (TransformLocationRelativeToContainer.x + width) != m_RectTransform.rect.x
+                    TransformLocationRelativeToContainer.x != m_RectTransform.rect.x &&
+                    (TransformLocationRelativeToContainer.x + width) != m_RectTransform.rect.width
                     ) {
                 heightsAreGood = false;
             }

@@ -8,6 +8,7 @@ public class SkillCheckPieCubeTexture : MonoBehaviour
     public int TextureSquareSize;
 
     private RawImage rawImage;
+    private Texture2D m_texture;
     private float[] skillCheckValues;
     private float playerSkillCheckOdds;
 
@@ -58,6 +59,9 @@ public class SkillCheckPieCubeTexture : MonoBehaviour
         }
 
         texture.Apply();
+        // The texture of the previous draw is no longer shown, so it is freed.
+        Destroy(m_texture);
+        m_texture = texture;
         rawImage.texture = texture;
     }
   

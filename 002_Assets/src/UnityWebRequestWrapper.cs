@@ -76,7 +76,7 @@ public class UnityWebRequestWrapper : IWebRequestWrapper
                 }
 
                 DecrementLock();
-                return new Uri(m_unityWebRequest.url);
+                return new Uri(url);
             }
             catch (UriFormatException ex)
             {

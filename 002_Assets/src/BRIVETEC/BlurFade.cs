@@ -61,8 +61,8 @@ namespace BRIVETEC
             // Caps both branches at maxAlpha, 0.95 by default.
             if (alpha > maxAlpha) alpha = maxAlpha;
 
-            // Skips changes under 0.01 since the last frame. The shader radius is alpha × 20, so
-            // 0.95 gives 19.
+            // Skips changes under 0.01 since the last applied value, so small steps add up. The
+            // shader radius is alpha × 20, so 0.95 gives 19.
             if (Mathf.Abs(alpha - prevA) > 0.01f)
             {
                 if( useBlurShader )
@@ -71,8 +71,8 @@ namespace BRIVETEC
                 }else{
                     blurImage.color = new Color(blurImage.color.r, blurImage.color.g, blurImage.color.b, alpha);
                 }
+                prevA = alpha;
             }
-            prevA = alpha;
         }
     }
 }

@@ -37,6 +37,7 @@ namespace NortaTecAdventures.Tests.Converters
             Assert.Equal("50k", reduced.ConvertToTarget(50000, typeof(string), null));
             Assert.Equal("2.5M", reduced.ConvertToTarget(2500000, typeof(string), null));
             Assert.Equal("3B", reduced.ConvertToTarget(3000000000, typeof(string), null));
+            Assert.Equal("1000B", reduced.ConvertToTarget(1000000000000, typeof(string), null));
 
             Assert.Equal(false, new ZeroToFalseConverter().ConvertToTarget(0, typeof(bool), null));
             Assert.Equal(true, new ZeroToFalseConverter().ConvertToTarget(3, typeof(bool), null));

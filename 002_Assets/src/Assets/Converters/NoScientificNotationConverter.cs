@@ -44,7 +44,7 @@ namespace Assets.Converters
 
             // Group 1 is the text up to the first digit, group 2 the number, and group 3 the rest.
             // The rest is processed recursively so every number in the string is converted.
-            Match match = Regex.Match(toProcess, @"([^\d]*)(\d*\.?\d*[eE]?[+-]?\d*)(.*)");
+            Match match = Regex.Match(toProcess, @"([^\d]*)(\d*\.?\d*[eE]?[+-]?\d*)(.*)", RegexOptions.Singleline);
             if (match.Groups.Count < 1)
             {
                 return toProcess;

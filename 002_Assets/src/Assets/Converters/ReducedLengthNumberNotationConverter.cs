@@ -45,7 +45,7 @@ namespace Assets.Converters
 
             // A leading minus sign is non-digit text, so it stays in the intro and num is never
             // negative.
-            Match match = Regex.Match(toProcess, @"([^\d]*)(\d*\.?\d*[eE]?[+-]?\d*)(.*)");
+            Match match = Regex.Match(toProcess, @"([^\d]*)(\d*\.?\d*[eE]?[+-]?\d*)(.*)", RegexOptions.Singleline);
             if (match.Groups.Count < 1)
             {
                 return toProcess;
@@ -122,10 +122,11 @@ namespace Assets.Converters
                     endNumber += "M";
                 }
             }
-            else if (num < 1000000000000)
+            else
             {
                 double flooredNum = 0;
-                // Same again for billions: 3,000,000,000 shows as "3B".
+                // Same again for billions and beyond: 3,000,000,000 shows as "3B", a trillion as
+                // "1000B".
                 if (num < 10000000000)
                 {
                     num /= 100000000;

@@ -155,7 +155,9 @@ namespace Assets.Scripts
         {
             Debug.LogWarning("SoundBank Path: " + SoundBankBasePath);
 
-            if (!Directory.Exists(SoundBankBasePath))
+            // A path inside a packed archive (Android's jar:file://) is read by the sound engine
+            // and cannot be created.
+            if (!SoundBankBasePath.Contains("://") && !Directory.Exists(SoundBankBasePath))
             {
                 Directory.CreateDirectory(SoundBankBasePath);
             }
