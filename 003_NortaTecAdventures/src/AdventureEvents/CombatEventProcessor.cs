@@ -163,8 +163,11 @@ namespace NortaTec.Adventures.AdventureEvents
                 {
 
                     // Kills are taken from the room's own monster items, not the clones, so a
-                    // stack with QTY 3 adds 3 to the kill counts.
-                    var monstersKilled = context.CurrentRoom.Items.OfType<Monster>().Cast<AdventureObject>().ToList();
+                    // stack with QTY 3 adds 3 to the kill counts. Monsters from MonsterExp are not
+                    // room items, so their fighters (QTY 1 each) are counted instead.
+                    var monstersKilled = string.IsNullOrEmpty(adventureEvent.MonsterExp)
+                        ? context.CurrentRoom.Items.OfType<Monster>().Cast<AdventureObject>().ToList()
+                        : combatContext.Monsters.Cast<AdventureObject>().ToList();
 
                     foreach (var monster in monstersKilled)
                     {

@@ -89,8 +89,9 @@ namespace NortaTec.Adventures.AdventureEvents
                     unacquiredAmount = currenTargetAmount;
                     break;
                 case UnAcquireMode.Percent:
-                    // Percent mode uses the same capped quantity as Quantity mode.
-                    unacquiredAmount = Math.Min(adventureEvent.Quantity, currenTargetAmount);
+                    // Percent mode takes that share of the held amount, rounded down and capped
+                    // like Quantity mode, so 50 of 3 removes 1.
+                    unacquiredAmount = Math.Min(currenTargetAmount * adventureEvent.Quantity / 100, currenTargetAmount);
                     break;
                 default:
                     Console.WriteLine("Invalid UnAquireMode: " + adventureEvent.Mode);

@@ -2,19 +2,32 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using NortaTec.Adventures.AdventureEvents;
+using NortaTec.Adventures.Data.AdventureEvents;
+using NortaTec.Adventures.Data.AdventureLogs;
+using NortaTec.Adventures.Data.AdventureLogs.LogEntries;
 using NortaTec.Adventures.Data.AdventureModels;
+using NortaTec.Adventures.Data.AdventureModels.Interfaces;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
+using NortaTec.Adventures.Systems.Achievements;
+using NortaTec.Adventures.Systems.AdventureRunner;
+using NortaTec.Adventures.Systems.AdventureRunner.Interfaces;
 using NortaTec.Adventures.Systems.Combat;
 using NortaTec.Adventures.Systems.Combat.Interfaces;
+using NortaTec.Adventures.Systems.Combat.RoundProcessors;
+using NortaTec.Adventures.Systems.ItemGeneration;
+using NortaTec.Adventures.Systems.User.Interfaces;
 using NortaTec.Core.Services;
+using NortaTecAdventures.Tests.Play;
 using NortaTecAdventures.Tests.Program;
 using Xunit;
 
 namespace NortaTecAdventures.Tests.Systems
 {
     /// <summary>
-    /// The rules the adventure jobs rest on beyond the sample IP: the standard combat rounds.
+    /// The rules the adventure jobs rest on beyond the sample IP: the standard combat rounds, the
+    /// Cthulhu rounds' damage, kills, items taken by share, jewel generation and resuming a log.
     /// </summary>
     public class AdventureRulesTests
     {
@@ -62,6 +75,110 @@ namespace NortaTecAdventures.Tests.Systems
                 dps.LoadIpConfiguration(Path.Combine(ipData, "Metadata", "IpConfiguration.lua"));
                 Directory.Delete(persistent, true);
             }
+        }
+
+        /// <summary>Each side's damage is rolled from its minimum to its maximum, both included.</summary>
+        [Fact]
+        public void CthulhuRoundsRollTheTopOfTheirDamageRanges()
+        {
+            var monster = new Monster { Name = "Ghoul" }.CloneMonster();
+            monster.SetAttribute("DMIN", 1f);
+            monster.SetAttribute("DMAX", 2f);
+            var player = new Character { Name = "Ada", Items = new List<AdventureObject>() };
+            player.SetAttribute("DAMAGEVALUEMIN", 1f);
+            player.SetAttribute("DAMAGEVALUEMAX", 2f);
+            var combat = new CombatContext { Monsters = new List<Monster> { monster }, Players = new List<Character> { player }, CurrentRoundId = 1 };
+            combat.Rounds.Add(new RoundContext());
+            var taken = new HashSet<int>();
+            var dealt = new HashSet<int>();
+            for (int i = 0; i < 64; i++)
+            {
+                combat.CurrentRound.EnemyAttack = i % 2;
+                combat.CurrentRound.PlayerAttack = 1 - i % 2;
+                new CthulhuStandardRoundAttackProcessor().Process(combat);
+                taken.Add(combat.CurrentRound.PlayerDamage);
+                dealt.Add(combat.CurrentRound.EnemyDamage);
+            }
+            Assert.Contains(2, taken);
+            Assert.Contains(2, dealt);
+        }
+
+        /// <summary>
+        /// On a started adventure: a won fight against a monster from an expression counts its
+        /// fighter and leaves the room's own monsters; every kill is saved with the profile, also
+        /// after the kill achievement is unlocked; the trophies list without a character; a reset
+        /// profile is the one the provider gives.
+        /// </summary>
+        [Fact]
+        public void KillsFromAnExpressionAreCountedAndSaved()
+        {
+            using (var program = TestProgram.Run(previews: true))
+            {
+                new AdventurePlayer(program).Start("innsmouth", "Jack Marlow");
+                var context = Provider.Get<IAdventureRunnerSystem>().CurrentAdventure;
+                var bystander = new Monster { Name = "Ghoul" };
+                bystander.SetAttribute("QTY", 3f);
+                context.CurrentRoom.AquireItems(new List<AdventureObject> { bystander });
+                for (int fight = 1; fight <= 2; fight++)
+                {
+                    var fighter = new Monster { Name = "Deep One" }.CloneMonster();
+                    fighter.SetAttribute("QTY", 1f);
+                    fighter.Tags["MonsterType"] = "DeepOne";
+                    var combat = new CombatContext { Monsters = new List<Monster> { fighter }, Players = new List<Character> { context.Character }, PlayersSurvived = true };
+                    new CombatEventProcessor().Process(new CombatEvent { MonsterExp = "global.Deep One", Success = true, CombatContext = combat }, context);
+                    Assert.Equal(fight, Provider.Get<IDataPersistanceSystem>().LoadUserProfile().GetAttributeValueOrZero("KillCount.DeepOne"));
+                }
+                Assert.Contains(bystander, context.CurrentRoom.Items);
+                Assert.Equal(2, context.UserProfile.GetAttributeValueOrZero("KillCount"));
+                Assert.Contains(context.UserProfile.Achievements, a => a.Key == "INNSMOUTH_KILLS");
+                Assert.NotEmpty(Provider.Get<IAchievementSystem>().GetAllAchievementByCharacter(null));
+
+                Provider.Get<IUserSystem>().ResetUserProfile();
+                Assert.Same(Provider.Get<IUserSystem>().CurrentUserProfile, Provider.Get<UserProfile>());
+            }
+        }
+
+        /// <summary>
+        /// On a started adventure: Percent mode takes that share of the held items; a jewel roll
+        /// missing from the jewel set gives no jewel, and the generation completes.
+        /// </summary>
+        [Fact]
+        public void ItemsTakenByShareAndAJewelRollWithoutAJewel()
+        {
+            using (var program = TestProgram.Run(previews: true))
+            {
+                new AdventurePlayer(program).Start("innsmouth", "Jack Marlow");
+                var context = Provider.Get<IAdventureRunnerSystem>().CurrentAdventure;
+                int held = context.Character.GetQuantityOfItem("Matches");
+                var taken = (UnAcquireItemsResult)new UnAcquireItemsEventProcessor().Process(new UnAcquireItemsEvent { TargetExp = "player", ItemsExp = "Matches", Mode = UnAcquireMode.Percent, Action = UnAcquireAction.Discard, Quantity = 50 }, context);
+                Assert.Equal(held / 2, taken.UnAcquiredAmount);
+                Assert.Equal(held - held / 2, context.Character.GetQuantityOfItem("Matches"));
+
+                var generators = Provider.Get<IDataPersistanceSystem>().LoadAdventure(Path.Combine(TestProgram.StreamingAssetsPath(), "..", "..", "tests", "NortaTecAdventures.Tests", "Systems", "Generators.lua")).ItemGeneratorDefinitions;
+                var roomEvent = context.CurrentEvent;
+                List<AdventureObject> generated = null;
+                var generator = new ItemGenerator();
+                generator.GenerationComplete += (sender, e) => generated = e.Items;
+                generator.Initialize(generators["Jewels"], null, context);
+                Assert.Empty(generated);
+                Assert.Same(roomEvent, context.CurrentEvent);
+            }
+        }
+
+        /// <summary>A log whose equipped-item entry comes before any character entry still resumes.</summary>
+        [Fact]
+        public void ALogWithoutACharacterEntryResumes()
+        {
+            string streaming = TestProgram.StreamingAssetsPath();
+            var dps = new DataPersistanceSystem(new BaseDataPeristanceConfig { StreamingDataPath = streaming }, new FileSystemDataLoader { EnableEncryption = true, AllowPlainTextRetry = true });
+            var adventure = dps.LoadAdventure(Path.Combine(streaming, "IP_Data", "Cthulhu", "Adventures", "innsmouth.lua"));
+            var character = new Character { Name = "Ada" };
+            var log = new AdventureLog { Entries = new List<IAdventureLogEntry> { new CharacterEquippedItemsUpdatedLogEntry(character, new Item { Name = "Revolver" }), new EnterRoomLogEntry(adventure.Rooms["harbour"]) } };
+            var context = new AdventureContext(adventure, character, log, null, new UserProfile());
+
+            context.SetAdventureState();
+
+            Assert.Equal("harbour", context.CurrentRoom.Id);
         }
 
         private static CombatContext StandardCombat(IDataPersistanceSystem dps)

@@ -111,7 +111,7 @@ namespace NortaTec.Adventures.Systems.Achievements
                 gar.adventureImagePath = a.adventureImagePath;
                 // This writes the unlocked description back into the shared profile records, so
                 // later saves of the profile persist the change.
-                List<AchievementRecord> allAdventureUserAchievement = userAchievements.Where(ua => ua.AchievedByGuid == character.Guid).Select(ua =>
+                List<AchievementRecord> allAdventureUserAchievement = userAchievements.Where(ua => ua.AchievedByGuid == GetCharacterGuid(character)).Select(ua =>
                     {
                         Achievement cAchievement = a.Achievements.Where(ga => ga.Key == ua.Key).FirstOrDefault();
                         ua.Description = cAchievement != null ? cAchievement.UnlockedDescription : ua.Description;
@@ -240,12 +240,13 @@ namespace NortaTec.Adventures.Systems.Achievements
             AttributeAchievement achievement = 
                 m_currentAdventureAchievements.GetAttributeAchievement(attribute.Key) ??
                                            m_globalAchievements.GetAttributeAchievement(attribute.Key);
-            // User-target achievements fire only for profile attributes. When nothing unlocks, the
-            // profile is still saved so the attribute change persists.
+            // User-target achievements fire only for profile attributes. The profile is saved on
+            // both paths, as an achievement unlocked before saves nothing, so the change persists.
             if (achievement != null && achievement.Target.Equals("User", StringComparison.InvariantCultureIgnoreCase) && attribute.Value >= achievement.Amount)
             {
                 Character character = m_currentAdventureContext != null ? m_currentAdventureContext.Character : null;
                 UnlockAchievement(achievement, character);
+                m_dataPersistanceSystem.Save(m_userProfile);
             }
             else
             {

@@ -146,7 +146,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
         /// entries update the last room and event, and leave-room entries restore room state.
         /// Character entries reset the character snapshot, and later attribute, tag and item
         /// entries are applied to the most recent snapshot. Entries that come before any character
-        /// entry are ignored, except the equipped-items branch, which does not check lastCharacter.
+        /// entry are ignored.
         /// </summary>
         private void ApplyAdventureLogToAdventure()
         {
@@ -265,7 +265,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
                                         else
                                         {
                                             var characterEquippedItemUpdated = entry as CharacterEquippedItemsUpdatedLogEntry;
-                                            if (characterEquippedItemUpdated != null)
+                                            if (characterEquippedItemUpdated != null && lastCharacter != null)
                                             {
                                                 if (((AdventureObjectLog)lastCharacter).Items != null)
                                                 {

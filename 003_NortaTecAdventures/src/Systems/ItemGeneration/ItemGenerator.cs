@@ -139,6 +139,11 @@ namespace NortaTec.Adventures.Systems.ItemGeneration
                         for (var x = 0; x < m_generator.GetAttributeValueOrZero("JewelCount"); x++)
                         {
                             var jewel = DetermineJewel(rnd);
+                            // A rolled gem missing from the Jewels set gives no jewel.
+                            if (jewel == null)
+                            {
+                                continue;
+                            }
                             // Jewels are merged by full name, which includes the size prefix. For
                             // example, two rolls of the same size and gem give one entry with QTY
                             // 2.
@@ -260,8 +265,8 @@ namespace NortaTec.Adventures.Systems.ItemGeneration
                     // attribute is added if missing, so the source definition stays unchanged.
                     attr.Value = attr.ApplyModifiers(qualityModifier.Value);
                 }
+                determinedJewel.SetAttribute("QTY", 1);
             }
-            determinedJewel.SetAttribute("QTY", 1);
             return determinedJewel;
         }
 

@@ -21,8 +21,7 @@ namespace NortaTec.Adventures.Systems.User
             // A missing saved profile is replaced with a default one, so CurrentUserProfile is
             // never null after Initialize.
             CurrentUserProfile = m_dataPersistanceSystem.LoadUserProfile() ?? new UserProfile();
-            // Registers this instance; ResetUserProfile later creates a new object that is not
-            // registered in its place.
+            // Registers this instance; ResetUserProfile registers the new object in its place.
             Provider.Register(CurrentUserProfile);
         }
        
@@ -32,6 +31,7 @@ namespace NortaTec.Adventures.Systems.User
         public void ResetUserProfile()
         {
             CurrentUserProfile = new UserProfile();
+            Provider.Register(CurrentUserProfile);
 
             // The ProfileReset signal is sent only when the save succeeds, but the in-memory
             // profile is reset either way.

@@ -20,9 +20,9 @@ namespace NortaTec.Adventures.Systems.Combat.RoundProcessors
                 minDamage = (int)context.Monsters[0].GetAttributeValueOrZero("DMIN");
                 maxDamage = (int)context.Monsters[0].GetAttributeValueOrZero("DMAX");
 
-                // Random.Next excludes its upper bound, so DMAX itself is never rolled. For
-                // example, a range of 2 to 5 gives 2, 3 or 4.
-                damageDone = new Random().Next(minDamage, maxDamage);
+                // Random.Next excludes its upper bound, so it is given DMAX + 1. For example, a
+                // range of 2 to 5 gives 2, 3, 4 or 5.
+                damageDone = new Random().Next(minDamage, maxDamage + 1);
 
                 round.EnemyDamage = 0;
                 round.PlayerDamage = damageDone;
@@ -33,7 +33,7 @@ namespace NortaTec.Adventures.Systems.Combat.RoundProcessors
                 minDamage = (int)context.Players[0].GetAttributeValueOrZero("DAMAGEVALUEMIN");
                 maxDamage = (int)context.Players[0].GetAttributeValueOrZero("DAMAGEVALUEMAX");
 
-                damageDone = new Random().Next(minDamage, maxDamage);
+                damageDone = new Random().Next(minDamage, maxDamage + 1);
 
                 round.EnemyDamage = damageDone;
                 round.PlayerDamage = 0;
