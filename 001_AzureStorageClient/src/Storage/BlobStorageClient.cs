@@ -136,6 +136,7 @@ namespace AzureStorageClient.Storage
                         result.Result = Utilities.ReadAllBytes(response.GetResponseStream());
                     }
 
+                    response.TryClose();
                     callback(result);
                 });
         }

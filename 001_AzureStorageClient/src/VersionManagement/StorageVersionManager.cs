@@ -63,14 +63,14 @@ namespace AzureStorageClient.VersionManagement
 
         public T InsertOrUpdateIndex(T index, byte[] storageFile)
         {
-            // Blob name is the lowercased id plus a UTC timestamp to the second, e.g. id "Doc1" at
-            // 2024-03-05 14:07:09 UTC gives "doc1_240305140709"; two uploads of one id within the
-            // same second get the same name.
-            var storageFilename = string.Format("{0}_{1:yyMMddHHmmss}", index.Id.ToLower(), DateTime.UtcNow);
+            // Blob name is the lowercased id plus a UTC timestamp to the millisecond, e.g. id "Doc1"
+            // at 2024-03-05 14:07:09.250 UTC gives "doc1_240305140709250"; only two uploads of one id
+            // within the same millisecond would get the same name.
+            var storageFilename = string.Format("{0}_{1:yyMMddHHmmssfff}", index.Id.ToLower(), DateTime.UtcNow);
             if (!string.IsNullOrEmpty(index.FileExtention))
             {
                 // The extension is appended after a dot with no leading dot expected, so "pdf"
-                // gives "doc1_240305140709.pdf".
+                // gives "doc1_240305140709250.pdf".
                 storageFilename = storageFilename + "." + index.FileExtention;
             }
             Trace.TraceInformation("Begin Upload Storage File: " + storageFilename);
@@ -139,9 +139,9 @@ namespace AzureStorageClient.VersionManagement
             if (response.Status != CallBackResult.Success)
             {
                 Trace.TraceError("Unable to read Storage File: " + storageFileName, response.Exception);
-                // The storage exception is rethrown as is; it can be null if the failure response
-                // carries none.
-                throw response.Exception;
+                // The storage exception is rethrown as is; a failure response that carries none
+                // throws one naming the file.
+                throw response.Exception ?? new Exception("Unable to read Storage File: " + storageFileName);
             }
 
             return response.Result;
@@ -181,7 +181,7 @@ namespace AzureStorageClient.VersionManagement
             if (response.Status != CallBackResult.Success)
             {
                 Trace.TraceError("Unable to delete Storage File: " + storageFileName, response.Exception);
-                throw response.Exception;
+                throw response.Exception ?? new Exception("Unable to delete Storage File: " + storageFileName);
             }
 
             Trace.TraceInformation("Storage File Deleted: " + storageFileName);
@@ -205,7 +205,7 @@ namespace AzureStorageClient.VersionManagement
             if (response.Status != CallBackResult.Success)
             {
                 Trace.TraceError("Unable to upload Storage File: " + storageFileName, response.Exception);
-                throw response.Exception;
+                throw response.Exception ?? new Exception("Unable to upload Storage File: " + storageFileName);
             }
 
             Trace.TraceInformation("Storage File Uploaded: " + storageFileName);

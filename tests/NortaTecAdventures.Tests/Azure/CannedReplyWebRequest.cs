@@ -8,7 +8,7 @@ namespace NortaTecAdventures.Tests.Azure
 {
     /// <summary>
     /// Test double for the platform's web request: sends nothing and answers at once with the reply
-    /// body given to Reset, with Success, as the wrapper contract says.
+    /// body given to Reset, with Success, as the wrapper contract says; it counts the replies closed.
     /// </summary>
     public class CannedReplyWebRequest : IWebRequestWrapper
     {
@@ -20,10 +20,12 @@ namespace NortaTecAdventures.Tests.Azure
         public IWebProxy Proxy { get; set; }
         public string Accept { get; set; }
         public Uri RequestUri { get { return new Uri(m_url); } }
+        public static int Closed { get; private set; }
 
         public static void Reset(string reply)
         {
             m_reply = reply;
+            Closed = 0;
         }
 
         public IWebRequestWrapper Create(string url)
@@ -47,7 +49,7 @@ namespace NortaTecAdventures.Tests.Azure
             readonly string m_body;
             public Reply(string body) { m_body = body; }
             public Stream GetResponseStream() { return new MemoryStream(Encoding.UTF8.GetBytes(m_body)); }
-            public void TryClose() { }
+            public void TryClose() { Closed++; }
         }
     }
 }
