@@ -57,6 +57,16 @@ public class StoreDialogViewModel : OkDialogViewModel
         });
     }
 
+    /// <summary>
+    /// The signal listeners end with the dialog, so a closed store no longer reacts to them.
+    /// </summary>
+    protected override void CloseDialog(Action action)
+    {
+        HeartbeatSignals.HeartbeatOnlineUpdated.RemoveListener(HeartbeatHandler);
+        SettingsSignals.VideoAdAvailable.RemoveListener(VideoAdAvailableHandler);
+        base.CloseDialog(action);
+    }
+
     void VideoAdAvailableHandler(bool rewardedAdAvailable)
     {
         RewardedAdAvailable = rewardedAdAvailable;

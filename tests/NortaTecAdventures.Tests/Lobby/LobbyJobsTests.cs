@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using Assets.Scripts;
 using Assets.Scripts.Interfaces;
 using Assets.ViewModels;
@@ -9,9 +10,11 @@ using Assets.ViewModels.ChooseAdventure;
 using Assets.ViewModels.Dialogs;
 using Assets.ViewModels.Settings;
 using Assets.ViewModels.TrophyRoom;
+using Assets.Signals;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
+using NortaTec.Adventures.Signals;
 using NortaTec.Adventures.Systems.Achievements;
 using NortaTec.Adventures.Systems.User.Interfaces;
 using NortaTec.Core.Services;
@@ -54,6 +57,7 @@ namespace NortaTecAdventures.Tests.Lobby
                 details.MoreInfoCommand.Execute();
                 var moreInfo = Assert.IsType<AdventureMoreInfoViewModel>(lobby.CurrentViewModel);
                 Assert.Same(preview.Data, moreInfo.AdventureCatalog);
+                Assert.Equal("Shadow over the Harbour", moreInfo.Header.Title);
                 moreInfo.Header.BackCommand.Execute();
                 Assert.Same(details, lobby.CurrentViewModel);
                 details.Header.BackCommand.Execute();
@@ -64,11 +68,27 @@ namespace NortaTecAdventures.Tests.Lobby
                 Assert.Equal("The Shadow over the Harbour", featured.Header.Title);
                 Assert.True(featured.ReadyToBuy);
                 Assert.Equal("Purchase - 150", featured.PurchaseCommand.Name);
+
+                // A details screen that was left is let go.
+                var left = OpenAndLeaveDetails(lobby);
+                GC.Collect();
+                GC.WaitForPendingFinalizers();
+                Assert.False(left.IsAlive);
             }
         }
 
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static WeakReference OpenAndLeaveDetails(ChooseAdventureViewModel lobby)
+        {
+            lobby.GoBack();
+            lobby.AdventureCatalogs[1].Select();
+            var details = (AdventureDetailsViewModel)lobby.CurrentViewModel;
+            details.Header.BackCommand.Execute();
+            return new WeakReference(details);
+        }
+
         [Fact]
-        public void Store_OpensForTooFewTickets_BundlesAndTrialsAnswerUnpaid()
+        public void Store_OpensForTooFewTickets_BundlesAndTrialsAnswerUnpaid_DialogsEachOverAnActiveOverlay()
         {
             using (var program = TestProgram.Run())
             {
@@ -83,6 +103,7 @@ namespace NortaTecAdventures.Tests.Lobby
 
                 details.PurchaseCommand.Execute();
                 var store = Dialogs<StoreDialogViewModel>(program).Single();
+                Assert.All(GameObject.Find("Dialogs").transform.Cast<Transform>().Select(t => t.gameObject).Where(o => o.GetComponent<UnityEngine.UI.Image>() != null), o => Assert.True(o.activeSelf));
                 Assert.False(store.RewardedAdAvailable);
                 Assert.Equal("0", store.CurrentTickets);
                 Assert.Equal(new[] { "100 Tickets", "3 Free Plays" }, store.AllAvailableBundles.Select(b => b.Bundle.Title));
@@ -96,6 +117,21 @@ namespace NortaTecAdventures.Tests.Lobby
                 Assert.Equal(0, Provider.Get<IUserSystem>().CurrentUserProfile.CurrentCurrencySecondary);
                 Assert.False(details.ReadyToPlay);
                 store.OkCommand.Execute();
+                Assert.Empty(Dialogs<object>(program));
+                // The closed store no longer answers the heartbeat.
+                HeartbeatSignals.HeartbeatOnlineUpdated.Dispatch(false);
+                Assert.Empty(Dialogs<object>(program));
+
+                // Offline with no previews: the store lists nothing, the lobby still finishes loading.
+                Provider.Register<IStoreManager>(new StoreManager());
+                var empty = new ChooseAdventureViewModel();
+                StoreSignals.StoreLoaded.Dispatch();
+                Assert.False(empty.IsDoingInitialLoad);
+                Assert.Null(empty.FeaturedAdventure);
+
+                // A destroyed dialog manager shows no more dialogs.
+                UnityEngine.Object.DestroyImmediate(program.Start.GetComponent<DialogManager>());
+                ViewSignals.ShowDialog.Dispatch(new OkDialogViewModel("Gone", "Nothing shows this.", () => { }));
                 Assert.Empty(Dialogs<object>(program));
             }
         }

@@ -23,9 +23,10 @@ namespace NortaTecAdventures.Tests.Screens
         [Fact]
         public void J9_CreationStepsEndInASavedCharacterInTheList()
         {
-            using (var program = TestProgram.Run())
+            using (var program = TestProgram.Run(previews: true))
             {
                 var play = new AdventurePlayer(program);
+                play.Details("innsmouth").PlayCommand.Execute();
                 play.Lobby.ShowCharacterSelect();
                 var list = Assert.IsType<ExistingCharactersViewModel>(play.Top);
                 list.CreateCharacter();
@@ -39,7 +40,10 @@ namespace NortaTecAdventures.Tests.Screens
                 Assert.Equal(first, creation.PrimeAttributes[1].Data.Value);
                 creation.Header.NextCommand.Execute();
                 creation.Races.Single(r => r.Data.Name == "Innsmouther").Select();
-                Assert.IsType<AboutKindredViewModel>(creation.CurrentViewModel).GoForward();
+                var kindred = Assert.IsType<AboutKindredViewModel>(creation.CurrentViewModel);
+                // Innsmouthers lower APP by 5: no multiplier, so not listed as one.
+                Assert.Empty(kindred.Disadvantages);
+                kindred.GoForward();
                 Assert.Equal(CreationSteps.CalculateAdds, creation.CurrentStep);
                 creation.Header.NextCommand.Execute();
                 creation.Portraits.Last().Select();
@@ -53,6 +57,11 @@ namespace NortaTecAdventures.Tests.Screens
                 Assert.Equal("Innsmouther", created.Race.Name);
                 Assert.Equal(creation.Portraits.Last().Data, created.ImagePath);
                 Frames.RunUntil(() => Saved(created) != null);
+
+                // The list opened from the adventure's details before she was made starts it with her.
+                list.Header.BackCommand.Execute();
+                play.PlayAs("Asenath");
+                Assert.Equal("innsmouth", created.InProgressAdventureStoreId);
             }
         }
 

@@ -43,6 +43,13 @@ namespace Assets.Scripts
             m_taskManager = Provider.Get<ITaskManager>();
         }
 
+        private void OnDestroy()
+        {
+            ErrorSignals.Error.RemoveListener(ErrorHandler);
+            ViewSignals.ShowDialog.RemoveListener(ShowDialogHandler);
+            ViewSignals.ShowDialogAdv.RemoveListener(ShowDialogAdvHandler);
+        }
+
         private void ShowDialogAdvHandler(IDialogViewModel dialogViewModel, float blockingOpacity)
         {
             ShowDialogOnMain(dialogViewModel, blockingOpacity);
@@ -100,9 +107,8 @@ namespace Assets.Scripts
             var overlay = Instantiate(BlockOverlay);
             overlay.transform.SetParent(ParentTransform, false);
             overlay.transform.SetAsLastSibling();
-            // Activates the template, not the copy; the copy is created while the template is
-            // active, so it starts active.
-            BlockOverlay.SetActive(true);
+            // The copy takes the template's active state, and the template may be inactive.
+            overlay.SetActive(true);
             return overlay;
         }
 

@@ -331,7 +331,7 @@ namespace Assets.ViewModels
         
             foreach (var i in m_storeManager.Adventures.Reverse())
             {
-                var adventureTemplate = AdventureCatalogs.FirstOrDefault(t => t.Data.StoreItemId == i.StoreItemId && !i.IsPreview);
+                var adventureTemplate = AdventureCatalogs.FirstOrDefault(t => t.Data.StoreItemId == i.StoreItemId && !t.Data.IsPreview);
 
                 if (adventureTemplate == null)
                 {
@@ -350,8 +350,8 @@ namespace Assets.ViewModels
                 }
             }
 
-            // The featured adventure is whatever now sits first in the list.
-            FeaturedAdventure = AdventureCatalogs[0].Data;
+            // The featured adventure is whatever now sits first in the list (none when it is empty).
+            FeaturedAdventure = AdventureCatalogs.FirstOrDefault()?.Data;
 
             // In-progress flags are set only after all entries exist, and before the initial-load
             // flag clears.
@@ -401,7 +401,7 @@ namespace Assets.ViewModels
             }
             // The featured tile is the first catalog entry. The old tile is deselected first so
             // only one stays selected.
-            SelectedAdventure = AdventureCatalogs[0];
+            SelectedAdventure = AdventureCatalogs.FirstOrDefault();
             if (SelectedAdventure != null)
             {
                 SelectedAdventure.IsSelected = true;

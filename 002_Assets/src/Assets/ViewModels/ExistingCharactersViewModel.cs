@@ -148,9 +148,9 @@ namespace Assets.ViewModels
 
         private void CharacterCreatedHandler(Character character)
         {
-            // This entry is built without catalog, IpId, StoreItemId or IsContinuing, unlike the
-            // entries from RefreshAllCharacters.
-            AvailableCharacters.Add(new AvailableCharacterViewModel(character, OnCharacterSelected));
+            // Built like the entries from RefreshAllCharacters, with this list's catalog and
+            // IsContinuing, so it can start this list's adventure.
+            AvailableCharacters.Add(new AvailableCharacterViewModel(character, OnCharacterSelected, AdventureCatalog, IsContinuing));
         }
 
         private void CharacterDeletedHandler(Character character)

@@ -165,12 +165,12 @@ namespace Assets.ViewModels.AdventureRunner
             {
                 this.CurrentInventorySize = (int)this.Character.GetAttributeValueOrZero("INVCURRSIZE");
                 this.MaxInventorySize = (int)this.Character.GetAttributeValueOrZero("INVMAXSIZE");
+                this.ExtraItemsToAcquire = new ObservableCollection<ExtraItemViewModel>();
+                this.Inventory = new ObservableCollection<InventoryItemViewModel>();
                 // With no carried items the inventory is empty, and the pending items are still
                 // listed.
                 if (this.Character.Items != null)
                 {
-                    this.ExtraItemsToAcquire = new ObservableCollection<ExtraItemViewModel>();
-                    this.Inventory = new ObservableCollection<InventoryItemViewModel>();
                     foreach (var item in this.Character.Items)
                     {
                         // Treasure and coin items are left out of the droppable list.
@@ -179,14 +179,14 @@ namespace Assets.ViewModels.AdventureRunner
 
                         this.Inventory.Add(new InventoryItemViewModel(this.Character, item));
                     }
-
-                    foreach (var extraItem in this.m_extraItemsToAcquire)
-                    {
-                        this.ExtraItemsToAcquire.Add(new ExtraItemViewModel(extraItem));
-                    }
-
-                    this.CurrentExtraItemsSize = m_extraItemsToAcquire.Count;
                 }
+
+                foreach (var extraItem in this.m_extraItemsToAcquire)
+                {
+                    this.ExtraItemsToAcquire.Add(new ExtraItemViewModel(extraItem));
+                }
+
+                this.CurrentExtraItemsSize = m_extraItemsToAcquire.Count;
             }
         }
 

@@ -129,11 +129,10 @@ namespace Assets.ViewModels.AdventureRunner
                     case "HEALTH":
                         this.HealthValue = this.Character.GetAttributeValueOrZero("HEALTH").ToString();
                         break;
-                    // This replaces the dice text built in the constructor with the raw DAMAGE
-                    // value, so the two forms can differ. A change to DICE has no case here, so it
-                    // does not refresh the text.
-                    case "DAMAGE":
-                        this.DamageValue = this.Character.GetAttributeValueOrZero("DAMAGE").ToString();
+                    // The dice text is rebuilt as the constructor builds it.
+                    case "DICE":
+                        var dieCount = this.Character.GetAttributeValueOrZero("DICE");
+                        this.DamageValue = $"{dieCount}{(dieCount >= 2 ? " dice " : " die ")}";
                         break;
                     case "DAMAGEVALUEMIN":
                         this.DamageValueMinValue = this.Character.GetAttributeValueOrZero("DAMAGEVALUEMIN").ToString();

@@ -59,13 +59,13 @@ namespace Assets.ViewModels.AdventureRunner
         #region Constructor
 
         /// <summary>
-        /// Subscribes to a shared broadcast signal; the listener is removed only in CompleteCombat,
-        /// so a combat abandoned before then keeps receiving updates.
+        /// Subscribes to a shared broadcast signal; the listener is removed in CompleteCombat, and
+        /// is held weakly, so a combat abandoned before then can still be released.
         /// </summary>
         public CombatViewModel(CombatContext combatContext, ICombatSystem combatSystem)
         {
             // Register a listener for the combat updated signal
-            CombatSignals.CombatUpdated.AddListener(CombatUpdatedHandler);
+            CombatSignals.CombatUpdated.AddWeakListener(CombatUpdatedHandler);
 
             m_combatContext = combatContext;
             m_combatSystem = combatSystem;

@@ -94,7 +94,7 @@ namespace Assets.ViewModels.AdventureRunner
                 if (item.GetAttributeValueOrZero("GPV") != 0 &&
                     item.GetAttributeValueOrZero("COIN").Equals(0f))
                 {
-                    if (qty.Equals(1f))
+                    if (qty.Equals(0f) || qty.Equals(1f))
                     {
                         genItemsSb.AppendFormat("\n{0}", item.Name);
                         if (item.GetAttributeValueOrZero("GPV") != 0)

@@ -90,11 +90,11 @@ namespace Assets.ViewModels.AdventureRunner
         }
 
         /// <summary>
-        /// Needs Attributes to be non-null; it is null when the character has no attributes.
+        /// Attributes is null when the character has no attributes; then only AP is reset.
         /// </summary>
         public void ResetView()
         {
-            foreach (var attributeModificationItemViewModel in Attributes)
+            foreach (var attributeModificationItemViewModel in Attributes ?? new List<AttributeModificationItemViewModel>())
             {
                 attributeModificationItemViewModel.Reset();
             }
@@ -109,7 +109,7 @@ namespace Assets.ViewModels.AdventureRunner
         {
             Character.SetAttribute("AP", CurrentAP);
             MaxAP = CurrentAP;
-            foreach (var attributeModificationItemViewModel in Attributes)
+            foreach (var attributeModificationItemViewModel in Attributes ?? new List<AttributeModificationItemViewModel>())
             {
                 Character.SetAttribute(attributeModificationItemViewModel.Key, attributeModificationItemViewModel.Value);
                 attributeModificationItemViewModel.Commit();

@@ -177,6 +177,7 @@ namespace Assets.ViewModels.AdventureRunner
             }
             //Check whether are fair to used
             while (!SavingRollViewModel.IsFairRoll(randomNumber[0], flag));
+            rng.Dispose();
             //Turn the random number into a value from 1 to 100 by taking the remainder when dividing by 100
             byte value = (byte)((int)randomNumber[0] % (int)flag + 1);
 

@@ -36,7 +36,7 @@ namespace Assets.ViewModels.AudioTest
                 new Command("Combat", () => {
                     SoundSignals.PlayMusic.Dispatch("combat");
                 }),
-                new Command("Death", () => {
+                new Command("DeathMusic", () => {
                     SoundSignals.PlayMusic.Dispatch("death");
                 }),
                 new Command("Defeat", () => {

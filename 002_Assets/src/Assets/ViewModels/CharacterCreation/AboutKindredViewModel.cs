@@ -99,7 +99,7 @@ namespace Assets.ViewModels.CharacterCreation
                     });
                     workingList.Remove(definition);
                 }
-                else if (multiplicative < 1)
+                else if (multiplicative != 0 && multiplicative < 1)
                 {
                     //Neutral or Disadvantage?
                     float workingValue = m_character.GetAttributeValueOrZero(modifiers.Key);

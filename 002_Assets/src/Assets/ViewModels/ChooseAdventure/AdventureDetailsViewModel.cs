@@ -60,8 +60,9 @@ namespace Assets.ViewModels.ChooseAdventure
             User = Provider.Get<IUserSystem>().CurrentUserProfile;
 
             // Refreshes User when a login completes, because the profile read a few lines below
-            // can be missing at construction.
-            NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserLoggedIn.AddListener(UserLoggedInHandler);
+            // can be missing at construction. Held weakly, as is the heartbeat listener below, so
+            // a details screen that is left can be released.
+            NortaTec.Adventures.Data.AdventureSignals.UserSignals.UserLoggedIn.AddWeakListener(UserLoggedInHandler);
             // Getting the user's ecurrency number
             updateCurrencySecondary();
             
@@ -78,7 +79,7 @@ namespace Assets.ViewModels.ChooseAdventure
             }
 
             // We need to strictly monitor online/offline status in order to dynamically update the view according to the current status.
-            HeartbeatSignals.HeartbeatOnlineUpdated.AddListener(HeartbeatOnlineUpdatedHandler);
+            HeartbeatSignals.HeartbeatOnlineUpdated.AddWeakListener(HeartbeatOnlineUpdatedHandler);
             
             // Setting up dynamic view variables
             Header = new CommonHeaderViewModel
@@ -174,9 +175,8 @@ namespace Assets.ViewModels.ChooseAdventure
         }
 
         /// <summary>
-        /// Online always returns false and clears checkedSinceLastOnline. The cache file is checked
-        /// at most once per instance, since firstOfflineCheck is never set back to true. Later
-        /// offline calls return the previous result.
+        /// Online always returns false and re-arms the check. The cache file is checked once per
+        /// spell offline; later offline calls in the same spell return the previous result.
         /// </summary>
         private bool CheckForOfflineAndNotCachedMode()
         {
@@ -186,6 +186,7 @@ namespace Assets.ViewModels.ChooseAdventure
             if (IsOnline)
             {
                 // If we go back online, we will re-check the next time we are offline.
+                firstOfflineCheck = true;
                 checkedSinceLastOnline = false;
                 return false;
             }

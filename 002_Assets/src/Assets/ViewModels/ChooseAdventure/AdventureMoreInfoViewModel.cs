@@ -21,7 +21,7 @@ namespace Assets.ViewModels.ChooseAdventure
             Header = new CommonHeaderViewModel
             {
                 BackCommand = new Command("Back to Adventure Details", () => { parent.GoBack(); }),
-                Title = catalogInfo.AdditionalInfo
+                Title = catalogInfo.Title
             };
             var args = new Dictionary<string, object>
             {

@@ -77,8 +77,8 @@ namespace Assets.ViewModels.Settings
 			// Registration exposes this loaded instance to other systems through the Provider.
 			Provider.Register(Settings);
 			// Keeps IsOnline current after construction. The store's state is only the starting
-			// value.
-			HeartbeatSignals.HeartbeatOnlineUpdated.AddListener(HeartbeatOnlineUpdatedHandler);
+			// value. Held weakly, so a settings screen that is left can be released.
+			HeartbeatSignals.HeartbeatOnlineUpdated.AddWeakListener(HeartbeatOnlineUpdatedHandler);
 			m_loginManager = Provider.Get<ILoginManager>();
 			m_userSystem = Provider.Get<IUserSystem>();
 			// Account fields are read once here and refreshed only after login, register or logout
