@@ -77,6 +77,7 @@ namespace NortaTecAdventures.Tests.Lobby
             }
         }
 
+        /// <summary>Opens and leaves the second adventure's details; held only by the result.</summary>
         [MethodImpl(MethodImplOptions.NoInlining)]
         private static WeakReference OpenAndLeaveDetails(ChooseAdventureViewModel lobby)
         {
