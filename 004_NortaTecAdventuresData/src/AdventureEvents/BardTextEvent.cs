@@ -14,7 +14,12 @@ namespace NortaTec.Adventures.Data.AdventureEvents
 
         public override AdventureEvent Clone()
         {
-            BardTextEvent clone = new BardTextEvent();
+            BardTextEvent clone = new BardTextEvent
+            {
+                Text = Text,
+                Replacements = Replacements,
+                NextEventId = NextEventId
+            };
             CloneTo(clone);
             return clone;
         }

@@ -28,6 +28,7 @@ namespace NortaTec.Adventures.Data.AdventureEvents
             QueryAchievementEvent result = new QueryAchievementEvent
             {
                 Achievement = Achievement,
+                NextEventId = NextEventId,
                 Criteria = Criteria?.ToList() ?? new List<IQueryAchievementCriteria>(),
                 DefaultNextEventId = DefaultNextEventId
             };

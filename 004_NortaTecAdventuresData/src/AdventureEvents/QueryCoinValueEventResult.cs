@@ -6,7 +6,7 @@ namespace NortaTec.Adventures.Data.AdventureEvents
     /// <summary>
     /// Result that sets no next event itself; it relies on the base constructor.
     /// </summary>
-    public class QueryCoinValueEventResult : AdventureEventResult<QueryCoinValueEventResult>
+    public class QueryCoinValueEventResult : AdventureEventResult<QueryCoinValueEvent>
     {
         public QueryCoinValueEventResult()
         {

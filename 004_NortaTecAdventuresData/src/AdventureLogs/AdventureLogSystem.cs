@@ -75,9 +75,9 @@ namespace NortaTec.Adventures.Data.AdventureLogs
             m_objectToStringMapping.RegisterType<AdventureEvents.DisplayGroupEventResult>("displayGroup");
             m_objectToStringMapping.RegisterType<AdventureEvents.GenerateItemsEventResult>("generateItem");
             m_objectToStringMapping.RegisterType<AdventureEvents.QueryEventResult>("query");
-            // Writes query results under a second name as well, while the loader reads
-            // "queryAchievement" as QueryAchievementEventResult.
-            m_objectToStringMapping.RegisterType<AdventureEvents.QueryEventResult>("queryAchievement");
+            // The loader reads both "queryAchievement" and "achievementResult" as
+            // QueryAchievementEventResult; the last name registered below is the one written.
+            m_objectToStringMapping.RegisterType<AdventureEvents.QueryAchievementEventResult>("queryAchievement");
             m_objectToStringMapping.RegisterType<AdventureEvents.QueryItemEventResult>("queryItem");
             m_objectToStringMapping.RegisterType<AdventureEvents.RandomChoiceEventResult>("randomChoice");
             m_objectToStringMapping.RegisterType<AdventureEvents.SetTagEventResult>("setTag");

@@ -38,8 +38,8 @@ namespace NortaTec.Adventures.Data.AdventureLogs
         #region Public Methods
 
         /// <summary>
-        /// Each call clears the collected entries and builds a fresh script, though the header from
-        /// an earlier load on the same instance is kept.
+        /// Each call starts a new entry list and header and builds a fresh script, so a log returned
+        /// earlier by the same instance is left as it was.
         /// </summary>
         public AdventureLog LoadAdventureLog(string filename)
         {
@@ -47,7 +47,8 @@ namespace NortaTec.Adventures.Data.AdventureLogs
                                    {
                                        LogFilePath = filename
                                    };
-            m_logEntries.Clear();
+            m_logEntries = new List<IAdventureLogEntry>();
+            m_header = null;
 
             Script script = new Script();
 
@@ -83,8 +84,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
 	        this.RegisterLogEntry<DisplayGroupEventResult> (script, "displayGroup");
 	        this.RegisterLogEntry<GenerateItemsEventResult> (script, "generateItem");
 	        this.RegisterLogEntry<QueryEventResult> (script, "query");
-	        // Both names map to QueryAchievementEventResult here, while the writer registers
-	        // "queryAchievement" as QueryEventResult.
+	        // Both names map to QueryAchievementEventResult here; the writer uses "achievementResult".
 	        this.RegisterLogEntry<QueryAchievementEventResult> (script, "queryAchievement");
 	        this.RegisterLogEntry<QueryItemEventResult> (script, "queryItem");
 	        this.RegisterLogEntry<RandomChoiceEventResult> (script, "randomChoice");

@@ -101,6 +101,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             clone.IsLocked = IsLocked;
             clone.DisplayIndex  = DisplayIndex;
             clone.Id = Id + "_clone";
+            clone.IpId = IpId;
             clone.Name = Name + "(clone)";
             clone.Description = Description;
             clone.CoverImage = CoverImage;
@@ -110,6 +111,8 @@ namespace NortaTec.Adventures.Data.AdventureModels
             clone.AdditionalHeader = AdditionalHeader;
             clone.AdditionalInfo = AdditionalInfo;
             clone.Author = Author;
+            clone.SoundStateKey = SoundStateKey;
+            clone.SourceFileTimeStamp = SourceFileTimeStamp;
             clone.AdditionalSoundBanks = AdditionalSoundBanks != null ? AdditionalSoundBanks.ToList() : new List<string>();
             clone.BardsFolderPath = BardsFolderPath;
             // Global is ignored for serialization, so a clone of a freshly deserialized adventure

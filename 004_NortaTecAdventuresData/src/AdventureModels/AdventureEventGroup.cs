@@ -50,6 +50,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
         public AdventureEventGroup(List<AdventureEvent> events)
         {
             Events = events ?? new List<AdventureEvent>();
+            NextAvailableEventId = 1;
             Initialize();
         }
 

@@ -548,9 +548,8 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
         /// <summary>
         /// Walks stacks whose name matches with case. A stack larger than the amount left is
-        /// reduced and the walk stops; smaller or equal stacks are removed whole. The shrink test
-        /// is against the full requested amount, not what is left. The loop runs over a copy of the
-        /// list, so removing items inside it is allowed.
+        /// reduced and the walk stops; smaller or equal stacks are removed whole. The loop runs
+        /// over a copy of the list, so removing items inside it is allowed.
         /// </summary>
         public virtual int RemoveItemQuantity(string itemName, int removeQuantity)
         {
@@ -573,7 +572,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
                         break;
                     }
 
-                    removeQuantity -= (int)q;
+                    startingRemove -= (int)q;
                     Items.Remove(item);
                 }
             }

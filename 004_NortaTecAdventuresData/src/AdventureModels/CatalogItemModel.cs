@@ -17,7 +17,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             get
             {
                 // Try to get the image path (if it exists) if not make it, otherwise use the normal.
-                return m_coverImagePath ?? (m_coverImagePath = CoverImage.Contains(":") ? CoverImage : string.Format("ip:{0}",CoverImage));
+                return m_coverImagePath ?? (m_coverImagePath = CoverImage == null || CoverImage.Contains(":") ? CoverImage : string.Format("ip:{0}",CoverImage));
                 
             }
             // Assigning null clears the cache so the next read rebuilds the path from CoverImage.

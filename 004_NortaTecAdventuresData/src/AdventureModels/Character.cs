@@ -686,7 +686,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
                 //modify slots used
                 if (item.IsAttributeFlagTrue("EQUIPD"))
                 {
-                    UnEquip(item);
+                    UnEquip(item, false);
                 }
                 else if (!item.HasAttribute("COIN") && !item.HasAttribute("TREAS"))
                 {
@@ -750,7 +750,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
                     {
                         if (item.IsAttributeFlagTrue("EQUIPD"))
                         {
-                            UnEquip(item);
+                            UnEquip(item, false);
                         }
 
                         remainingQuantity -= (int)itemCurrQty;
@@ -840,7 +840,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             return true;   
         }
 
-        public bool UnEquip(AdventureObject item)
+        public bool UnEquip(AdventureObject item, bool keepInBag = true)
         {
             var currVal = GetAttributeValueOrZero("INVCURRSIZE");
             var maxVal = GetAttributeValueOrZero("INVMAXSIZE");
@@ -848,7 +848,8 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
             // Unequipping is refused unless the bag, after losing this item's INVSLOTS, still has
             // room for the item. For max 10, slots 4 and current 6, 6 >= 6, so the unequip fails.
-            if (currVal >= (maxVal - slots))
+            // An item leaving the character (keepInBag false) needs no room.
+            if (keepInBag && currVal >= (maxVal - slots))
             {
                 return false;
             }

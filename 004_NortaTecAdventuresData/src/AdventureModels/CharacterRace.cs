@@ -9,7 +9,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
 		public override AdventureObject Clone()
 		{
-			var clone = new CharacterRace();
+			var clone = new CharacterRace { Demonym = Demonym };
 			CloneTo(clone);
 			return clone;
 		}

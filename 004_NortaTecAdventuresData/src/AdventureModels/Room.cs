@@ -35,11 +35,11 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
 		public Room CloneRoom()
 		{
-			// RoomTypeId and DisplayIndex are not copied here and so take their default of 0
-			// unless CloneTo sets them.
 			var clone = new Room
 			{
 				Id = Id,
+				RoomTypeId = RoomTypeId,
+				DisplayIndex = DisplayIndex,
 				VisitedDescription = VisitedDescription,
 				VisitedImagePath = VisitedImagePath,
 				SoundFxKey = SoundFxKey,

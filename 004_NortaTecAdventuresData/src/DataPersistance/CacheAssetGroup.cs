@@ -130,6 +130,13 @@ namespace NortaTec.Adventures.Data.DataPersistance
             {
                 cacheManager.LocallyVerifyAsset(IpId, assetCacheInfo, null);
             }
+
+            // A group without assets gets no asset event, so its pass ends here.
+            if (Assets.Count == 0)
+            {
+                Status = CacheAssetGroupStatus.LocallyVerified;
+                StatusChanged.Dispatch(this);
+            }
         }
 
         /// <summary>
@@ -172,6 +179,12 @@ namespace NortaTec.Adventures.Data.DataPersistance
             {
                 cacheManager.UpdateAssetStatus(IpId, assetCacheInfo, null);
             }
+
+            if (Assets.Count == 0)
+            {
+                Status = CacheAssetGroupStatus.Verified;
+                StatusChanged.Dispatch(this);
+            }
         }
 
         /// <summary>
@@ -204,6 +217,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
                 return;
             }
 
+            var previousStatus = Status;
             Status = CacheAssetGroupStatus.Updating;
 
             Stopwatch = Stopwatch.StartNew();
@@ -211,9 +225,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
             m_pendingQueryItems.Clear();
 
             ICacheManager cacheManager = Provider.Get<ICacheManager>();
-            // Only assets marked UpdateAvailable are downloaded. If none are, the pending set
-            // stays empty and no handler call finishes the pass, so Status stays Updating and
-            // StatusChanged is not fired.
+            // Only assets marked UpdateAvailable are downloaded. If none are, no handler call
+            // finishes the pass, so it ends here with the status it had before.
             foreach (var assetCacheInfo in Assets.Values)
             {
                 if (assetCacheInfo.Status == CacheAssetStatus.UpdateAvailable)
@@ -221,6 +234,12 @@ namespace NortaTec.Adventures.Data.DataPersistance
                     m_pendingQueryItems.Add(assetCacheInfo);
                     cacheManager.UpdateAsset(IpId, assetCacheInfo, null);
                 }
+            }
+
+            if (Status == CacheAssetGroupStatus.Updating && m_pendingQueryItems.Count == 0)
+            {
+                Status = previousStatus;
+                StatusChanged.Dispatch(this);
             }
         }
 
@@ -294,7 +313,11 @@ namespace NortaTec.Adventures.Data.DataPersistance
                 Console.WriteLine("Invalid Query Status: {0} - should be UpdateAvailable or Verified", assetCacheInfo.Status);
             }
 
-            m_pendingQueryItems.Remove(assetCacheInfo);
+            // An asset shared with another group may report again; only its first report counts.
+            if (!m_pendingQueryItems.Remove(assetCacheInfo))
+            {
+                return;
+            }
             // TotalSize covers every asset; UpdateSize only those that need downloading. Example:
             // sizes 100 and 50 with the second stale gives 150 and 50.
             TotalSize += assetCacheInfo.RemoteSize;
@@ -328,7 +351,10 @@ namespace NortaTec.Adventures.Data.DataPersistance
                 Console.WriteLine("Invalid Query Status: {0} - should be StatusAvailable", assetCacheInfo.Status);
             }
 
-            m_pendingQueryItems.Remove(assetCacheInfo);
+            if (!m_pendingQueryItems.Remove(assetCacheInfo))
+            {
+                return;
+            }
             if (assetCacheInfo.Status == CacheAssetStatus.Verified)
             {
                 UpdateSize -= assetCacheInfo.RemoteSize;

@@ -70,7 +70,9 @@ namespace NortaTec.Adventures.Data.DataPersistance
         public void DeleteCharacter(Character character, Action<ActionAttemptResult<Character>> callback)
         {
             // Deletion runs on the calling thread, and the character stays in the list when the
-            // delete fails.
+            // delete fails. A save still waiting in the queue is replaced by nothing first, so it
+            // cannot write the character back after the delete.
+            m_taskManager.QueueDelay(() => { }, (int)character.InstanceId, 0);
             var success = m_dataPersistanceSystem.Delete(character);
             if (success)
             {

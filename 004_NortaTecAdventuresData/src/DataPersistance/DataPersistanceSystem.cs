@@ -278,12 +278,12 @@ namespace NortaTec.Adventures.Data.DataPersistance
 				foreach (var defaultCharacterFile in cachedDefaultCharacters)
 				{
 					// A cached file is skipped when a persistent file with the same file name
-					// exists. The copy is written under the character's Guid, so the check matches
-					// only when cached files already use that name.
+					// exists. The copy is written under the character's Guid, so a file with that
+					// name is checked for as well.
 					if (!existingCharacterFileNames.Contains(Path.GetFileName(defaultCharacterFile)))
 					{
 						var defaultCharacter = characterLoader.Load(defaultCharacterFile);
-					    if (defaultCharacter != null)
+					    if (defaultCharacter != null && !existingCharacterFileNames.Contains(defaultCharacter.Guid + ".lua"))
 					    {
 					        characterLoader.Save(defaultCharacter,
 					            Path.Combine(persistantCharacterPath, defaultCharacter.Guid + ".lua"));

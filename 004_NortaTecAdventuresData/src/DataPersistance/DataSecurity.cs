@@ -36,11 +36,11 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         public DataSecurityType IsFileSecure(String path)
         {
-            var preambleData = new byte[m_preambleBytes.Length];
+            var preambleData = new byte[m_preambleSplitFileBytes.Length];
 
-            using (var fileStream = File.Open(path, FileMode.Open))
+            using (var fileStream = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
-                fileStream.Read(preambleData, 0, m_preambleBytes.Length);
+                fileStream.Read(preambleData, 0, m_preambleSplitFileBytes.Length);
                 return IsByteArraySecure(preambleData);
             }
         }

@@ -67,9 +67,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			RegisterAdventureEvents(lua);
 			RegisterAchievements(lua);
 
-			// A failure while reading or running the script is only printed to the console. The
-			// caller then gets whatever Adventure was assigned before the failure, or null if it
-			// never was.
+			// A failure while reading or running the script is printed to the console, and the
+			// caller gets null.
 			try
 			{
 				string scriptString = m_dataLoader.LoadFileAsString(filename);
@@ -84,8 +83,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 				if (Adventure != null)
 				{
 					// ToDictionary throws on duplicate room ids, generator names or table names.
-					// That exception lands in the catch, and the caller gets an Adventure that was
-					// never initialized.
+					// That exception lands in the catch.
 					Adventure.Rooms = Rooms.ToDictionary(t => t.Id, t => t);
 					Adventure.ItemGeneratorDefinitions = m_temporaryItemGenerators.ToDictionary(t => t.Name, t => t); ;
 					Adventure.Global = m_global;
@@ -104,6 +102,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			catch (Exception e)
 			{
 				Console.WriteLine(e.ToString());
+				return null;
 			}
 
 			return Adventure;
@@ -311,8 +310,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 		/// <summary>
 		/// Writes the adventure header, then rooms, generators, lookup tables and global, as text
-		/// to be loaded again. The return value is always false, whether or not the write
-		/// succeeded.
+		/// to be loaded again. Returns true once the text is written; a failed write throws.
 		/// </summary>
 		public bool SaveAdventure(Adventure adventure, string fullAdventurePath)
 		{
@@ -347,7 +345,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 			m_dataLoader.SaveStringToFile(fullAdventurePath, sb.ToString());
 
-			return false;
+			return true;
 		}
 	}
 }

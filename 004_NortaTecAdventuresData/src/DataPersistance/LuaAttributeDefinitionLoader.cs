@@ -25,8 +25,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 		public Dictionary<string, AdventureAttributeDefinition> Load(string filename)
 		{
-			// The returned dictionary is this same instance, so a later Load clears and refills
-			// what earlier callers hold.
+			// A copy is returned, so a later Load does not change what earlier callers hold.
 			m_adventureAttributeDefinitions.Clear();
 
 			Script lua = new Script();
@@ -43,7 +42,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			}
 
 			Console.WriteLine("AdventureAttributeDefinitions Loaded: " + m_adventureAttributeDefinitions.Count);
-			return m_adventureAttributeDefinitions;
+			return new Dictionary<string, AdventureAttributeDefinition>(m_adventureAttributeDefinitions);
 		}
 
 		private void DefineAttribute(DynValue luaTable)

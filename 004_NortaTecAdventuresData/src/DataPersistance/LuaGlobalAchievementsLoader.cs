@@ -191,6 +191,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
             catch (Exception exception)
             {
                 Console.WriteLine("global achievement \n" + exception.ToString());
+                // The failed group's achievements are dropped, not attached to the next group.
+                m_achievements = new List<Achievement>();
             }
         }
     }

@@ -76,12 +76,19 @@ namespace NortaTecAdventures.Tests.Assets
             // The next start finds everything here, and the server has nothing newer.
             var restarted = StartCache().GetOrAddAssetGroup(ipConfiguration);
             Assert.Equal(CacheAssetGroupStatus.LocallyVerified, Run(restarted.LocallyVerify).Status);
+            // With nothing marked for update, an update pass ends at once and changes nothing.
+            Assert.Equal(CacheAssetGroupStatus.LocallyVerified, Run(restarted.UpdateAssets).Status);
             Assert.Equal(CacheAssetGroupStatus.Verified, Run(restarted.QueryForUpdates).Status);
 
             // A local copy older than the server's is found out of date, and only that one.
             File.SetLastWriteTimeUtc(races.LocalPath, races.LocalDateTime.AddDays(-1));
             Assert.Equal(CacheAssetGroupStatus.UpdateAvailable, Run(restarted.QueryForUpdates).Status);
             Assert.Equal(new[] { "CharacterRaces.lua" }, restarted.Assets.Values.Where(a => a.Status == CacheAssetStatus.UpdateAvailable).Select(a => a.Name));
+
+            // A group with no assets (no hero portraits defined) ends its passes too.
+            var empty = Provider.Get<IAssetCache>().GetOrAddAssetGroup("heroPortraits", "Cthulhu");
+            Assert.Equal(CacheAssetGroupStatus.LocallyVerified, Run(empty.LocallyVerify).Status);
+            Assert.Equal(CacheAssetGroupStatus.Verified, Run(empty.QueryForUpdates).Status);
         }
 
         [Fact]

@@ -56,6 +56,8 @@ namespace NortaTecAdventures.Tests.Data
                 RoundCount = 3,
                 Monsters = new List<AdventureObjectLog> { new AdventureObjectLog(monster) }
             });
+            log.Record(new QueryEventResult(new QueryEvent { Id = 5 }));
+            log.Record(new QueryAchievementEventResult(new QueryAchievementEvent { Id = 6 }));
 
             // Without forceReplace the running log is kept.
             Assert.Null(logSystem.CreateNewAdventureLog("mansion", character, false));
@@ -64,8 +66,8 @@ namespace NortaTecAdventures.Tests.Data
             Assert.Equal("1.0-test", loaded.Header.ApplicationVersion);
             Assert.Equal("mansion", loaded.Header.AdventureId);
             Assert.Equal(character.Guid.ToString(), loaded.Header.CharacterId);
-            Assert.Equal(new[] { typeof(CharacterLogEntry), typeof(CharacterAttributeUpdatedLogEntry), typeof(ChoiceEventResult), typeof(CombatEventResult) },
-                loaded.Entries.Select(t => t.GetType()));
+            Assert.Equal(new[] { typeof(CharacterLogEntry), typeof(CharacterAttributeUpdatedLogEntry), typeof(ChoiceEventResult), typeof(CombatEventResult),
+                typeof(QueryEventResult), typeof(QueryAchievementEventResult) }, loaded.Entries.Select(t => t.GetType()));
             Assert.Equal(12, ((CharacterLogEntry)loaded.Entries[0]).Attributes["HEALTH"].Value);
             Assert.Equal(-3, ((CharacterAttributeUpdatedLogEntry)loaded.Entries[1]).Amount);
             Assert.Equal(4, ((ChoiceEventResult)loaded.Entries[2]).NextEventId);
@@ -76,7 +78,14 @@ namespace NortaTecAdventures.Tests.Data
             log.Completed(AdventureCompletedReason.Completed);
 
             Assert.Null(logSystem.GetAdventureLog("mansion", character.Guid.ToString(), true));
-            Assert.Equal(4, logSystem.GetAdventureLog("mansion", character.Guid.ToString(), false).Entries.Count);
+            var completed = logSystem.GetAdventureLog("mansion", character.Guid.ToString(), false);
+            Assert.Equal(6, completed.Entries.Count);
+
+            // One loader reading two logs in turn leaves the first one's entries as they were.
+            var loader = new LuaAdventureLogLoader(dataLoader);
+            var first = loader.LoadAdventureLog(completed.LogFilePath);
+            loader.LoadAdventureLog(logSystem.CreateNewAdventureLog("crypt", character, false).LogFilePath);
+            Assert.Equal(6, first.Entries.Count);
         }
     }
 }

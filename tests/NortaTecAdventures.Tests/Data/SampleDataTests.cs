@@ -73,6 +73,11 @@ namespace NortaTecAdventures.Tests.Data
             Assert.Equal(2, m_system.LoadGlobalAchievements().Count);
             Assert.Equal(3, m_system.LoadMerchant().ItemsToSell.Count);
 
+            // Cached default characters need not be named by their Guid.
+            foreach (var file in Directory.GetFiles(Path.Combine(m_ip, "DefaultCharacters")))
+            {
+                File.Move(file, file.Replace(".lua", "-default.lua"));
+            }
             m_system.VerifyIpDefaultCharacters(Path.Combine(m_ip, "DefaultCharacters"));
             var characters = m_system.LoadAllCharacters();
             Assert.Equal(ipConfiguration.DefaultCharacterIds.OrderBy(t => t), characters.Select(t => t.Guid.ToString()).OrderBy(t => t));
@@ -83,6 +88,11 @@ namespace NortaTecAdventures.Tests.Data
                 Assert.True(character.GetAttributeValueOrZero("DAMAGEVALUEMIN") < character.GetAttributeValueOrZero("DAMAGEVALUEMAX"));
                 Assert.Single(character.EquippedItems);
             });
+            // A later verify keeps what the player changed in a copied default character.
+            characters[0].Name = "Renamed";
+            m_system.Save(characters[0]);
+            m_system.VerifyIpDefaultCharacters(Path.Combine(m_ip, "DefaultCharacters"));
+            Assert.Contains(m_system.LoadAllCharacters(), character => character.Name == "Renamed");
 
             var adventures = Directory.GetFiles(Path.Combine(m_ip, "Adventures")).Select(m_system.LoadAdventure).ToList();
             Assert.Equal(new[] { "innsmouth", "miskatonic" }, adventures.Select(t => t.Id).OrderBy(t => t));
@@ -91,6 +101,10 @@ namespace NortaTecAdventures.Tests.Data
                 Assert.Contains(adventure.Tags["StartRoomId"], adventure.Rooms.Keys);
                 Assert.All(adventure.Rooms.Values, room => Assert.True(room.EventGroup.GetEvent(1).InputRequired, room.Id));
             });
+            // An adventure whose rooms share an id fails to load.
+            string twoHalls = Path.Combine(m_folder, "twoHalls.lua");
+            File.WriteAllText(twoHalls, "adventure{ Id=\"twoHalls\" }\nroom{ Id=\"hall\" }\nroom{ Id=\"hall\" }");
+            Assert.Null(m_system.LoadAdventure(twoHalls));
 
             var bardScript = Assert.Single(m_system.LoadBardScriptsInPath(adventures[0].BardsFolderPath));
             Assert.Equal("Old Whateley", bardScript.Bard.Name);

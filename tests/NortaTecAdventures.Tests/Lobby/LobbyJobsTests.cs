@@ -276,9 +276,12 @@ namespace NortaTecAdventures.Tests.Lobby
                 Assert.Equal("Jack Marlow", lobby.SelectedCharacter.Name);
 
                 lobby.ShowCharacterSelect();
+                // A save still waiting in the queue does not bring the deleted character back.
+                Provider.Get<ICharacterManager>().SaveCharacter(jack.Data, null);
                 jack.Delete();
                 Dialogs<YesNoDialogViewModel>(program).Single().YesCommand.Execute();
                 Assert.DoesNotContain(jack, list.AvailableCharacters);
+                System.Threading.Thread.Sleep(800);
                 Assert.False(File.Exists(Path.Combine(persistent, "Characters", jack.Data.Guid + ".lua")));
 
                 list.Header.BackCommand.Execute();

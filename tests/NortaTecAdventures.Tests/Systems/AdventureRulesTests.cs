@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using NortaTec.Adventures.Data.AdventureEvents;
 using NortaTec.Adventures.Data.AdventureModels;
 using NortaTec.Adventures.Data.DataPersistance;
 using NortaTec.Adventures.Data.DataPersistance.Interfaces;
@@ -14,7 +15,8 @@ using Xunit;
 namespace NortaTecAdventures.Tests.Systems
 {
     /// <summary>
-    /// The rules the adventure jobs rest on beyond the sample IP: the standard combat rounds.
+    /// The rules the adventure jobs rest on beyond the sample IP: the standard combat rounds, copies
+    /// of the adventure's parts, and inventory removals.
     /// </summary>
     public class AdventureRulesTests
     {
@@ -62,6 +64,60 @@ namespace NortaTecAdventures.Tests.Systems
                 dps.LoadIpConfiguration(Path.Combine(ipData, "Metadata", "IpConfiguration.lua"));
                 Directory.Delete(persistent, true);
             }
+        }
+
+        /// <summary>
+        /// Copies keep their own fields (an adventure's rooms and events are cloned at its start),
+        /// and unassigned event ids start at 1, the start event.
+        /// </summary>
+        [Fact]
+        public void CopiesKeepTheirFields_AndUnassignedEventIdsStartAtOne()
+        {
+            var text = (BardTextEvent)new BardTextEvent { Id = 2, Text = "You enter {{room}}.", Replacements = new Dictionary<string, List<string>>(), NextEventId = 3 }.Clone();
+            Assert.Equal(new object[] { "You enter {{room}}.", 3 }, new object[] { text.Text, text.NextEventId });
+            Assert.NotNull(text.Replacements);
+            Assert.Equal("Humans", ((CharacterRace)new CharacterRace { Demonym = "Humans" }.Clone()).Demonym);
+            var room = new Room { Id = "hall", RoomTypeId = 2, DisplayIndex = 5 }.CloneRoom();
+            Assert.Equal(new[] { 2, 5 }, new[] { room.RoomTypeId, room.DisplayIndex });
+
+            var start = new ChoiceEvent();
+            var group = new AdventureEventGroup(new List<AdventureEvent> { start, new ChoiceEvent() });
+            Assert.Same(start, group.CurrentAdventureEvent);
+            Assert.Equal(1, start.Id);
+        }
+
+        /// <summary>
+        /// A removal spanning stacks takes only what is left from the last one, and an equipped item
+        /// taken away leaves its slot even when the bag is full.
+        /// </summary>
+        [Fact]
+        public void RemovalsSpanningStacks_AndOfEquippedItemsInAFullBag()
+        {
+            var chest = new AdventureObject { Items = new List<AdventureObject> { Stack("Coin", 2), Stack("Coin", 5) } };
+            Assert.Equal(4, chest.RemoveItemQuantity("Coin", 4));
+            Assert.Equal(3, chest.Items.Single().GetAttributeValueOrZero("QTY"));
+
+            var sword = Stack("Sword", 1, "EQUIP", "EQUIPD", "WEPN");
+            var character = new Character { Name = "Ada", Items = new List<AdventureObject> { sword, Stack("Dagger", 1, "EQUIP", "EQUIPD", "WEPN"), Stack("Lantern", 1) } };
+            character.Attributes["INVBASESIZE"] = new AdventureAttribute { Value = 1 };
+            character.Initialize();
+            Assert.Equal(2, character.EquippedItems.Count);
+
+            Assert.True(character.RemoveItem(sword));
+            Assert.Equal(1, character.RemoveItemQuantity("Dagger", 1));
+            Assert.Empty(character.EquippedItems);
+            Assert.Equal(1, character.GetAttributeValueOrZero("INVCURRSIZE"));
+        }
+
+        private static AdventureObject Stack(string name, int quantity, params string[] flags)
+        {
+            var item = new Item { Name = name };
+            item.Attributes["QTY"] = new AdventureAttribute { Value = quantity };
+            foreach (var flag in flags)
+            {
+                item.Attributes[flag] = new AdventureAttribute { Value = 1 };
+            }
+            return item;
         }
 
         private static CombatContext StandardCombat(IDataPersistanceSystem dps)
