@@ -180,6 +180,7 @@ namespace NortaTecAdventures.Tests.Systems
             context.SetAdventureState();
 
             Assert.Equal("harbour", context.CurrentRoom.Id);
+            context.Dispose();
         }
 
         /// <summary>
