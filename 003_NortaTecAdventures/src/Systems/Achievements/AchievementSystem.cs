@@ -240,18 +240,14 @@ namespace NortaTec.Adventures.Systems.Achievements
             AttributeAchievement achievement = 
                 m_currentAdventureAchievements.GetAttributeAchievement(attribute.Key) ??
                                            m_globalAchievements.GetAttributeAchievement(attribute.Key);
-            // User-target achievements fire only for profile attributes. The profile is saved on
-            // both paths, as an achievement unlocked before saves nothing, so the change persists.
+            // User-target achievements fire only for profile attributes. The profile is saved
+            // either way, as an achievement unlocked before saves nothing, so the change persists.
             if (achievement != null && achievement.Target.Equals("User", StringComparison.InvariantCultureIgnoreCase) && attribute.Value >= achievement.Amount)
             {
                 Character character = m_currentAdventureContext != null ? m_currentAdventureContext.Character : null;
                 UnlockAchievement(achievement, character);
-                m_dataPersistanceSystem.Save(m_userProfile);
             }
-            else
-            {
-                m_dataPersistanceSystem.Save(m_userProfile);
-            }
+            m_dataPersistanceSystem.Save(m_userProfile);
         }
 
         void CharacterAttributeUpdatedHandler(Character character, AdventureAttribute attribute, float amount, bool isPermanent)
