@@ -24,7 +24,7 @@ namespace AzureStorageClient.Storage
             return this;
         }
 
-        public void CreateContainerIfNotExists(string container, Action<CallbackResponse> onCreateTableCompleted)
+        public void CreateContainerIfNotExists(string container, Action<CallbackResponse> onCreateContainerCompleted)
         {
             string currentUrl = string.Format("{0}{1}?restype=container", m_url, container);
 
@@ -50,7 +50,7 @@ namespace AzureStorageClient.Storage
                     }
 
                     response.TryClose();
-                    onCreateTableCompleted(callbackResponse);
+                    onCreateContainerCompleted(callbackResponse);
                 });
         }
 
@@ -70,8 +70,7 @@ namespace AzureStorageClient.Storage
                             {
                                 xml = sr.ReadToEnd();
                             }
-                            var containerResults = XMLHelper.FromXml<ContainerResults>(xml);
-                            callbackResponse.Result = containerResults;
+                            callbackResponse.Result = XMLHelper.FromXml<ContainerResults>(xml);
                             callbackResponse.Status = CallBackResult.Success;
                         }
                     }
@@ -101,8 +100,7 @@ namespace AzureStorageClient.Storage
                             {
                                 xml = sr.ReadToEnd();
                             }
-                            var results = XMLHelper.FromXml<BlobResults>(xml);
-                            callbackResponse.Result = results;
+                            callbackResponse.Result = XMLHelper.FromXml<BlobResults>(xml);
                             callbackResponse.Status = CallBackResult.Success;
                         }
                     }
