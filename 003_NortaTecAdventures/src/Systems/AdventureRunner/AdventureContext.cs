@@ -168,7 +168,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
                     Adventure.Global.ModifyAttribute("VisitedRoomCount",1f);
 
                     AdventureAttribute visitedAttribute;
-                    ((AdventureObjectLog)lastRoom.Room).Attributes.TryGetValue("VISITED", out visitedAttribute);
+                    lastRoom.Room.Attributes.TryGetValue("VISITED", out visitedAttribute);
                     // A room counts as unique only if its logged VISITED attribute is missing or
                     // zero at entry, matching the live count kept by SetCurrentRoom.
                     if (visitedAttribute == null || visitedAttribute.Value.EpsilonZero())
@@ -198,13 +198,13 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
                             if (attributeEntry != null && lastCharacter != null)
                             {
                                 AdventureAttribute characterAttribute;
-                                if (((AdventureObjectLog)lastCharacter).Attributes.TryGetValue(attributeEntry.Attribute, out characterAttribute))
+                                if (lastCharacter.Attributes.TryGetValue(attributeEntry.Attribute, out characterAttribute))
                                 {
                                     characterAttribute.Value += attributeEntry.Amount;
                                 }
                                 else
                                 {
-                                    ((AdventureObjectLog)lastCharacter).Attributes.Add(attributeEntry.Attribute, new AdventureAttribute { Key = attributeEntry.Attribute, Value = attributeEntry.Amount });
+                                    lastCharacter.Attributes.Add(attributeEntry.Attribute, new AdventureAttribute { Key = attributeEntry.Attribute, Value = attributeEntry.Amount });
                                 }
                                 characterAttribute = null;
 
@@ -228,18 +228,18 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
                                 var tagEntry = entry as CharacterTagUpdatedLogEntry;
                                 if (tagEntry != null && lastCharacter != null)
                                 {
-                                    ((AdventureObjectLog)lastCharacter).Tags[tagEntry.Key] = tagEntry.Value;
+                                    lastCharacter.Tags[tagEntry.Key] = tagEntry.Value;
                                 }
                                 else
                                 {
                                     var itemsAquiredEntry = entry as CharacterAquiredItemsLogEntry;
                                     if (itemsAquiredEntry != null && lastCharacter != null)
                                     {
-                                        if (((AdventureObjectLog)lastCharacter).Items == null)
+                                        if (lastCharacter.Items == null)
                                         {
-                                            ((AdventureObjectLog)lastCharacter).Items = new List<AdventureObjectLog>();
+                                            lastCharacter.Items = new List<AdventureObjectLog>();
                                         }
-                                        ((AdventureObjectLog)lastCharacter).Items.AddRange(itemsAquiredEntry.Items);
+                                        lastCharacter.Items.AddRange(itemsAquiredEntry.Items);
                                         foreach (var item in itemsAquiredEntry.Items)
                                         {
                                             acquiredItems.AddAcquiredItem(item.BuildAdventureObject());
@@ -250,15 +250,15 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
                                         var characterDropped = entry as CharacterDroppedItemLogEntry;
                                         if (characterDropped != null && lastCharacter != null)
                                         {
-                                            if (((AdventureObjectLog)lastCharacter).Items != null)
+                                            if (lastCharacter.Items != null)
                                             {
                                                 // Only an unequipped copy with a matching name is
                                                 // removed, so dropping one of two same-named items
                                                 // leaves the equipped one in place.
-                                                var log = ((AdventureObjectLog)lastCharacter).Items.FirstOrDefault(t => t.Name.Equals(characterDropped.Item.Name) && !t.Attributes.ContainsKey("EQUIPD"));
+                                                var log = lastCharacter.Items.FirstOrDefault(t => t.Name.Equals(characterDropped.Item.Name) && !t.Attributes.ContainsKey("EQUIPD"));
                                                 if (log != null)
                                                 {
-                                                    ((AdventureObjectLog)lastCharacter).Items.Remove(log);
+                                                    lastCharacter.Items.Remove(log);
                                                 }
                                             }
                                         }
@@ -267,16 +267,16 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
                                             var characterEquippedItemUpdated = entry as CharacterEquippedItemsUpdatedLogEntry;
                                             if (characterEquippedItemUpdated != null && lastCharacter != null)
                                             {
-                                                if (((AdventureObjectLog)lastCharacter).Items != null)
+                                                if (lastCharacter.Items != null)
                                                 {
-                                                    var log = ((AdventureObjectLog)lastCharacter).Items.FirstOrDefault(t => t.Name.Equals(characterEquippedItemUpdated.Item.Name));
+                                                    var log = lastCharacter.Items.FirstOrDefault(t => t.Name.Equals(characterEquippedItemUpdated.Item.Name));
                                                     // The logged item replaces the first item with the
                                                     // same name, so its new attributes (such as EQUIPD)
                                                     // take effect. If no item matches, nothing is added.
                                                     if (log != null)
                                                     {
-                                                        ((AdventureObjectLog)lastCharacter).Items.Remove(log);
-                                                        ((AdventureObjectLog)lastCharacter).Items.Add(characterEquippedItemUpdated.Item);    
+                                                        lastCharacter.Items.Remove(log);
+                                                        lastCharacter.Items.Add(characterEquippedItemUpdated.Item);    
                                                     }
                                                 }
                                             }
@@ -351,9 +351,9 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 
             // The logged room state replaces the live room's attributes, tags and items wholesale.
             // Items is assumed to be non-null in the log.
-            right.Attributes = ((AdventureObjectLog)leaveRoom.Room).Attributes;
-            right.Tags = ((AdventureObjectLog)leaveRoom.Room).Tags;
-            right.Items = ((AdventureObjectLog)leaveRoom.Room).Items.Select(t => t.BuildAdventureObject()).ToList();
+            right.Attributes = leaveRoom.Room.Attributes;
+            right.Tags = leaveRoom.Room.Tags;
+            right.Items = leaveRoom.Room.Items.Select(t => t.BuildAdventureObject()).ToList();
         }
 
         #endregion
