@@ -74,7 +74,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
         private IDictionary<string, Room> m_rooms;
         private readonly IAdventureEventSystem m_adventureEventSystem;
         private IAdventureEventContext m_currentChildContext;
-        private readonly Stack<IAdventureEventContext> m_childContextQueue = new Stack<IAdventureEventContext>(); 
+        private readonly Stack<IAdventureEventContext> m_childContextStack = new Stack<IAdventureEventContext>(); 
         
         #endregion
 
@@ -347,13 +347,13 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
 
         private void ApplyLeaveRoomEntryToRoom(LeaveRoomLogEntry leaveRoom)
         {
-            Room right = m_rooms[leaveRoom.Room.RoomId];
+            Room room = m_rooms[leaveRoom.Room.RoomId];
 
             // The logged room state replaces the live room's attributes, tags and items wholesale.
             // Items is assumed to be non-null in the log.
-            right.Attributes = leaveRoom.Room.Attributes;
-            right.Tags = leaveRoom.Room.Tags;
-            right.Items = leaveRoom.Room.Items.Select(t => t.BuildAdventureObject()).ToList();
+            room.Attributes = leaveRoom.Room.Attributes;
+            room.Tags = leaveRoom.Room.Tags;
+            room.Items = leaveRoom.Room.Items.Select(t => t.BuildAdventureObject()).ToList();
         }
 
         #endregion
@@ -415,7 +415,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
         /// </summary>
         public void PushContext(IAdventureEventContext childContext)
         {
-            m_childContextQueue.Push(childContext);
+            m_childContextStack.Push(childContext);
             LastChildContextResult = null;
             m_currentChildContext = childContext;
         }
@@ -428,12 +428,12 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
         {
             IAdventureEventContext lastChildEventContext = null;
                 LastChildContextResult = result;
-                if (m_childContextQueue.Count > 0)
+                if (m_childContextStack.Count > 0)
                 {
-                    lastChildEventContext = m_childContextQueue.Pop();
-                    if (m_childContextQueue.Count > 0)
+                    lastChildEventContext = m_childContextStack.Pop();
+                    if (m_childContextStack.Count > 0)
                     {
-                        m_currentChildContext = m_childContextQueue.Peek();
+                        m_currentChildContext = m_childContextStack.Peek();
                     }
                     else
                     {
@@ -483,7 +483,7 @@ namespace NortaTec.Adventures.Systems.AdventureRunner
             // Stack enumeration starts at the most recent push, so Reverse checks the oldest child
             // first and outer contexts shadow the same name in inner ones. Names are matched in
             // lower case.
-            foreach (var childContext in m_childContextQueue.Reverse())//enuerate in reverse
+            foreach (var childContext in m_childContextStack.Reverse())//enuerate in reverse
             {
                 Func<AdventureObject> getter;
                 if (childContext.Targets.TryGetValue(lowT, out getter))
