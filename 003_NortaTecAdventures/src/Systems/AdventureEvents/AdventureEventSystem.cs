@@ -66,7 +66,7 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
             if (result != null)
             {
                 group.AddResult(result);
-                if (UpdateGroupsCurrentAdventureEvent(@group, result))
+                if (UpdateGroupsCurrentAdventureEvent(group, result))
                 {
                     // Only an empty NextRoomId continues in place; a room change stops the loop so
                     // the caller can move rooms.
@@ -80,7 +80,7 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
                             group.CurrentAdventureEvent.SkipNextInputRequired = false;
                             // Recursive, so a long run of events without input deepens the call
                             // stack by one per event.
-                            return ProcessGroup(@group, context);
+                            return ProcessGroup(group, context);
                         }
                     }
                 }
@@ -96,7 +96,7 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
                 AdventureEvent adventureEvent = group.GetEvent(result.NextEventId);
                 if (adventureEvent != null)
                 {
-                    group.CurrentAdventureEvent = @adventureEvent;
+                    group.CurrentAdventureEvent = adventureEvent;
                     return true;
                 }
                 Console.WriteLine("NextEventId not found: " + result.NextEventId);
