@@ -372,11 +372,11 @@ namespace NortaTec.Adventures.Systems.AdventureEvents
 				//er my name is in the form ByName("name")
 				var name = this.ValueAsString(adventure).Trim('"');
 
-				var pieces = name.IndexOfAny(new[] { '(' });
+				var ndx = name.IndexOfAny(new[] { '(' });
 
-				if (pieces >= 0)
+				if (ndx >= 0)
 				{
-					var innerText = name.Substring(pieces + 1, name.Length - 2 - pieces);
+					var innerText = name.Substring(ndx + 1, name.Length - 2 - ndx);
 
 					name = innerText.Trim('"');
 				}
