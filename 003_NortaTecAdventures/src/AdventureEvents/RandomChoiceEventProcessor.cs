@@ -22,8 +22,8 @@ namespace NortaTec.Adventures.AdventureEvents
                 var random = new System.Random();
                 // Next's upper bound is exclusive, so with 3 ids the index is 0, 1 or 2; an empty
                 // list throws here.
-                var sr = adventureChoiceEvent.EventIds[random.Next(0, adventureChoiceEvent.EventIds.Count)];
-                var result = new RandomChoiceEventResult() { NextEventId = sr };
+                var nextEventId = adventureChoiceEvent.EventIds[random.Next(0, adventureChoiceEvent.EventIds.Count)];
+                var result = new RandomChoiceEventResult() { NextEventId = nextEventId };
                 adventureChoiceEvent.Reset();
                 context.Log.Record(result);
                 return result;
