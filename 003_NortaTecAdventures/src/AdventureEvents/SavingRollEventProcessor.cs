@@ -61,7 +61,7 @@ namespace NortaTec.Adventures.AdventureEvents
             }
 
             var savingRoll = adventureEvent.ToHit;
-            var characterAttBonus = (float)context.Character.GetAttributeValueOrZero(adventureEvent.Attribute);
+            var characterAttBonus = context.Character.GetAttributeValueOrZero(adventureEvent.Attribute);
             var success = false;
 
             if (!adventureEvent.IsReRoll)
