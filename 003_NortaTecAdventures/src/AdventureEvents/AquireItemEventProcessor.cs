@@ -190,8 +190,7 @@ namespace NortaTec.Adventures.AdventureEvents
                 }
             }
 
-            var result = target.AquireItems(items);
-            return result;
+            return target.AquireItems(items);
         }
 
         private static AcquireItemsResult AquireAllItemsFromTarget(AdventureObject from, AdventureObject target, bool copy, int quantity)
@@ -216,8 +215,7 @@ namespace NortaTec.Adventures.AdventureEvents
                 }
             }
 
-            var result = target.AquireItems(items);
-            return result;
+            return target.AquireItems(items);
         }
 
         /// <summary>

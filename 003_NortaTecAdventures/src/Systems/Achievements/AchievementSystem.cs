@@ -156,9 +156,7 @@ namespace NortaTec.Adventures.Systems.Achievements
         /// </summary>
         public List<Achievement> GetAllAchievementByAdventure(string adventureId)
         {
-            List<Achievement> AllAdventureAchievementObjs = new List<Achievement>();
-            AllAdventureAchievementObjs = m_globalAchievementObjects.Where(a => a.adventureId == adventureId).SelectMany(a => a.Achievements).Distinct().ToList();
-            return AllAdventureAchievementObjs;
+            return m_globalAchievementObjects.Where(a => a.adventureId == adventureId).SelectMany(a => a.Achievements).Distinct().ToList();
         }
 
         public List<AchievementRecord> UserUnlockedAchievements()
