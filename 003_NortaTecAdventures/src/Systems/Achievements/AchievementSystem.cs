@@ -100,10 +100,9 @@ namespace NortaTec.Adventures.Systems.Achievements
             {
                 UpdateGlobalAchievement();
             }
-            List<GlobalAchievementRecord> AllAdventureAchievementObjs = new List<GlobalAchievementRecord>();
             List<AchievementRecord> userAchievements = m_userProfile.Achievements;           
 
-            AllAdventureAchievementObjs = m_globalAchievementObjects.Select(a =>
+            return m_globalAchievementObjects.Select(a =>
             {
                 GlobalAchievementRecord gar = new GlobalAchievementRecord();
                 gar.adventureId = a.adventureId;
@@ -146,8 +145,6 @@ namespace NortaTec.Adventures.Systems.Achievements
                     }).Distinct().ToList();
                 return gar;
             }).ToList();
-        
-        return AllAdventureAchievementObjs;
         }
 
         /// <summary>
