@@ -100,10 +100,9 @@ namespace NortaTec.Adventures.Systems.Achievements
             {
                 UpdateGlobalAchievement();
             }
-            List<GlobalAchievementRecord> AllAdventureAchievementObjs = new List<GlobalAchievementRecord>();
             List<AchievementRecord> userAchievements = m_userProfile.Achievements;           
 
-            AllAdventureAchievementObjs = m_globalAchievementObjects.Select(a =>
+            return m_globalAchievementObjects.Select(a =>
             {
                 GlobalAchievementRecord gar = new GlobalAchievementRecord();
                 gar.adventureId = a.adventureId;
@@ -146,8 +145,6 @@ namespace NortaTec.Adventures.Systems.Achievements
                     }).Distinct().ToList();
                 return gar;
             }).ToList();
-        
-        return AllAdventureAchievementObjs;
         }
 
         /// <summary>
@@ -156,9 +153,7 @@ namespace NortaTec.Adventures.Systems.Achievements
         /// </summary>
         public List<Achievement> GetAllAchievementByAdventure(string adventureId)
         {
-            List<Achievement> AllAdventureAchievementObjs = new List<Achievement>();
-            AllAdventureAchievementObjs = m_globalAchievementObjects.Where(a => a.adventureId == adventureId).SelectMany(a => a.Achievements).Distinct().ToList();
-            return AllAdventureAchievementObjs;
+            return m_globalAchievementObjects.Where(a => a.adventureId == adventureId).SelectMany(a => a.Achievements).Distinct().ToList();
         }
 
         public List<AchievementRecord> UserUnlockedAchievements()
