@@ -82,9 +82,9 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
             if (Rooms != null)
 			{
-				foreach (var roomPair in Rooms.Values)
+				foreach (var room in Rooms.Values)
 				{
-					roomPair.Initialize();
+					room.Initialize();
 				}
 			}
 		}
@@ -145,7 +145,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             itemGeneratorDefinition.ContinueText = "Begin your combat";
             itemGeneratorDefinition.DefaultEventGroup = "Main";
 
-	        var ms = new List<AdventureEvent>();
+	        var generatorEvents = new List<AdventureEvent>();
 
             var rollEvent = new AdventureEvents.DiceRollEvent();
             rollEvent.Id = 1;
@@ -159,7 +159,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             // NextEventId 2 names an id that no event in this list has; the lookup event that
             // follows uses id 3.
             rollEvent.NextEventId = 2;
-            ms.Add(rollEvent);
+            generatorEvents.Add(rollEvent);
 
             var setTagLookupEvent = new AdventureEvents.SetTagFromLookupEvent();
             setTagLookupEvent.Id = 3;
@@ -171,7 +171,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
             setTagLookupEvent.LookupKeyTarget = "Generator";
             setTagLookupEvent.LookupKeyAttribute = "MonsterId";
             setTagLookupEvent.NextEventId = 4;
-            ms.Add(setTagLookupEvent);
+            generatorEvents.Add(setTagLookupEvent);
 
             var acquiredMonsterEvent = new AdventureEvents.AquireItemEvent();
             acquiredMonsterEvent.Id = 4;
@@ -181,14 +181,14 @@ namespace NortaTec.Adventures.Data.AdventureModels
             acquiredMonsterEvent.ItemNameKey = "MonsterName";
             acquiredMonsterEvent.Copy = true;
             acquiredMonsterEvent.NextEventId = 5;
-            ms.Add(acquiredMonsterEvent);
+            generatorEvents.Add(acquiredMonsterEvent);
 
             var completeEvent = new AdventureEvents.CompleteEventGroupEvent();
             completeEvent.Id = 5;
-            ms.Add(completeEvent);
+            generatorEvents.Add(completeEvent);
 
             itemGeneratorDefinition.EventGroups = new Dictionary<string, AdventureEventGroup>();
-            var events = new AdventureEventGroup(ms);
+            var events = new AdventureEventGroup(generatorEvents);
             // The group is stored under "main" while DefaultEventGroup is "Main"; any lookup of
             // one by the other must ignore case.
             itemGeneratorDefinition.EventGroups.Add("main", events);

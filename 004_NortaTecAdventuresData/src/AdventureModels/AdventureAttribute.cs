@@ -28,28 +28,28 @@ namespace NortaTec.Adventures.Data.AdventureModels
         /// </summary>
         public float ApplyModifiers(List<AdventureModifier> modifiers)
         {
-            var temp = Value;
+            var modifiedValue = Value;
 
             foreach (var modifier in modifiers)
             {
                 switch (modifier.Mode)
                 {
                     case ModifierMode.Multiply:
-                        temp = temp * modifier.Amount;
+                        modifiedValue = modifiedValue * modifier.Amount;
                         break;
                     case ModifierMode.Additive:
-                        temp = temp + modifier.Amount;
+                        modifiedValue = modifiedValue + modifier.Amount;
                         break;
                     case ModifierMode.Absolute:
-                        temp = modifier.Amount;
+                        modifiedValue = modifier.Amount;
                         break;
                 }
 
                 // Adventures work with whole numbers
-                temp = (float)Math.Round(temp);
+                modifiedValue = (float)Math.Round(modifiedValue);
             }
 
-            return temp;
+            return modifiedValue;
         }
 
         public AdventureAttribute Clone()

@@ -558,26 +558,26 @@ namespace NortaTec.Adventures.Data.AdventureModels
                 Items = new List<AdventureObject>();
             }
 
-            var startingRemove = removeQuantity;
+            var remainingQuantity = removeQuantity;
 
             foreach (var item in Items.ToList())
             {
                 if (item.Name.Equals(itemName))
                 {
-                    var q = item.GetAttributeValueOrZero("QTY");
-                    if (q > startingRemove)
+                    var itemQuantity = item.GetAttributeValueOrZero("QTY");
+                    if (itemQuantity > remainingQuantity)
                     {
-                        item.ModifyAttribute("QTY", -startingRemove);
-                        startingRemove = 0;
+                        item.ModifyAttribute("QTY", -remainingQuantity);
+                        remainingQuantity = 0;
                         break;
                     }
 
-                    startingRemove -= (int)q;
+                    remainingQuantity -= (int)itemQuantity;
                     Items.Remove(item);
                 }
             }
 
-            return removeQuantity - startingRemove;
+            return removeQuantity - remainingQuantity;
         }
 
         /// <summary>

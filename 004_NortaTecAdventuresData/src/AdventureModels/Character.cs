@@ -557,8 +557,8 @@ namespace NortaTec.Adventures.Data.AdventureModels
                             foreach (var existingItem in existingItems)
                             {
                                 //fill item to limit
-                                var eitQty = (int)existingItem.GetAttributeValueOrZero("QTY");
-                                var qtyToFill = Math.Min(itemQty, itemStackLimit - eitQty);
+                                var existingItemQty = (int)existingItem.GetAttributeValueOrZero("QTY");
+                                var qtyToFill = Math.Min(itemQty, itemStackLimit - existingItemQty);
                                 existingItem.ModifyAttribute("QTY", qtyToFill);
                                 itemQty = itemQty - qtyToFill;
                                 var tempItem = item.Clone();
@@ -638,9 +638,9 @@ namespace NortaTec.Adventures.Data.AdventureModels
                 }
             }
 
-            foreach (var items in itemsToRemove)
+            foreach (var itemToRemove in itemsToRemove)
             {
-                Items.Remove(items);
+                Items.Remove(itemToRemove);
             }
         }
 

@@ -205,12 +205,12 @@ namespace NortaTec.Adventures.Data.AdventureModels
 						foreach (var stack in partialStacks)
 						{
 							var stackCount = (int)stack.GetAttributeValueOrZero("QTY");
-							var addAmountAny = System.Math.Min(totalAttemptQuantity, itemStackLimit - stackCount);
-							stack.ModifyAttribute("QTY", addAmountAny);
-							totalAttemptQuantity -= addAmountAny;
+							var fillAmount = System.Math.Min(totalAttemptQuantity, itemStackLimit - stackCount);
+							stack.ModifyAttribute("QTY", fillAmount);
+							totalAttemptQuantity -= fillAmount;
 
 							var addedStack = item.Clone();
-							addedStack.SetAttribute("QTY", (float)addAmountAny);
+							addedStack.SetAttribute("QTY", (float)fillAmount);
 							acquireItemsResult.AddAcquiredItem(addedStack);
 							if (totalAttemptQuantity == 0)
 							{
