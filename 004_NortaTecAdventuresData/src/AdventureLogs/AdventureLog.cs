@@ -38,7 +38,7 @@ namespace NortaTec.Adventures.Data.AdventureLogs
 			LogSystem.WriteToAdventureLog(this, entry);
 		}
 
-		public void Completed(AdventureCompletedReason abandoned)
+		public void Completed(AdventureCompletedReason reason)
 		{
 			if(IsCompleted) return;
 			IsCompleted = true;

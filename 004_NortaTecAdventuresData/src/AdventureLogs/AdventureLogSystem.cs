@@ -107,9 +107,9 @@ namespace NortaTec.Adventures.Data.AdventureLogs
             return logList;
         }
 
-        public bool AdventureLogExists(string advenventureId, string characterId, bool inProgress)
+        public bool AdventureLogExists(string adventureId, string characterId, bool inProgress)
         {
-            var logPath = BuildAdventureFilePath(advenventureId, characterId, inProgress);
+            var logPath = BuildAdventureFilePath(adventureId, characterId, inProgress);
             return File.Exists(logPath);
         }
 
@@ -117,9 +117,9 @@ namespace NortaTec.Adventures.Data.AdventureLogs
         /// Returns null when an in-progress log already exists and forceReplace is false, leaving
         /// the existing file untouched.
         /// </summary>
-        public IAdventureLog CreateNewAdventureLog(string advenventureId, Character character, bool forceReplace)
+        public IAdventureLog CreateNewAdventureLog(string adventureId, Character character, bool forceReplace)
         {
-            var logPath = BuildAdventureFilePath(advenventureId, character.Guid.ToString(), true);
+            var logPath = BuildAdventureFilePath(adventureId, character.Guid.ToString(), true);
             var logExists = File.Exists(logPath);
             if (logExists)
             {
@@ -136,13 +136,13 @@ namespace NortaTec.Adventures.Data.AdventureLogs
 
             // The header is written first because the loader treats a log without one as
             // unreadable.
-            var logHeader = BuildAdventureLogHeader(advenventureId, character.Guid.ToString());
+            var logHeader = BuildAdventureLogHeader(adventureId, character.Guid.ToString());
             var headerData = m_objectToStringMapping.ObjectToString(logHeader);
             WriteToCurrentAdventureLog(headerData);
 
             var characterLogEntry = new CharacterLogEntry(character);
-            var characteLogEntryData = m_objectToStringMapping.ObjectToString(characterLogEntry);
-            WriteToCurrentAdventureLog(characteLogEntryData);
+            var characterLogEntryData = m_objectToStringMapping.ObjectToString(characterLogEntry);
+            WriteToCurrentAdventureLog(characterLogEntryData);
 
             return new AdventureLog(this) { Header = logHeader, LogFilePath = logPath };
         }
@@ -273,22 +273,22 @@ namespace NortaTec.Adventures.Data.AdventureLogs
             return advLogFolder;
         }
 
-        private AdventureLogHeader BuildAdventureLogHeader(string advenventureId, string characterId)
+        private AdventureLogHeader BuildAdventureLogHeader(string adventureId, string characterId)
         {
             var logHeader = new AdventureLogHeader
             {
                 ApplicationVersion = m_applicationVersion,
-                AdventureId = advenventureId,
+                AdventureId = adventureId,
                 CharacterId = characterId
             };
             return logHeader;
         }
 
-        private string BuildAdventureFilePath(string advenventureId, string characterId, bool inProgress)
+        private string BuildAdventureFilePath(string adventureId, string characterId, bool inProgress)
         {
             // Example: character "c1" and adventure "a7" give "c1_a7.lua"; the same pair always
             // maps to one file per folder, so a new run overwrites the last.
-            string filename = string.Format("{0}_{1}.lua", characterId, advenventureId);
+            string filename = string.Format("{0}_{1}.lua", characterId, adventureId);
             string path = string.Format("{0}/{1}/{2}", m_rootDataPath,
                 (inProgress ? InProgressAdventureLogFolderName : AdventureLogFolderName), filename);
             return path;
