@@ -584,7 +584,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 		/// <summary>
 		/// The argument does not pick the file. The one cooldown data file is always the target.
 		/// </summary>
-		public bool Delete(CooldownManagerStoredData timestampPerOwner)
+		public bool Delete(CooldownManagerStoredData cooldownManagerStoredData)
         {
             try
             {
@@ -651,7 +651,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			return loader.Load(filename);
 		}
 
-		public bool SaveGlobalAchievements(List<Achievement> globalAchievementObject, string IpId)
+		public bool SaveGlobalAchievements(List<Achievement> globalAchievements, string IpId)
 		{
 			try
 			{
@@ -661,7 +661,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 				// create our saver
 				var saver = new LuaGlobalAchievementsLoader(DataLoader, LuaObjectToStringMapping);
-				saver.Save(globalAchievementObject, filePath);
+				saver.Save(globalAchievements, filePath);
 				return true;
 			}
 			catch (Exception e)

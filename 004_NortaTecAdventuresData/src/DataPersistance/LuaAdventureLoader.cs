@@ -145,18 +145,18 @@ namespace NortaTec.Adventures.Data.DataPersistance
 		/// </summary>
 		private void DefineItemGenerator(DynValue luaTable)
 		{
-			ItemGeneratorDefinition item = LuaReader.Read<ItemGeneratorDefinition>(luaTable);
-			item.RollLookupTables = m_temporaryRollLookupTables.ToDictionary(t => t.Name, t => t);
-			item.Items = m_temporaryObjects.ToDictionary(t => t.Name, t => t);
-			if (item.EventGroups != null)
+			ItemGeneratorDefinition itemGenerator = LuaReader.Read<ItemGeneratorDefinition>(luaTable);
+			itemGenerator.RollLookupTables = m_temporaryRollLookupTables.ToDictionary(t => t.Name, t => t);
+			itemGenerator.Items = m_temporaryObjects.ToDictionary(t => t.Name, t => t);
+			if (itemGenerator.EventGroups != null)
 			{
-				foreach (var eventGroup in item.EventGroups)
+				foreach (var eventGroup in itemGenerator.EventGroups)
 				{
 					eventGroup.Value.Initialize();
 				}
 			}
 
-			m_temporaryItemGenerators.Add(item);
+			m_temporaryItemGenerators.Add(itemGenerator);
 			m_temporaryObjects.Clear();
             m_temporaryEvents.Clear();
             m_temporaryRollLookupTables.Clear();
@@ -325,8 +325,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 			foreach (var itemGenerator in adventure.ItemGeneratorDefinitions)
 			{
-				string item = m_objectToStringMapping.ObjectToString(itemGenerator.Value);
-				sb.AppendLine(item);
+				string itemGeneratorString = m_objectToStringMapping.ObjectToString(itemGenerator.Value);
+				sb.AppendLine(itemGeneratorString);
 			}
 
 			foreach (var rollLookupTable in adventure.LookupTables)

@@ -170,22 +170,22 @@ namespace NortaTec.Adventures.Data.DataPersistance
         {
             try
             {
-                GlobalAchievementObject g = LuaReader.Read<GlobalAchievementObject>(luaTable);
-                if (g != null)
+                GlobalAchievementObject globalAchievement = LuaReader.Read<GlobalAchievementObject>(luaTable);
+                if (globalAchievement != null)
                 {
                     // A group that already has its own achievements gets the pending ones
                     // appended; otherwise the pending list becomes its list.
-                    if (g.Achievements != null && g.Achievements.Count > 0 && m_achievements != null)
+                    if (globalAchievement.Achievements != null && globalAchievement.Achievements.Count > 0 && m_achievements != null)
                     {
-                        g.Achievements.AddRange(m_achievements);
+                        globalAchievement.Achievements.AddRange(m_achievements);
                     }
                     else
                     {
-                        g.Achievements = m_achievements;
+                        globalAchievement.Achievements = m_achievements;
                     }
 
                     m_achievements = new List<Achievement>();
-                    m_globalAchievements.Add(g);
+                    m_globalAchievements.Add(globalAchievement);
                 }
             }
             catch (Exception exception)

@@ -49,8 +49,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
         private void DefineHeroPortrait(DynValue luaTable)
         {
-            HeroPortraitDefinition type = LuaReader.Read<HeroPortraitDefinition>(luaTable);
-            m_heroPortraitDefinitions.Add(type);
+            HeroPortraitDefinition heroPortrait = LuaReader.Read<HeroPortraitDefinition>(luaTable);
+            m_heroPortraitDefinitions.Add(heroPortrait);
         }
     }
 }

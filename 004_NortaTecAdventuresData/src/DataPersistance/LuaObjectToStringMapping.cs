@@ -49,22 +49,22 @@ namespace NortaTec.Adventures.Data.DataPersistance
         /// <summary>
         /// Unregistered types map to an empty name rather than their type name.
         /// </summary>
-        string NameFromType(Type T)
+        string NameFromType(Type type)
         {
             string name;
-            if(m_typeToNameMap.TryGetValue(T, out name))
+            if(m_typeToNameMap.TryGetValue(type, out name))
                 return name;
 
             return string.Empty;
         }
 
-        string NameFromTypeWithDefault(Type T)
+        string NameFromTypeWithDefault(Type type)
         {
             string name;
-            if (m_typeToNameMap.TryGetValue(T, out name))
+            if (m_typeToNameMap.TryGetValue(type, out name))
                 return name;
 
-            return T.FullName;
+            return type.FullName;
         }
     }
 }

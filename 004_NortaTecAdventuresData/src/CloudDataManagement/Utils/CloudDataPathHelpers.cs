@@ -62,17 +62,17 @@ namespace NortaTec.Adventures.Data.CloudDataManagement.Utils
         {
             return IpIndexFormat(ipId, MonsterIndexName);
         }
-        private static string IpStorageFormat(string ipIp, string pathName)
+        private static string IpStorageFormat(string ipId, string pathName)
         {
             // Storage names are the lowercased id, a hyphen, then the part name, so "AbC" with
             // "images" gives "abc-images".
-            return string.Format("{0}-{1}", ipIp.ToLower(), pathName);
+            return string.Format("{0}-{1}", ipId.ToLower(), pathName);
         }
-        private static string IpIndexFormat(string ipIp, string pathName)
+        private static string IpIndexFormat(string ipId, string pathName)
         {
             // Index names are the uppercased id joined to the part name with no separator, so
             // "AbC" with "imageindex" gives "ABCimageindex".
-            return string.Format("{0}{1}", ipIp.ToUpper(), pathName);
+            return string.Format("{0}{1}", ipId.ToUpper(), pathName);
         }
     }
 }

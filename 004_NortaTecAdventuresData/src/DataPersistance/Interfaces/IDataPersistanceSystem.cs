@@ -75,6 +75,6 @@ namespace NortaTec.Adventures.Data.DataPersistance.Interfaces
         /// <summary>
         /// Achievements are saved per IpId, matching LoadCreatorGlobalAchievement.
         /// </summary>
-        bool SaveGlobalAchievements(List<Achievement> globalAchievementObject, string IpId);
+        bool SaveGlobalAchievements(List<Achievement> globalAchievements, string IpId);
     }
 }
