@@ -53,9 +53,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
                 return false;
             }
 
-            var equalValue = (Key == other.Key);
-
-            return equalValue;
+            return Key == other.Key;
         }
 
         public override int GetHashCode()
@@ -129,15 +127,12 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
         public IItemCriteria Clone()
         {
-            var criteria = new AttributeCriteria
+            return new AttributeCriteria
             {
                 Attribute = Attribute,
                 Value = Value,
                 Compare = Compare
             };
-
-
-            return criteria;
         }
 
         public bool MeetsCriteria(AdventureObject target)
@@ -179,14 +174,11 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
         public IItemCriteria Clone()
         {
-            var criteria = new TagCriteria
+            return new TagCriteria
             {
                 Tag = Tag,
                 Value = Value
             };
-
-
-            return criteria;
         }
 
         public bool MeetsCriteria(AdventureObject target)

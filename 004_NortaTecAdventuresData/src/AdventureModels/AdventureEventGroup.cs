@@ -71,7 +71,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
 
             // Id 1 is the start event by convention, whatever its position in the list.
             var firstEvent = m_eventsById.FirstOrDefault(t => t.Key == 1);
-            CurrentAdventureEvent = firstEvent.Value == null ? null : firstEvent.Value;
+            CurrentAdventureEvent = firstEvent.Value;
         }
 
         public AdventureEvent GetEvent(int id)

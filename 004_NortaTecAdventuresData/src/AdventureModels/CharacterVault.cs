@@ -210,7 +210,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
 							totalAttemptQuantity -= fillAmount;
 
 							var addedStack = item.Clone();
-							addedStack.SetAttribute("QTY", (float)fillAmount);
+							addedStack.SetAttribute("QTY", fillAmount);
 							acquireItemsResult.AddAcquiredItem(addedStack);
 							if (totalAttemptQuantity == 0)
 							{
@@ -226,7 +226,7 @@ namespace NortaTec.Adventures.Data.AdventureModels
 								? totalAttemptQuantity
 								: itemStackLimit;
 							var newItem = item.Clone();
-							newItem.SetAttribute("QTY", (float)addAmount);
+							newItem.SetAttribute("QTY", addAmount);
 
 							AddNewItemStack(newItem, acquireItemsResult);
 							totalAttemptQuantity -= addAmount;

@@ -192,8 +192,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
         public Adventure LoadAdventure(string path)
         {
             var loader = new LuaAdventureLoader(DataLoader, LuaObjectToStringMapping);
-            var adventure = loader.LoadAdventure(path);
-            return adventure;
+            return loader.LoadAdventure(path);
         }
 
         private IList<Adventure> LoadAllAdventuresFromPath(string path)
@@ -540,16 +539,13 @@ namespace NortaTec.Adventures.Data.DataPersistance
         {
 			try
 			{
-				CooldownManagerStoredData timeStampPerOwner =
-					new CooldownManagerStoredData();
 				string characterPath = EnsurePersistantFolderExists(
 					CharacterFolderName);
 				string filePath = Path.Combine(characterPath,
 					CooldownManagerStoredDataFileName);
 
 				var loader = new LuaCooldownManagerStoredDataLoader(DataLoader, LuaObjectToStringMapping);
-				timeStampPerOwner = loader.Load(filePath);
-				return timeStampPerOwner;
+				return loader.Load(filePath);
 			}
 			catch (Exception e)
 			{

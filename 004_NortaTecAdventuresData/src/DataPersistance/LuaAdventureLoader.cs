@@ -85,7 +85,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 					// ToDictionary throws on duplicate room ids, generator names or table names.
 					// That exception lands in the catch.
 					Adventure.Rooms = Rooms.ToDictionary(t => t.Id, t => t);
-					Adventure.ItemGeneratorDefinitions = m_temporaryItemGenerators.ToDictionary(t => t.Name, t => t); ;
+					Adventure.ItemGeneratorDefinitions = m_temporaryItemGenerators.ToDictionary(t => t.Name, t => t);
 					Adventure.Global = m_global;
 					Adventure.SourceFileTimeStamp = m_dataLoader.GetLastWriteTimeUtc(filename);
 					if (m_temporaryRollLookupTables != null)
@@ -280,8 +280,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 		private T CreateEventReader<T>(DynValue luaTable)
 		{
-			T luaAdventureEvent = LuaReader.Read<T>(luaTable);
-			return luaAdventureEvent;
+			return LuaReader.Read<T>(luaTable);
 		}
 
 		private void RegistgerQueryCriteria<T>(Script lua, string globalName) where T : IQueryCriteria
@@ -294,7 +293,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 		{
 			// Returns null when T does not implement IQueryCriteria, and the constraint on the
 			// registering method prevents that.
-			return LuaReader.Read<T>(luaTable) as IQueryCriteria; ;
+			return LuaReader.Read<T>(luaTable) as IQueryCriteria;
 		}
 
 		private void RegistgerQueryAchievementCriteria<T>(Script lua, string globalName) where T : IQueryAchievementCriteria

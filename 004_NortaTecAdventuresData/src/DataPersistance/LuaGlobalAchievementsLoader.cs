@@ -132,16 +132,12 @@ namespace NortaTec.Adventures.Data.DataPersistance
         /// </summary>
         private TagCriteria DefineTagCriteria(DynValue luaTable)
         {
-            TagCriteria tagCriteria = LuaReader.Read<TagCriteria>(luaTable);
-
-            return tagCriteria;
+            return LuaReader.Read<TagCriteria>(luaTable);
         }
 
         private AttributeCriteria DefineAttributeCriteria(DynValue luaTable)
         {
-            AttributeCriteria attributeCriteria = LuaReader.Read<AttributeCriteria>(luaTable);
-
-            return attributeCriteria;
+            return LuaReader.Read<AttributeCriteria>(luaTable);
         }
 
         private void DefineEventAchievement(DynValue luaTable)
