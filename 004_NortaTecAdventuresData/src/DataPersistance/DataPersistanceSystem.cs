@@ -192,8 +192,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
         public Adventure LoadAdventure(string path)
         {
             var loader = new LuaAdventureLoader(DataLoader, LuaObjectToStringMapping);
-            var adventure = loader.LoadAdventure(path);
-            return adventure;
+            return loader.LoadAdventure(path);
         }
 
         private IList<Adventure> LoadAllAdventuresFromPath(string path)
@@ -540,16 +539,13 @@ namespace NortaTec.Adventures.Data.DataPersistance
         {
 			try
 			{
-				CooldownManagerStoredData timeStampPerOwner =
-					new CooldownManagerStoredData();
 				string characterPath = EnsurePersistantFolderExists(
 					CharacterFolderName);
 				string filePath = Path.Combine(characterPath,
 					CooldownManagerStoredDataFileName);
 
 				var loader = new LuaCooldownManagerStoredDataLoader(DataLoader, LuaObjectToStringMapping);
-				timeStampPerOwner = loader.Load(filePath);
-				return timeStampPerOwner;
+				return loader.Load(filePath);
 			}
 			catch (Exception e)
 			{
@@ -584,7 +580,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 		/// <summary>
 		/// The argument does not pick the file. The one cooldown data file is always the target.
 		/// </summary>
-		public bool Delete(CooldownManagerStoredData timestampPerOwner)
+		public bool Delete(CooldownManagerStoredData cooldownManagerStoredData)
         {
             try
             {
@@ -651,7 +647,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 			return loader.Load(filename);
 		}
 
-		public bool SaveGlobalAchievements(List<Achievement> globalAchievementObject, string IpId)
+		public bool SaveGlobalAchievements(List<Achievement> globalAchievements, string IpId)
 		{
 			try
 			{
@@ -661,7 +657,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 				// create our saver
 				var saver = new LuaGlobalAchievementsLoader(DataLoader, LuaObjectToStringMapping);
-				saver.Save(globalAchievementObject, filePath);
+				saver.Save(globalAchievements, filePath);
 				return true;
 			}
 			catch (Exception e)

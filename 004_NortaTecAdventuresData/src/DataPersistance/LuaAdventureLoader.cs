@@ -85,7 +85,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 					// ToDictionary throws on duplicate room ids, generator names or table names.
 					// That exception lands in the catch.
 					Adventure.Rooms = Rooms.ToDictionary(t => t.Id, t => t);
-					Adventure.ItemGeneratorDefinitions = m_temporaryItemGenerators.ToDictionary(t => t.Name, t => t); ;
+					Adventure.ItemGeneratorDefinitions = m_temporaryItemGenerators.ToDictionary(t => t.Name, t => t);
 					Adventure.Global = m_global;
 					Adventure.SourceFileTimeStamp = m_dataLoader.GetLastWriteTimeUtc(filename);
 					if (m_temporaryRollLookupTables != null)
@@ -145,18 +145,18 @@ namespace NortaTec.Adventures.Data.DataPersistance
 		/// </summary>
 		private void DefineItemGenerator(DynValue luaTable)
 		{
-			ItemGeneratorDefinition item = LuaReader.Read<ItemGeneratorDefinition>(luaTable);
-			item.RollLookupTables = m_temporaryRollLookupTables.ToDictionary(t => t.Name, t => t);
-			item.Items = m_temporaryObjects.ToDictionary(t => t.Name, t => t);
-			if (item.EventGroups != null)
+			ItemGeneratorDefinition itemGenerator = LuaReader.Read<ItemGeneratorDefinition>(luaTable);
+			itemGenerator.RollLookupTables = m_temporaryRollLookupTables.ToDictionary(t => t.Name, t => t);
+			itemGenerator.Items = m_temporaryObjects.ToDictionary(t => t.Name, t => t);
+			if (itemGenerator.EventGroups != null)
 			{
-				foreach (var eventGroup in item.EventGroups)
+				foreach (var eventGroup in itemGenerator.EventGroups)
 				{
 					eventGroup.Value.Initialize();
 				}
 			}
 
-			m_temporaryItemGenerators.Add(item);
+			m_temporaryItemGenerators.Add(itemGenerator);
 			m_temporaryObjects.Clear();
             m_temporaryEvents.Clear();
             m_temporaryRollLookupTables.Clear();
@@ -280,8 +280,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 		private T CreateEventReader<T>(DynValue luaTable)
 		{
-			T luaAdventureEvent = LuaReader.Read<T>(luaTable);
-			return luaAdventureEvent;
+			return LuaReader.Read<T>(luaTable);
 		}
 
 		private void RegistgerQueryCriteria<T>(Script lua, string globalName) where T : IQueryCriteria
@@ -294,7 +293,7 @@ namespace NortaTec.Adventures.Data.DataPersistance
 		{
 			// Returns null when T does not implement IQueryCriteria, and the constraint on the
 			// registering method prevents that.
-			return LuaReader.Read<T>(luaTable) as IQueryCriteria; ;
+			return LuaReader.Read<T>(luaTable) as IQueryCriteria;
 		}
 
 		private void RegistgerQueryAchievementCriteria<T>(Script lua, string globalName) where T : IQueryAchievementCriteria
@@ -325,8 +324,8 @@ namespace NortaTec.Adventures.Data.DataPersistance
 
 			foreach (var itemGenerator in adventure.ItemGeneratorDefinitions)
 			{
-				string item = m_objectToStringMapping.ObjectToString(itemGenerator.Value);
-				sb.AppendLine(item);
+				string itemGeneratorString = m_objectToStringMapping.ObjectToString(itemGenerator.Value);
+				sb.AppendLine(itemGeneratorString);
 			}
 
 			foreach (var rollLookupTable in adventure.LookupTables)

@@ -132,16 +132,12 @@ namespace NortaTec.Adventures.Data.DataPersistance
         /// </summary>
         private TagCriteria DefineTagCriteria(DynValue luaTable)
         {
-            TagCriteria tagCriteria = LuaReader.Read<TagCriteria>(luaTable);
-
-            return tagCriteria;
+            return LuaReader.Read<TagCriteria>(luaTable);
         }
 
         private AttributeCriteria DefineAttributeCriteria(DynValue luaTable)
         {
-            AttributeCriteria attributeCriteria = LuaReader.Read<AttributeCriteria>(luaTable);
-
-            return attributeCriteria;
+            return LuaReader.Read<AttributeCriteria>(luaTable);
         }
 
         private void DefineEventAchievement(DynValue luaTable)
@@ -170,22 +166,22 @@ namespace NortaTec.Adventures.Data.DataPersistance
         {
             try
             {
-                GlobalAchievementObject g = LuaReader.Read<GlobalAchievementObject>(luaTable);
-                if (g != null)
+                GlobalAchievementObject globalAchievement = LuaReader.Read<GlobalAchievementObject>(luaTable);
+                if (globalAchievement != null)
                 {
                     // A group that already has its own achievements gets the pending ones
                     // appended; otherwise the pending list becomes its list.
-                    if (g.Achievements != null && g.Achievements.Count > 0 && m_achievements != null)
+                    if (globalAchievement.Achievements != null && globalAchievement.Achievements.Count > 0 && m_achievements != null)
                     {
-                        g.Achievements.AddRange(m_achievements);
+                        globalAchievement.Achievements.AddRange(m_achievements);
                     }
                     else
                     {
-                        g.Achievements = m_achievements;
+                        globalAchievement.Achievements = m_achievements;
                     }
 
                     m_achievements = new List<Achievement>();
-                    m_globalAchievements.Add(g);
+                    m_globalAchievements.Add(globalAchievement);
                 }
             }
             catch (Exception exception)
