@@ -45,7 +45,6 @@ namespace Assets.ViewModels.AdventureRunner
             // on whole inputs. The event keeps the same threshold the view model compares against.
             m_savingRollEvent.NeededValue = (int)this.m_neededValue;
 
-            var attributeConst = AdventureObject.AttributeDefinitions[m_savingRollEvent.Attribute].Key;
             var attributeName = AdventureObject.AttributeDefinitions[m_savingRollEvent.Attribute].Name;
 
             Attribute = attributeName;
@@ -107,9 +106,7 @@ namespace Assets.ViewModels.AdventureRunner
             offset = offset > 0.7f ? 0.7f : offset;
 
             float top = PlayerWon ? offset * playersChance : playersChance + offset * opponentsChance;
-            float hack = top / total * 360;
-            
-            return hack;
+            return top / total * 360;
         }
 
         void UpdateSkillCheckDialSettings(float speed, float target, bool stop) {
@@ -165,7 +162,7 @@ namespace Assets.ViewModels.AdventureRunner
             // Clearing the command makes the SPIN binding unusable, so the die cannot be rolled
             // twice for one check.
             Command = null;
-		    byte flag = (byte)100;
+		    byte numSides = 100;
             RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
             byte[] randomNumber = new byte[1];
             // Redraws until the byte falls in the fair range. With 100 sides, 56 of 256 bytes are
@@ -176,15 +173,15 @@ namespace Assets.ViewModels.AdventureRunner
                 rng.GetBytes(randomNumber);
             }
             //Check whether are fair to used
-            while (!SavingRollViewModel.IsFairRoll(randomNumber[0], flag));
+            while (!SavingRollViewModel.IsFairRoll(randomNumber[0], numSides));
             rng.Dispose();
             //Turn the random number into a value from 1 to 100 by taking the remainder when dividing by 100
-            byte value = (byte)((int)randomNumber[0] % (int)flag + 1);
+            byte value = (byte)(randomNumber[0] % numSides + 1);
 
-            this.m_dieRoll = (float)value;
+            this.m_dieRoll = value;
 
             NortaTec.Adventures.Data.AdventureModels.RollResults rollResults = new NortaTec.Adventures.Data.AdventureModels.RollResults();
-            rollResults.TotalCount = (int)value;
+            rollResults.TotalCount = value;
             
             this.m_savingRollEvent.RollResults = rollResults;
 
@@ -198,14 +195,11 @@ namespace Assets.ViewModels.AdventureRunner
         {
             
             // Integer division: 255 / 100 = 2 full sets, so only rolls 0..199 are accepted.
-            int fullSetsOfValues = SavingRollViewModel.Maxvalbyte / (int)numSides;
-
-            int result = (int)roll;
-            int result1 = (int)numSides;
+            int fullSetsOfValues = SavingRollViewModel.Maxvalbyte / numSides;
 
             // Rejecting 200..255 gives each remainder 0..99 exactly two source bytes, so the
             // remainder has no bias.
-            return result < result1 * fullSetsOfValues;
+            return roll < numSides * fullSetsOfValues;
 
         }
 
