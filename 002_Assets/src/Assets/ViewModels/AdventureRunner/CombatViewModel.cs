@@ -167,7 +167,7 @@ namespace Assets.ViewModels.AdventureRunner
             // First Round
             if (m_combatContext.CurrentRoundId == 0)
             {
-                UpdateCombatDialSettings(10f, 0f, false);
+                UpdateCombatDialSettings(CombatWheelSpinner.SLOW_SPEED, 0f, false);
                 UpdateFieldsForEndOfRound();
             }
 
@@ -176,7 +176,7 @@ namespace Assets.ViewModels.AdventureRunner
             {
                 // Later rounds spin fast and stop near the angle that reflects the previous
                 // round's rolls.
-                UpdateCombatDialSettings(500f, CalculateCombatDialStoppingPoint(), true);
+                UpdateCombatDialSettings(CombatWheelSpinner.FAST_SPEED, CalculateCombatDialStoppingPoint(), true);
             }
 
             // A new command is created every round because PlayerRollAttack sets this to null to
@@ -186,10 +186,10 @@ namespace Assets.ViewModels.AdventureRunner
         
         private void ContinueNextRound()
         {
-            UpdateCombatDialSettings(500f, 0f, false);
+            UpdateCombatDialSettings(CombatWheelSpinner.FAST_SPEED, 0f, false);
             // After 3.5 seconds the timer fires GoToNextRound, which advances the combat system;
             // the spin plays during this delay.
-            SetCombatDialTimer(3.5f, TIMER_INTENT_GOTO_NEXT_ROUND);
+            SetCombatDialTimer(CombatWheelSpinner.SPIN_DELAY, TIMER_INTENT_GOTO_NEXT_ROUND);
             SoundSignals.PlaySoundEffect.Dispatch(COMBAT_WHEEL_START);
             ShowAttackCommandButton = false;
         }
@@ -277,7 +277,7 @@ namespace Assets.ViewModels.AdventureRunner
                 UpdateCombatResultsForEndOfRound();
             }
 
-            SetCombatDialTimer(0.5f, TIMER_INTENT_SHOW_WINNER_TEXT);
+            SetCombatDialTimer(CombatWheelSpinner.WINNER_TEXT_DELAY, TIMER_INTENT_SHOW_WINNER_TEXT);
         }
         
         /// <summary>
@@ -286,7 +286,7 @@ namespace Assets.ViewModels.AdventureRunner
         public void OnWheelHasFinishedPause()
         {
             ShowAttackCommandButton = true;
-            UpdateCombatDialSettings(10f, 0f, false);
+            UpdateCombatDialSettings(CombatWheelSpinner.SLOW_SPEED, 0f, false);
         }
 
         public void OnCombatResultTextFinishedFadeIn()
@@ -306,7 +306,7 @@ namespace Assets.ViewModels.AdventureRunner
 
         public void OnCombatResultTextFadeOut()
         {
-            SetCombatDialTimer(0.25f, TIMER_INTENT_ENABLE_FIGHT);
+            SetCombatDialTimer(CombatWheelSpinner.WHEEL_PAUSE_DELAY, TIMER_INTENT_ENABLE_FIGHT);
         }
         
         /// <summary>
@@ -619,7 +619,7 @@ namespace Assets.ViewModels.AdventureRunner
             // Makes OnWheelHasStopped show end-of-combat results instead of round results.
             isEndOfCombat = true;
 
-            UpdateCombatDialSettings(500f, CalculateCombatDialStoppingPoint(), true);
+            UpdateCombatDialSettings(CombatWheelSpinner.FAST_SPEED, CalculateCombatDialStoppingPoint(), true);
             // The command moves to CompleteCombat, which stops listening and makes the final
             // ProcessCombat call.
             RollAttackCommand = new Command("CONTINUE...", CompleteCombat);

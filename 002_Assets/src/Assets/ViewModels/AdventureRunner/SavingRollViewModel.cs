@@ -52,7 +52,7 @@ namespace Assets.ViewModels.AdventureRunner
             SkillCheckDialTimerActive = false;
 
             UpdateFieldsForSkillCheckStart();
-            UpdateSkillCheckDialSettings(10.0f, 0.0f, false);
+            UpdateSkillCheckDialSettings(CombatWheelSpinner.SLOW_SPEED, 0.0f, false);
 
             // The same Command property is swapped to Continue once the wheel stops, and is null
             // while spinning.
@@ -149,7 +149,7 @@ namespace Assets.ViewModels.AdventureRunner
             if (this.m_savingRollEvent != null && this.m_savingRollEvent.RollResults != null) {
                 // Passing stop = true with the computed angle makes the dial settle on the segment
                 // for this roll's outcome.
-                UpdateSkillCheckDialSettings(500, CalculateSkillCheckDialStoppingPoint(m_savingRollEvent.RollResults.TotalCount >= m_neededValue), true);
+                UpdateSkillCheckDialSettings(CombatWheelSpinner.FAST_SPEED, CalculateSkillCheckDialStoppingPoint(m_savingRollEvent.RollResults.TotalCount >= m_neededValue), true);
 		    }
         }
 
@@ -158,7 +158,7 @@ namespace Assets.ViewModels.AdventureRunner
             SoundSignals.PlaySoundEffect.Dispatch("Spinner_Start");
             // The timer is only armed while inactive, so a repeat call cannot restart the
             // countdown.
-            SetSkillChecktDialTimer(3.5f);
+            SetSkillChecktDialTimer(CombatWheelSpinner.SPIN_DELAY);
             // Clearing the command makes the SPIN binding unusable, so the die cannot be rolled
             // twice for one check.
             Command = null;
@@ -187,7 +187,7 @@ namespace Assets.ViewModels.AdventureRunner
 
             // The dial spins fast with no target until the timer fires and RollComplete supplies
             // the stopping angle.
-            UpdateSkillCheckDialSettings(500, 0, false);
+            UpdateSkillCheckDialSettings(CombatWheelSpinner.FAST_SPEED, 0, false);
         }
 
         //This function checks that the roll is inside the interval roll < (255/numSides)*numSides, trimming off the outliers so the remainder is not skewed.
