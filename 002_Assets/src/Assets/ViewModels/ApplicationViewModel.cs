@@ -201,14 +201,13 @@ namespace Assets.ViewModels
             HamburgerNav = Provider.Get<HamburgerMenuViewModel>();
             // The key must be a boxed int matching the registered (int)ScreenKeys values. An enum
             // or other type finds no entry, and the indexer throws KeyNotFoundException.
-            NavigateToTopLevelView(0); //ChooseAdventure
+            NavigateToTopLevelView((int)ScreenKeys.ChooseAdventure);
             UserSignals.AllCharactersReset.Dispatch(true);
             
         }
 
         private void NavigateToChooseExistingCharacter() {
-            // 2 is expected to equal (int)ScreenKeys.ExistingCharacters.
-            NavigateToTopLevelView(2);
+            NavigateToTopLevelView((int)ScreenKeys.ExistingCharacters);
         }
 
         private void NavigateToAdventureScore(Dictionary<string, float> scoreElements, IAdventureContext adventureContext)

@@ -168,7 +168,7 @@ namespace Assets.ViewModels.AdventureRunner
         {
             // The top-level view is switched before the inventory is pushed, so the stack holds
             // the screen that was showing before.
-            NavigationSignals.SetTopLevelView.Dispatch(3);
+            NavigationSignals.SetTopLevelView.Dispatch((int)ScreenKeys.AdventureRunner);
 
             if (CurrentRoomViewModel != null)
                 m_viewModelStack.Push(CurrentRoomViewModel);
@@ -179,7 +179,7 @@ namespace Assets.ViewModels.AdventureRunner
         void HideAchievementHandler()
         {
             // Switches the top-level view even when the trophy room is not on top.
-            NavigationSignals.SetTopLevelView.Dispatch(3);
+            NavigationSignals.SetTopLevelView.Dispatch((int)ScreenKeys.AdventureRunner);
 
             if (CurrentRoomViewModel == m_trophyRoomViewModel && m_viewModelStack.Count > 0)
             {
@@ -274,7 +274,7 @@ namespace Assets.ViewModels.AdventureRunner
 
         void StartNewAdventure(Adventure adventure, Character character)
         {
-            NavigationSignals.SetTopLevelView.Dispatch(3);
+            NavigationSignals.SetTopLevelView.Dispatch((int)ScreenKeys.AdventureRunner);
 
             m_adventureSystem.StartNewAdventure(adventure, character);
 
@@ -300,7 +300,7 @@ namespace Assets.ViewModels.AdventureRunner
 
         void ContinueLastAdventure(Adventure adventure, Character character)
         {
-            NavigationSignals.SetTopLevelView.Dispatch(3);
+            NavigationSignals.SetTopLevelView.Dispatch((int)ScreenKeys.AdventureRunner);
 
             m_adventureSystem.ContinueLastAdventure(adventure, character);
 
