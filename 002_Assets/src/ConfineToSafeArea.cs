@@ -23,14 +23,13 @@ public class ConfineToSafeArea : MonoBehaviour
 	{
 		Rect safeArea = Screen.safeArea;
 		RectTransform rectTransform = base.transform as RectTransform;
-		RectTransform rectTransform2 = base.transform.parent as RectTransform;
 		// E.g. safe area x 132 on a 2436-wide screen gives anchor 0.054.
-		float x = safeArea.position.x / (float)Screen.width;
-		float y = safeArea.position.y / (float)Screen.height;
+		float x = safeArea.position.x / Screen.width;
+		float y = safeArea.position.y / Screen.height;
 		rectTransform.anchorMin = new Vector2(x, y);
-		float x2 = safeArea.xMax / (float)Screen.width;
-		float y2 = safeArea.yMax / (float)Screen.height;
-		rectTransform.anchorMax = new Vector2(x2, y2);
+		float maxX = safeArea.xMax / Screen.width;
+		float maxY = safeArea.yMax / Screen.height;
+		rectTransform.anchorMax = new Vector2(maxX, maxY);
 	}
 
 	/// <summary>
@@ -40,12 +39,12 @@ public class ConfineToSafeArea : MonoBehaviour
 	{
 		Rect safeArea = Screen.safeArea;
 		RectTransform rectTransform = base.transform as RectTransform;
-		RectTransform rectTransform2 = base.transform.parent as RectTransform;
-		float x = safeArea.position.x * rectTransform2.rect.width / (float)Screen.width;
-		float y = safeArea.position.y * rectTransform2.rect.height / (float)Screen.height;
+		RectTransform parentRectTransform = base.transform.parent as RectTransform;
+		float x = safeArea.position.x * parentRectTransform.rect.width / Screen.width;
+		float y = safeArea.position.y * parentRectTransform.rect.height / Screen.height;
 		rectTransform.anchoredPosition = new Vector2(x, y);
-		float x2 = safeArea.width * rectTransform2.rect.height / (float)Screen.height - rectTransform2.rect.width;
-		float y2 = safeArea.height * rectTransform2.rect.width / (float)Screen.width - rectTransform2.rect.height;
-		rectTransform.sizeDelta = new Vector2(x2, y2);
+		float sizeDeltaX = safeArea.width * parentRectTransform.rect.height / Screen.height - parentRectTransform.rect.width;
+		float sizeDeltaY = safeArea.height * parentRectTransform.rect.width / Screen.width - parentRectTransform.rect.height;
+		rectTransform.sizeDelta = new Vector2(sizeDeltaX, sizeDeltaY);
 	}
 }
