@@ -101,7 +101,7 @@ namespace Assets.Converters
                     }
                     // Pivot (0.5, 0) anchors the sprite at its bottom centre. At 1 pixel per unit,
                     // a 256x128 image is 256 by 128 units.
-                    sprite = Sprite.Create(tex, new Rect(0, 0, (float)tex.width, (float)tex.height), new Vector2(0.5f, 0.0f), 1.0f);
+                    sprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.0f), 1.0f);
                     StreamingAssetImageLoader.SpriteCache.Add(imagePath, sprite);
                 }
                               

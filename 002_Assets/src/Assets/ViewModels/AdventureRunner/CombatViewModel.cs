@@ -493,7 +493,7 @@ namespace Assets.ViewModels.AdventureRunner
             // Ratio of the smaller roll to the larger one, capped at 0.7 so the needle never
             // reaches the sector boundary. Example: rolls 30 and 60 give 0.5. Two zero rolls
             // divide 0 by 0 and give NaN.
-            float ratio = enemyRoll > playerRoll ? ((float)playerRoll) / ((float)enemyRoll) : ((float)enemyRoll) / ((float)playerRoll);
+            float ratio = enemyRoll > playerRoll ? playerRoll / enemyRoll : enemyRoll / playerRoll;
             ratio = ratio > 0.7f ? 0.7f : ratio;
 
             // The player's sector covers 0 to ATHL and the monster's sector follows it. Example:
