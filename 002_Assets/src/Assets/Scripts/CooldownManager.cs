@@ -48,10 +48,10 @@ namespace Assets.Scripts
             if (savedData == null)
             {
                 string savedCDTimeStamp = null;
-                var persistedGuid = cooldownManagerStoredData.TimeSpanPerOwners.Find(t => t.Guid == characterGuid.ToString());
-                if (persistedGuid != null)
+                var persistedOwner = cooldownManagerStoredData.TimeSpanPerOwners.Find(t => t.Guid == characterGuid.ToString());
+                if (persistedOwner != null)
                 {
-                    savedCDTimeStamp = persistedGuid.TimeStamp;
+                    savedCDTimeStamp = persistedOwner.TimeStamp;
                 }
                 // Remaining = saved seconds minus time elapsed since the save. E.g. 300 s saved,
                 // reopened 120 s later gives 180 s.
@@ -86,12 +86,12 @@ namespace Assets.Scripts
         {
             CooldownManagerStoredData saveCooldownManagerData = new CooldownManagerStoredData();
 
-            foreach (KeyValuePair<Guid, CooldownData> storyItemData in characterCooldownDatas)
+            foreach (KeyValuePair<Guid, CooldownData> characterCooldown in characterCooldownDatas)
             {
                 // Only cooldowns still running are written; expired ones are dropped.
-                if (storyItemData.Value.remainingTime.TotalSeconds > 0)
+                if (characterCooldown.Value.remainingTime.TotalSeconds > 0)
                 {
-                    saveCooldownManagerData.TimeSpanPerOwners.Add(new TimeSpanPerOwner(storyItemData.Key.ToString(), storyItemData.Value.remainingTime.TotalSeconds.ToString()));
+                    saveCooldownManagerData.TimeSpanPerOwners.Add(new TimeSpanPerOwner(characterCooldown.Key.ToString(), characterCooldown.Value.remainingTime.TotalSeconds.ToString()));
                 }
             }
             // The UTC save time is the base for the elapsed-time arithmetic when loading.

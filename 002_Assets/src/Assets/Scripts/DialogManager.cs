@@ -122,10 +122,10 @@ namespace Assets.Scripts
                 {
                     dialogViewModel.Close -= DialogViewModelClosed;
                 
-                    DialogTracker blockOverlay;
-                    if (m_dialogToBlockOverlay.TryGetValue(dialogViewModel, out blockOverlay))
+                    DialogTracker tracker;
+                    if (m_dialogToBlockOverlay.TryGetValue(dialogViewModel, out tracker))
                     {
-                        var fader = FindAndConfigureCanvasFader(blockOverlay);
+                        var fader = FindAndConfigureCanvasFader(tracker);
                         if (fader != null)
                         {
                             // The fader component is responsible for destroying the block overlay and the
@@ -136,8 +136,8 @@ namespace Assets.Scripts
                         {
                             // Destroy the block overlay and the dialog content if we could not find a
                             // cavnas fader component.
-                            Destroy(blockOverlay.BlockOverlay);
-                            Destroy(blockOverlay.View);
+                            Destroy(tracker.BlockOverlay);
+                            Destroy(tracker.View);
                         }
                         // Removed at once even while the fade runs, so CheckBlockOverlayActive
                         // turns false before the overlay is gone.
