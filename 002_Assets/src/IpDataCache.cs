@@ -100,13 +100,13 @@ public class IpDataCache
 	{
 		// Sound banks live under the app's persistent data path, shared by all franchises, not
 		// under this franchise's local folder.
-		string text = AssetTypeToFolderMap[assetType];
+		string folderName = AssetTypeToFolderMap[assetType];
 		CacheFolder cacheFolder = new CacheFolder
 		{
 			AssetType = assetType,
-			FolderId = text,
-			FullLocalPath = ((assetType != AssetType.AudioSoundbank) ? Path.Combine(FullLocalPath, text) : Path.Combine(Application.persistentDataPath, text)),
-			FullRemotePath = string.Format("{0}{1}/", FullRemotePath, text)
+			FolderId = folderName,
+			FullLocalPath = ((assetType != AssetType.AudioSoundbank) ? Path.Combine(FullLocalPath, folderName) : Path.Combine(Application.persistentDataPath, folderName)),
+			FullRemotePath = string.Format("{0}{1}/", FullRemotePath, folderName)
 		};
 		// A folder that cannot be created is only logged and left out of the map, so
 		// GetCacheFolder for that type will throw.

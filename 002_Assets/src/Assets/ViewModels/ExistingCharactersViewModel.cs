@@ -158,12 +158,12 @@ namespace Assets.ViewModels
             // The deleted character is matched with == against each entry's Data. When nothing
             // matches, the list is left unchanged, but the selected-character reset below still
             // runs.
-            var character1 = AvailableCharacters.FirstOrDefault(t => t.Data == character);
+            var deletedEntry = AvailableCharacters.FirstOrDefault(t => t.Data == character);
 
-            if (character1 != null)
+            if (deletedEntry != null)
             {
-                AvailableCharacters.Remove(character1);
-                character1.Cleanup();
+                AvailableCharacters.Remove(deletedEntry);
+                deletedEntry.Cleanup();
             }
             
             //reset the characterId to none

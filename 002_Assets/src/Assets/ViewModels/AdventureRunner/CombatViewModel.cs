@@ -202,10 +202,10 @@ namespace Assets.ViewModels.AdventureRunner
         {
             CombatDialTimerActive = false;
             
-            int val = TimerIntent;
+            int firedIntent = TimerIntent;
             TimerIntent = TIMER_INTENT_DISABLED;
 
-            switch (val)
+            switch (firedIntent)
             {
                 case TIMER_INTENT_GOTO_NEXT_ROUND:
                     GoToNextRound();
@@ -394,12 +394,12 @@ namespace Assets.ViewModels.AdventureRunner
                     DamageAssignment damageApplied = currentRoundContext.PlayerAssignedDamage;
                     // With no damage assignment the text stays empty, TryParse below fails, and
                     // zero damage is dispatched along with a logged error.
-                    string val = damageApplied == null ? string.Empty : damageApplied.GetDamageOfType(DamageTypes.Physical).ToString();
+                    string playerDamage = damageApplied == null ? string.Empty : damageApplied.GetDamageOfType(DamageTypes.Physical).ToString();
 
                     OverallResult = ROUNDLOST;
                     m_hitString = GetEnemyHitString();
                     CombatResultColorStatusFlag = COMBATRESULTFLAGLOST;
-                    m_playerDamagePopcorn = val;
+                    m_playerDamagePopcorn = playerDamage;
                     break;
                 
                 case RoundResult.MonsterLost:
