@@ -18,8 +18,7 @@ public class AttributeDeltaColorSelector : MonoBehaviour
 	
 	void OnEnable()
 	{
-		DataBinding.BindingBehaviour[] ret = CurrentAttributeValue.GetComponents<DataBinding.BindingBehaviour>(); 
-		foreach (DataBinding.BindingBehaviour b in ret)
+		foreach (DataBinding.BindingBehaviour b in CurrentAttributeValue.GetComponents<DataBinding.BindingBehaviour>())
 		{
 			// Forces the bound values to refresh so the colour matches on every enable.
 			b.Binding.Update(true);

@@ -64,8 +64,7 @@ public class CanvasFader : MonoBehaviour
 	{
 		fadeTarget.SetAlpha(newValue);
 		// Child renderers keep their own alpha, so each one is set too.
-		CanvasRenderer[] componentsInChildren = fadeTarget.GetComponentsInChildren<CanvasRenderer>();
-		foreach (CanvasRenderer canvasRenderer in componentsInChildren)
+		foreach (CanvasRenderer canvasRenderer in fadeTarget.GetComponentsInChildren<CanvasRenderer>())
 		{
 			canvasRenderer.SetAlpha(newValue);
 		}

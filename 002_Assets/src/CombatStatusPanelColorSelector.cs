@@ -18,8 +18,7 @@ public class CombatStatusPanelColorSelector : MonoBehaviour
 
 	void OnEnable()
 	{
-		DataBinding.BindingBehaviour[] ret = CurrentCombatStatus.GetComponents<DataBinding.BindingBehaviour>(); 
-		foreach (DataBinding.BindingBehaviour b in ret)
+		foreach (DataBinding.BindingBehaviour b in CurrentCombatStatus.GetComponents<DataBinding.BindingBehaviour>())
 		{
 			b.Binding.Update(true);
 		}
@@ -45,7 +44,6 @@ public class CombatStatusPanelColorSelector : MonoBehaviour
 	private Color AdjustColorForAlpha(Color color, float currentAlpha)
 	{
 		// Keeps the text's current alpha, so only the hue changes.
-		Color retVal = new Color(color.r, color.g, color.b, currentAlpha);
-		return retVal;
+		return new Color(color.r, color.g, color.b, currentAlpha);
 	}
 }

@@ -19,8 +19,7 @@ public class EnabledTrigger : MonoBehaviour
 		}
 		set
 		{
-			MonoBehaviour[] componentsToEnable = ComponentsToEnable;
-			foreach (MonoBehaviour monoBehaviour in componentsToEnable)
+			foreach (MonoBehaviour monoBehaviour in ComponentsToEnable)
 			{
 				monoBehaviour.enabled = value;
 			}

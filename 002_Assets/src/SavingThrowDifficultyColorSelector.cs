@@ -19,8 +19,7 @@ public class SavingThrowDifficultyColorSelector : MonoBehaviour
 	
 	void OnEnable()
 	{
-		DataBinding.BindingBehaviour[] ret = CurrentDifficultyStatus.GetComponents<DataBinding.BindingBehaviour>(); 
-		foreach (DataBinding.BindingBehaviour b in ret)
+		foreach (DataBinding.BindingBehaviour b in CurrentDifficultyStatus.GetComponents<DataBinding.BindingBehaviour>())
 		{
 			b.Binding.Update(true);
 		}

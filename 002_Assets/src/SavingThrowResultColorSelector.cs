@@ -18,8 +18,7 @@ public class SavingThrowResultColorSelector : MonoBehaviour
 	
 	void OnEnable()
 	{
-		DataBinding.BindingBehaviour[] ret = CurrentSaveStatus.GetComponents<DataBinding.BindingBehaviour>(); 
-		foreach (DataBinding.BindingBehaviour b in ret)
+		foreach (DataBinding.BindingBehaviour b in CurrentSaveStatus.GetComponents<DataBinding.BindingBehaviour>())
 		{
 			b.Binding.Update(true);
 		}
