@@ -167,7 +167,7 @@ namespace Assets.ViewModels.AdventureRunner
             // First Round
             if (m_combatContext.CurrentRoundId == 0)
             {
-                UpdateCombatDialSettings(10f, 0f, false);
+                UpdateCombatDialSettings(CombatWheelSpinner.SLOW_SPEED, 0f, false);
                 UpdateFieldsForEndOfRound();
             }
 
@@ -176,7 +176,7 @@ namespace Assets.ViewModels.AdventureRunner
             {
                 // Later rounds spin fast and stop near the angle that reflects the previous
                 // round's rolls.
-                UpdateCombatDialSettings(500f, CalculateCombatDialStoppingPoint(), true);
+                UpdateCombatDialSettings(CombatWheelSpinner.FAST_SPEED, CalculateCombatDialStoppingPoint(), true);
             }
 
             // A new command is created every round because PlayerRollAttack sets this to null to
@@ -186,10 +186,10 @@ namespace Assets.ViewModels.AdventureRunner
         
         private void ContinueNextRound()
         {
-            UpdateCombatDialSettings(500f, 0f, false);
+            UpdateCombatDialSettings(CombatWheelSpinner.FAST_SPEED, 0f, false);
             // After 3.5 seconds the timer fires GoToNextRound, which advances the combat system;
             // the spin plays during this delay.
-            SetCombatDialTimer(3.5f, TIMER_INTENT_GOTO_NEXT_ROUND);
+            SetCombatDialTimer(CombatWheelSpinner.SPIN_DELAY, TIMER_INTENT_GOTO_NEXT_ROUND);
             SoundSignals.PlaySoundEffect.Dispatch(COMBAT_WHEEL_START);
             ShowAttackCommandButton = false;
         }
@@ -202,10 +202,10 @@ namespace Assets.ViewModels.AdventureRunner
         {
             CombatDialTimerActive = false;
             
-            int val = TimerIntent;
+            int firedIntent = TimerIntent;
             TimerIntent = TIMER_INTENT_DISABLED;
 
-            switch (val)
+            switch (firedIntent)
             {
                 case TIMER_INTENT_GOTO_NEXT_ROUND:
                     GoToNextRound();
@@ -277,7 +277,7 @@ namespace Assets.ViewModels.AdventureRunner
                 UpdateCombatResultsForEndOfRound();
             }
 
-            SetCombatDialTimer(0.5f, TIMER_INTENT_SHOW_WINNER_TEXT);
+            SetCombatDialTimer(CombatWheelSpinner.WINNER_TEXT_DELAY, TIMER_INTENT_SHOW_WINNER_TEXT);
         }
         
         /// <summary>
@@ -286,7 +286,7 @@ namespace Assets.ViewModels.AdventureRunner
         public void OnWheelHasFinishedPause()
         {
             ShowAttackCommandButton = true;
-            UpdateCombatDialSettings(10f, 0f, false);
+            UpdateCombatDialSettings(CombatWheelSpinner.SLOW_SPEED, 0f, false);
         }
 
         public void OnCombatResultTextFinishedFadeIn()
@@ -306,7 +306,7 @@ namespace Assets.ViewModels.AdventureRunner
 
         public void OnCombatResultTextFadeOut()
         {
-            SetCombatDialTimer(0.25f, TIMER_INTENT_ENABLE_FIGHT);
+            SetCombatDialTimer(CombatWheelSpinner.WHEEL_PAUSE_DELAY, TIMER_INTENT_ENABLE_FIGHT);
         }
         
         /// <summary>
@@ -394,12 +394,12 @@ namespace Assets.ViewModels.AdventureRunner
                     DamageAssignment damageApplied = currentRoundContext.PlayerAssignedDamage;
                     // With no damage assignment the text stays empty, TryParse below fails, and
                     // zero damage is dispatched along with a logged error.
-                    string val = damageApplied == null ? string.Empty : damageApplied.GetDamageOfType(DamageTypes.Physical).ToString();
+                    string playerDamage = damageApplied == null ? string.Empty : damageApplied.GetDamageOfType(DamageTypes.Physical).ToString();
 
                     OverallResult = ROUNDLOST;
                     m_hitString = GetEnemyHitString();
                     CombatResultColorStatusFlag = COMBATRESULTFLAGLOST;
-                    m_playerDamagePopcorn = val;
+                    m_playerDamagePopcorn = playerDamage;
                     break;
                 
                 case RoundResult.MonsterLost:
@@ -493,7 +493,7 @@ namespace Assets.ViewModels.AdventureRunner
             // Ratio of the smaller roll to the larger one, capped at 0.7 so the needle never
             // reaches the sector boundary. Example: rolls 30 and 60 give 0.5. Two zero rolls
             // divide 0 by 0 and give NaN.
-            float ratio = enemyRoll > playerRoll ? ((float)playerRoll) / ((float)enemyRoll) : ((float)enemyRoll) / ((float)playerRoll);
+            float ratio = enemyRoll > playerRoll ? playerRoll / enemyRoll : enemyRoll / playerRoll;
             ratio = ratio > 0.7f ? 0.7f : ratio;
 
             // The player's sector covers 0 to ATHL and the monster's sector follows it. Example:
@@ -619,7 +619,7 @@ namespace Assets.ViewModels.AdventureRunner
             // Makes OnWheelHasStopped show end-of-combat results instead of round results.
             isEndOfCombat = true;
 
-            UpdateCombatDialSettings(500f, CalculateCombatDialStoppingPoint(), true);
+            UpdateCombatDialSettings(CombatWheelSpinner.FAST_SPEED, CalculateCombatDialStoppingPoint(), true);
             // The command moves to CompleteCombat, which stops listening and makes the final
             // ProcessCombat call.
             RollAttackCommand = new Command("CONTINUE...", CompleteCombat);

@@ -45,7 +45,6 @@ namespace Assets.ViewModels.AdventureRunner
             // on whole inputs. The event keeps the same threshold the view model compares against.
             m_savingRollEvent.NeededValue = (int)this.m_neededValue;
 
-            var attributeConst = AdventureObject.AttributeDefinitions[m_savingRollEvent.Attribute].Key;
             var attributeName = AdventureObject.AttributeDefinitions[m_savingRollEvent.Attribute].Name;
 
             Attribute = attributeName;
@@ -53,7 +52,7 @@ namespace Assets.ViewModels.AdventureRunner
             SkillCheckDialTimerActive = false;
 
             UpdateFieldsForSkillCheckStart();
-            UpdateSkillCheckDialSettings(10.0f, 0.0f, false);
+            UpdateSkillCheckDialSettings(CombatWheelSpinner.SLOW_SPEED, 0.0f, false);
 
             // The same Command property is swapped to Continue once the wheel stops, and is null
             // while spinning.
@@ -107,9 +106,7 @@ namespace Assets.ViewModels.AdventureRunner
             offset = offset > 0.7f ? 0.7f : offset;
 
             float top = PlayerWon ? offset * playersChance : playersChance + offset * opponentsChance;
-            float hack = top / total * 360;
-            
-            return hack;
+            return top / total * 360;
         }
 
         void UpdateSkillCheckDialSettings(float speed, float target, bool stop) {
@@ -152,7 +149,7 @@ namespace Assets.ViewModels.AdventureRunner
             if (this.m_savingRollEvent != null && this.m_savingRollEvent.RollResults != null) {
                 // Passing stop = true with the computed angle makes the dial settle on the segment
                 // for this roll's outcome.
-                UpdateSkillCheckDialSettings(500, CalculateSkillCheckDialStoppingPoint(m_savingRollEvent.RollResults.TotalCount >= m_neededValue), true);
+                UpdateSkillCheckDialSettings(CombatWheelSpinner.FAST_SPEED, CalculateSkillCheckDialStoppingPoint(m_savingRollEvent.RollResults.TotalCount >= m_neededValue), true);
 		    }
         }
 
@@ -161,11 +158,11 @@ namespace Assets.ViewModels.AdventureRunner
             SoundSignals.PlaySoundEffect.Dispatch("Spinner_Start");
             // The timer is only armed while inactive, so a repeat call cannot restart the
             // countdown.
-            SetSkillChecktDialTimer(3.5f);
+            SetSkillChecktDialTimer(CombatWheelSpinner.SPIN_DELAY);
             // Clearing the command makes the SPIN binding unusable, so the die cannot be rolled
             // twice for one check.
             Command = null;
-		    byte flag = (byte)100;
+		    byte numSides = 100;
             RNGCryptoServiceProvider rng = new RNGCryptoServiceProvider();
             byte[] randomNumber = new byte[1];
             // Redraws until the byte falls in the fair range. With 100 sides, 56 of 256 bytes are
@@ -176,21 +173,21 @@ namespace Assets.ViewModels.AdventureRunner
                 rng.GetBytes(randomNumber);
             }
             //Check whether are fair to used
-            while (!SavingRollViewModel.IsFairRoll(randomNumber[0], flag));
+            while (!SavingRollViewModel.IsFairRoll(randomNumber[0], numSides));
             rng.Dispose();
             //Turn the random number into a value from 1 to 100 by taking the remainder when dividing by 100
-            byte value = (byte)((int)randomNumber[0] % (int)flag + 1);
+            byte value = (byte)(randomNumber[0] % numSides + 1);
 
-            this.m_dieRoll = (float)value;
+            this.m_dieRoll = value;
 
             NortaTec.Adventures.Data.AdventureModels.RollResults rollResults = new NortaTec.Adventures.Data.AdventureModels.RollResults();
-            rollResults.TotalCount = (int)value;
+            rollResults.TotalCount = value;
             
             this.m_savingRollEvent.RollResults = rollResults;
 
             // The dial spins fast with no target until the timer fires and RollComplete supplies
             // the stopping angle.
-            UpdateSkillCheckDialSettings(500, 0, false);
+            UpdateSkillCheckDialSettings(CombatWheelSpinner.FAST_SPEED, 0, false);
         }
 
         //This function checks that the roll is inside the interval roll < (255/numSides)*numSides, trimming off the outliers so the remainder is not skewed.
@@ -198,14 +195,11 @@ namespace Assets.ViewModels.AdventureRunner
         {
             
             // Integer division: 255 / 100 = 2 full sets, so only rolls 0..199 are accepted.
-            int fullSetsOfValues = SavingRollViewModel.Maxvalbyte / (int)numSides;
-
-            int result = (int)roll;
-            int result1 = (int)numSides;
+            int fullSetsOfValues = SavingRollViewModel.Maxvalbyte / numSides;
 
             // Rejecting 200..255 gives each remainder 0..99 exactly two source bytes, so the
             // remainder has no bias.
-            return result < result1 * fullSetsOfValues;
+            return roll < numSides * fullSetsOfValues;
 
         }
 
